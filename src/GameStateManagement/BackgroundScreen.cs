@@ -110,7 +110,7 @@ namespace GameStateManagement
 
             ScreenManager.GraphicsDevice.Clear(Color.Black);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             scrollingBackground.Draw(spriteBatch);
             spriteBatch.End();
 

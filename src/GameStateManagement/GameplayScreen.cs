@@ -380,14 +380,14 @@ namespace GameStateManagement
             Game1 game = ScreenManager.Game as Game1;
 
             // Render scrolling background (maintains separate shockwave render target)
-            game.GraphicsDevice.SetRenderTarget(0,game.ShockwaveRenderTarget);
+            game.GraphicsDevice.SetRenderTarget(game.ShockwaveRenderTarget);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             scrollingBackground.Draw(spriteBatch);
             spriteBatch.End();
             
-            if (game.UseMainGameRenderTarget) game.GraphicsDevice.SetRenderTarget(0,game.MainRenderTarget);
-            else game.GraphicsDevice.SetRenderTarget(0,(RenderTarget2D)null);
+            if (game.UseMainGameRenderTarget) game.GraphicsDevice.SetRenderTarget(game.MainRenderTarget);
+            else game.GraphicsDevice.SetRenderTarget((RenderTarget2D)null);
             
             gameLevelManager.ShaderShockwave.Draw(gameTime, spriteBatch, game.ShockwaveRenderTarget);
 
@@ -395,8 +395,8 @@ namespace GameStateManagement
             // transparent black. The level and the fade below then draw into it.
             if (game.UseMainGameRenderTarget)
             {
-                game.GraphicsDevice.SetRenderTarget(0, game.ShockwaveRenderTarget);
-                game.GraphicsDevice.Clear(new Microsoft.Xna.Framework.Graphics.Color(0, 0, 0, 0));
+                game.GraphicsDevice.SetRenderTarget(game.ShockwaveRenderTarget);
+                game.GraphicsDevice.Clear(new Microsoft.Xna.Framework.Color(0, 0, 0, 0));
             }
 
                 if (gameLevelManager.CurrentGameState != GameLevelManager.GameState.GameOverEnd)

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
-using Microsoft.Xna.Framework.Storage;
 
 using IxsaNia;
 
@@ -412,15 +411,15 @@ namespace GameStateManagement
             // The background and stars go into the main render target. The text is drawn into the
             // shockwave target, cleared to transparent, so it can be scaled and laid over the
             // background.
-            game.GraphicsDevice.SetRenderTarget(0, game.MainRenderTarget);
+            game.GraphicsDevice.SetRenderTarget(game.MainRenderTarget);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             scrollingBackground.Draw(spriteBatch);
             spriteBatch.End();
 
             twinklingStars.Draw(gameTime, null);
 
-            game.GraphicsDevice.SetRenderTarget(0, game.ShockwaveRenderTarget);
+            game.GraphicsDevice.SetRenderTarget(game.ShockwaveRenderTarget);
             game.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
 
             spriteBatch.Begin();
@@ -436,16 +435,16 @@ namespace GameStateManagement
 
             spriteBatch.End();
 
-            game.GraphicsDevice.SetRenderTarget(0, null);
+            game.GraphicsDevice.SetRenderTarget(null);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-            spriteBatch.Draw(game.MainRenderTarget.GetTexture(), Vector2.Zero, Color.White);
-            // Changing these render states after Begin affects the draws flushed at End. With a
-            // source blend of One and a destination of InverseSourceAlpha, the text layer is
-            // treated as premultiplied alpha.
-            spriteBatch.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-            spriteBatch.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            Texture2D renderShockwaveTexture = (ScreenManager.Game as IxsaNia.Game1).ShockwaveRenderTarget.GetTexture();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+            spriteBatch.Draw(game.MainRenderTarget, Vector2.Zero, Color.White);
+            spriteBatch.End();
+            // The text layer is drawn in its own batch with a source blend of One and a
+            // destination of InverseSourceAlpha (AlphaBlend), so it is treated as premultiplied
+            // alpha.
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
+            Texture2D renderShockwaveTexture = (ScreenManager.Game as IxsaNia.Game1).ShockwaveRenderTarget;
             // The text layer is placed at the client offset and scaled by ClientScale; the
             // background is drawn unscaled at the origin.
             spriteBatch.Draw(

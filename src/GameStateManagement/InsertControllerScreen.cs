@@ -83,8 +83,8 @@ namespace GameStateManagement
 
         void QuitGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
-            MessageBoxScreen confirmQuitMessageBox =
-                new MessageBoxScreen("Are you sure you want to quit this game?");
+            NewMessageBoxScreen confirmQuitMessageBox =
+                new NewMessageBoxScreen("Are you sure you want to quit this game?");
 
             confirmQuitMessageBox.Accepted += ConfirmQuitMessageBoxAccepted;
 

@@ -148,9 +148,9 @@ namespace GameStateManagement
                 // Centres the caption: a 1280x720 viewport and a 200x40 caption give (540, 340).
                 Vector2 textPosition = (viewportSize - textSize) / 2;
 
-                Color color = new Color(255, 255, 255, TransitionAlpha);
+                Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
-                spriteBatch.Begin();
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 spriteBatch.DrawString(font, message, textPosition, color);
                 spriteBatch.End();
             }

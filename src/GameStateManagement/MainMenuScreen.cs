@@ -454,6 +454,12 @@ namespace GameStateManagement
         /// </summary>
         public override void HandleInput(InputState input)
         {
+            // Input waits for file handling too, as Draw and Update do: until then Options and
+            // HighScores are null, and the menu sounds and the options and high score screens
+            // read them.
+            if (!(ScreenManager.Game as Game1).isFileHandlingInitialised)
+                return;
+
             // Look for any idle controllers, and use them if we find one.
             ControllingPlayer = null;
 
@@ -819,16 +825,16 @@ namespace GameStateManagement
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             // Render to the main render target.
-            game.GraphicsDevice.SetRenderTarget(0, game.MainRenderTarget);
+            game.GraphicsDevice.SetRenderTarget(game.MainRenderTarget);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             scrollingBackground.Draw(spriteBatch);
             spriteBatch.End();
 
             twinklingStars.Draw(gameTime, null);
 
             // Render to the shockwave render target.
-            game.GraphicsDevice.SetRenderTarget(0, game.ShockwaveRenderTarget);
+            game.GraphicsDevice.SetRenderTarget(game.ShockwaveRenderTarget);
             game.GraphicsDevice.Clear(new Color(0,0,0,0));
             
             SpriteFont font = ScreenManager.Font;
@@ -844,7 +850,7 @@ namespace GameStateManagement
             else
                 position.X += transitionOffset * 512;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.DrawString(titleFont, GetTitle(), titlePos, Color.White);
 
             if (isPlayer1Ready)
@@ -1026,18 +1032,17 @@ namespace GameStateManagement
             spriteBatch.End();
 
             // Set back to the backbuffer.
-            game.GraphicsDevice.SetRenderTarget(0, null);
+            game.GraphicsDevice.SetRenderTarget(null);
 
             // Copy everything rendered to the main render target to the backbuffer.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
-            spriteBatch.Draw(game.MainRenderTarget.GetTexture(), Vector2.Zero, Color.White);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+            spriteBatch.Draw(game.MainRenderTarget, Vector2.Zero, Color.White);
+            spriteBatch.End();
 
-            // Switching to One / InverseSourceAlpha treats the shockwave texture as premultiplied
-            // alpha. These render-state changes take effect for the rest of this batch, since
-            // SpriteBatch set its state at Begin.
-            spriteBatch.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-            spriteBatch.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            Texture2D temp = (ScreenManager.Game as Game1).ShockwaveRenderTarget.GetTexture();
+            // The shockwave texture is drawn in its own batch with One / InverseSourceAlpha
+            // (AlphaBlend), which treats it as premultiplied alpha.
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
+            Texture2D temp = (ScreenManager.Game as Game1).ShockwaveRenderTarget;
             // The UI layer is offset and scaled into the client area, while the background copy
             // above fills the whole backbuffer.
             spriteBatch.Draw(
@@ -1336,7 +1341,7 @@ namespace GameStateManagement
         /// </summary>
         void OptionsMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
-            ScreenManager.AddScreen(new OptionsMenuScreen(), e.PlayerIndex);
+            ScreenManager.AddScreen(new OptionsScreen(), e.PlayerIndex);
         }
 
 

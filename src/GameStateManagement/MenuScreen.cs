@@ -248,7 +248,7 @@ namespace GameStateManagement
                 position.X += transitionOffset * 512;
 
             // use the spritebatch
-            sb.Begin();
+            sb.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Draw each menu entry in turn.
             for (int i = 0; i < menuEntries.Count; i++)
@@ -267,7 +267,7 @@ namespace GameStateManagement
             Vector2 titlePosition = new Vector2(426, 80);
             // Using half the measured text size as the origin centers the title on titlePosition.
             Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
-            Color titleColor = new Color(192, 192, 192, TransitionAlpha);
+            Color titleColor = new Color(192, 192, 192, (int)TransitionAlpha);
             float titleScale = 1.25f;
 
             titlePosition.Y -= transitionOffset * 100;

@@ -98,7 +98,7 @@ namespace GameStateManagement
             else
                 pos.X = pos.X + transitionOffset * 512;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Entries start at Y 280 and move down by each entry's height.
             float itemSpacing = 280;
@@ -164,7 +164,7 @@ namespace GameStateManagement
             }
 
             Vector2 titlePosition;
-            Color titleColor = new Color(255, 255, 255, TransitionAlpha);
+            Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
             float titleScale = 1.0f;
 
             measureSize = font.MeasureString(menuTitle);

@@ -253,9 +253,9 @@ namespace GameStateManagement
                 (int)(totalWidth + 64), (int)totalHeight + 32);
             // The background and message text fade with the transition, but the buttons and their
             // text are drawn at full white.
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Draw the background rectangle.
             spriteBatch.Draw(gradientTexture, background, color);

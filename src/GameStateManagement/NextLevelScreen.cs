@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using IxsaNia;
 using GameStateManagement;
 
@@ -801,15 +800,15 @@ namespace GameStateManagement
 
             // The background goes to the main target and the text goes to a separate target, which
             // is cleared to fully transparent so only the drawn text covers the background.
-            game1.GraphicsDevice.SetRenderTarget(0, game1.MainRenderTarget);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            game1.GraphicsDevice.SetRenderTarget(game1.MainRenderTarget);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             scrollingBackground.Draw(spriteBatch);
             spriteBatch.End();
 
             twinklingStars.Draw(gameTime, null);
 
-            game1.GraphicsDevice.SetRenderTarget(0, game1.ShockwaveRenderTarget);
-            game1.GraphicsDevice.Clear(new Microsoft.Xna.Framework.Graphics.Color(0, 0, 0, 0));
+            game1.GraphicsDevice.SetRenderTarget(game1.ShockwaveRenderTarget);
+            game1.GraphicsDevice.Clear(new Microsoft.Xna.Framework.Color(0, 0, 0, 0));
 
             switch (game1.GameplayStateManager.CurrentGameType)
             {
@@ -838,18 +837,18 @@ namespace GameStateManagement
             }
 
             // back to the backbuffer
-            game1.GraphicsDevice.SetRenderTarget(0, null);
+            game1.GraphicsDevice.SetRenderTarget(null);
 
             // The main target is drawn at full size. The text target is then drawn over it, offset
             // and scaled to the client area.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // draw main target
-            spriteBatch.Draw(game1.MainRenderTarget.GetTexture(), Vector2.Zero, Color.White);
+            spriteBatch.Draw(game1.MainRenderTarget, Vector2.Zero, Color.White);
+            spriteBatch.End();
             // draw shockwave target - with special graphics
-            spriteBatch.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-            spriteBatch.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
-            Texture2D t = (ScreenManager.Game as Game1).ShockwaveRenderTarget.GetTexture();
+            Texture2D t = (ScreenManager.Game as Game1).ShockwaveRenderTarget;
             spriteBatch.Draw(
                     t,
                     new Vector2(game1.ClientLeftOffset, game1.ClientTopOffset),
@@ -901,7 +900,7 @@ namespace GameStateManagement
         {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // headings
             spriteBatch.DrawString(fontMainStatsHeading, statsMainLevelHeadingMessage, statsMainLevelHeadingPos, Color.White);

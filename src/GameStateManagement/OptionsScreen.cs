@@ -5,8 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using IxsaNia;
-using IxsaNia.Audio;
-using IxsaNia.Options;
+using static IxsaNia.Options;
 
 namespace GameStateManagement
 {
@@ -318,7 +317,7 @@ namespace GameStateManagement
                 position.X += transitionOffset * 512;
 
             // Draw first render target to main back buffer (i.e first to screen)
-            game.GraphicsDevice.SetRenderTarget(0, game.MainRenderTarget);
+            game.GraphicsDevice.SetRenderTarget(game.MainRenderTarget);
             // The background and stars go to the main target, which later becomes the opaque base
             // layer.
             spriteBatch.Begin();
@@ -328,11 +327,11 @@ namespace GameStateManagement
             twinklingStars.Draw(gameTime, null);
 
             // Draw the menu into the other render target
-            game.GraphicsDevice.SetRenderTarget(0, game.ShockwaveRenderTarget);
+            game.GraphicsDevice.SetRenderTarget(game.ShockwaveRenderTarget);
             // The menu target is cleared to fully transparent, so only the drawn menu pixels cover
             // the background when the two targets are combined.
             game.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // make the menu elements surround the position
             float transitionOffset2 = (float)Math.Pow(TransitionPosition, 2);
@@ -422,7 +421,7 @@ namespace GameStateManagement
             // Draw the menu title in the upper left hand corner
             Vector2 titlePosition = titleFont.MeasureString(menuTitle) / 2;
 
-            Color titleColor = new Color(255, 255, 255, TransitionAlpha);
+            Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
             float titleScale = 1f;
             Vector2 menuTitleSize = titleFont.MeasureString(menuTitle);
             Vector2 menuTitlePos = new Vector2((viewportSize.X - menuTitleSize.X) / 2, height);
@@ -467,20 +466,20 @@ namespace GameStateManagement
             spriteBatch.End();
 
             // Draw final image to the back buffer.
-            game.GraphicsDevice.SetRenderTarget(0, null);
+            game.GraphicsDevice.SetRenderTarget(null);
             // Switching back to the back buffer ends rendering to the menu target, so its texture
             // can now be read.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-            spriteBatch.Draw(game.MainRenderTarget.GetTexture(),
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+            spriteBatch.Draw(game.MainRenderTarget,
                 Vector2.Zero, Color.White);
+            spriteBatch.End();
 
 
-            // With One / InverseSourceAlpha, the menu layer is added over the background wherever
-            // its pixels have alpha, and the transparent parts cleared earlier leave the
-            // background showing through.
-            spriteBatch.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-            spriteBatch.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            Texture2D shockWaveTexture = (ScreenManager.Game as Game1).ShockwaveRenderTarget.GetTexture();
+            // With One / InverseSourceAlpha (AlphaBlend, in a batch of its own), the menu layer is
+            // added over the background wherever its pixels have alpha, and the transparent parts
+            // cleared earlier leave the background showing through.
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
+            Texture2D shockWaveTexture = (ScreenManager.Game as Game1).ShockwaveRenderTarget;
             // The menu layer is offset and scaled to the client area the player has set. The
             // background is drawn unscaled at the origin.
             spriteBatch.Draw(shockWaveTexture,

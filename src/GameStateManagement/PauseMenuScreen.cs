@@ -40,7 +40,7 @@ namespace GameStateManagement
 
         void QuitGameMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
-            MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen("Are you sure you want to quit this game?");
+            NewMessageBoxScreen confirmQuitMessageBox = new NewMessageBoxScreen("Are you sure you want to quit this game?");
             confirmQuitMessageBox.Accepted += ConfirmQuitMessageBoxAccepted;
             ScreenManager.AddScreen(confirmQuitMessageBox, ControllingPlayer);
         }

@@ -305,11 +305,11 @@ namespace GameStateManagement
 
             // alpha 0 leaves the frame unchanged and 255 blacks it out. GameplayScreen passes 255
             // minus TransitionAlpha.
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             spriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(0, 0, 0, (byte)alpha));
+                             new Color((byte)0, (byte)0, (byte)0, (byte)alpha));
 
             spriteBatch.End();
         }

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using IxsaNia.BezierCurves;
-using IxsaNia.ResourcePool;
+using BezierCurves;
+using ResourcePool;
 
 namespace IxsaNia
 {

@@ -204,7 +204,7 @@ namespace IxsaNia
                                             bomber.CurrentFramePoint,
                                             bomber.SheetSize,
                                             theGame.GameplayStateManager.GetDiveBomberSpeed(),
-                                            bomber.AnimateSpeed);
+                                            bomber.AnimateSpeed, "", 0);
 
                         // The origin is overwritten after Init, so these values must stay after
                         // that call.

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using GameStateManagement;
 using ProjectMercury;
-using ProjectMercury.Emitters;
 using ProjectMercury.Renderers;
 
 
@@ -595,10 +594,10 @@ namespace IxsaNia
             // because all three read LifeLineY.
             playerLives = new PlayerLives(clientRect, 
                 Game,
-                gameplayStateManager.GetNumLivesRemaining(PlayerIndex.One),
-                gameplayStateManager.GetNumLivesRemaining(PlayerIndex.Two),
-                gameplayStateManager.GetNumLivesRemaining(PlayerIndex.Three),
-                gameplayStateManager.GetNumLivesRemaining(PlayerIndex.Four),
+                gameplayStateManager.GetNumLivesRemaining((int)PlayerIndex.One),
+                gameplayStateManager.GetNumLivesRemaining((int)PlayerIndex.Two),
+                gameplayStateManager.GetNumLivesRemaining((int)PlayerIndex.Three),
+                gameplayStateManager.GetNumLivesRemaining((int)PlayerIndex.Four),
                 Players.PlayerWidth,
                 Players.PlayerHeight,
                 Players.PlayerColumns,
@@ -735,7 +734,7 @@ namespace IxsaNia
 
             // The render target is reset to the back buffer before the screen changes, so the next
             // screen does not draw into the main game target.
-            theGame.GraphicsDevice.SetRenderTarget(0, (RenderTarget2D)null);
+            theGame.GraphicsDevice.SetRenderTarget((RenderTarget2D)null);
 
             // Bases are released before loading moves on. FreeResources checks bases for null, so
             // it can be called before LoadMyContent has run.
@@ -762,7 +761,7 @@ namespace IxsaNia
             }
 
             Rumblers.StopAndRemoveAll();
-            theGame.GraphicsDevice.SetRenderTarget(0, (RenderTarget2D)null);
+            theGame.GraphicsDevice.SetRenderTarget((RenderTarget2D)null);
 
             SoundManager.StopAllSounds();
 
@@ -1131,7 +1130,7 @@ namespace IxsaNia
             // last, on top.
             twinklingStars.Draw(gameTime, null);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             powerupManager.Draw(gameTime, spriteBatch);
             spriteBatch.End();
 
@@ -1143,7 +1142,7 @@ namespace IxsaNia
 
             // One AlphaBlend batch wraps whichever state draw runs. The Draw* methods below must
             // not call Begin or End on the spriteBatch they are given.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             switch (CurrentGameState)
             {
@@ -1171,7 +1170,7 @@ namespace IxsaNia
 
             MercuryRenderer.RenderEffect(specialPowerupEffect);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             powerUpBalls.Draw(gameTime, spriteBatch);
             spriteBatch.End();
 
@@ -1180,7 +1179,7 @@ namespace IxsaNia
             // shader or through the plain two-texture draw below.
             if ((screenManager.Game as Game1).UseMainGameRenderTarget)
             {
-                (screenManager.Game as Game1).GraphicsDevice.SetRenderTarget(0, (RenderTarget2D)null);
+                (screenManager.Game as Game1).GraphicsDevice.SetRenderTarget((RenderTarget2D)null);
 
                 if (ShaderBrighten.IsEnabled)
                 {
@@ -1192,15 +1191,15 @@ namespace IxsaNia
                 }
                 else
                 {
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
-                    spriteBatch.Draw((screenManager.Game as Game1).MainRenderTarget.GetTexture(),
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+                    spriteBatch.Draw((screenManager.Game as Game1).MainRenderTarget,
                             Vector2.Zero, Color.White);
+                    spriteBatch.End();
                     // The shockwave layer is blended with One / InverseSourceAlpha, so it is
-                    // treated as premultiplied alpha. These render states are set after Begin and
-                    // before the draw that needs them.
-                    spriteBatch.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-                    spriteBatch.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-                    Texture2D tex = (screenManager.Game as Game1).ShockwaveRenderTarget.GetTexture();
+                    // treated as premultiplied alpha. It gets a batch of its own with that blend
+                    // state.
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
+                    Texture2D tex = (screenManager.Game as Game1).ShockwaveRenderTarget;
                     // The shockwave texture is placed with the game's client offset and scale,
                     // while the main target is drawn at the origin unscaled.
                     spriteBatch.Draw(tex,

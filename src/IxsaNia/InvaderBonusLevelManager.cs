@@ -34,6 +34,7 @@ namespace IxsaNia
         const float letDownDelay = 1.0f;
         const float scaleCountDownFont = 6.0f;
         const float startCountDownAfter = 20.0f;
+        const float timeToLastCloseToEnd = 10.0f;
 
         bool isMusicFast = false;
 
@@ -154,7 +155,7 @@ namespace IxsaNia
             playerFonts[2] = Game.Content.Load<SpriteFont>("fonts/FontGreen54");
             playerFonts[3] = Game.Content.Load<SpriteFont>("fonts/FontBlue54");
 
-            for (int i = 0; i < Game1.MAX_PLAYERS; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 playerFonts[i].Spacing = -4.0f;
             }
@@ -666,7 +667,7 @@ namespace IxsaNia
 
             // Drawing is sent back to the back buffer before the loading screen takes over.
             // Otherwise it would still draw into the main render target.
-            theGame.GraphicsDevice.SetRenderTarget(0, null);
+            theGame.GraphicsDevice.SetRenderTarget(null);
 
             // The level type is set back to normal before loading, so the following level is not
             // another bonus stage.
@@ -688,7 +689,7 @@ namespace IxsaNia
             // so later updates do nothing here.
             CurrentGameState = GameState.GameOverEnd;
 
-            theGame.GraphicsDevice.SetRenderTarget(0, null);
+            theGame.GraphicsDevice.SetRenderTarget(null);
 
             FreeResources();
             SoundManager.StopAllSounds();
@@ -709,7 +710,7 @@ namespace IxsaNia
             // deferred batch.
             twinklingStars.Draw(gameTime, null);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             powerupManager.Draw(gameTime, spriteBatch);
 
@@ -722,7 +723,7 @@ namespace IxsaNia
                 MercuryRenderer.RenderEffect(arrInvaderEffects[i]);
             }
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             switch (CurrentGameState)
             {
@@ -756,7 +757,7 @@ namespace IxsaNia
 
                 MercuryRenderer.RenderEffect(invaderEffect);
 
-                ((Game1)this.Game).GraphicsDevice.SetRenderTarget(0, null);
+                ((Game1)this.Game).GraphicsDevice.SetRenderTarget(null);
 
                 if (ShaderBrighten.IsEnabled)
                 {
@@ -765,17 +766,18 @@ namespace IxsaNia
                 }
                 else
                 {
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
-                    spriteBatch.Draw(((Game1)this.ScreenManager.Game).MainRenderTarget.GetTexture(), Vector2.Zero, Color.White);
+                    spriteBatch.Draw(((Game1)this.ScreenManager.Game).MainRenderTarget, Vector2.Zero, Color.White);
+
+                    spriteBatch.End();
 
                     // After the main target is drawn, the blend is switched to premultiplied alpha
                     // for the shockwave layer. The layer is placed at the client offset and scaled
                     // by ClientScale.
-                    spriteBatch.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-                    spriteBatch.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
-                    Texture2D texture = ((Game1)this.ScreenManager.Game).ShockwaveRenderTarget.GetTexture();
+                    Texture2D texture = ((Game1)this.ScreenManager.Game).ShockwaveRenderTarget;
                     spriteBatch.Draw(texture, new Vector2(theGame.ClientLeftOffset, theGame.ClientTopOffset), null, Color.White, 0f, Vector2.Zero, theGame.ClientScale, SpriteEffects.None, 0);
 
                     spriteBatch.End();

@@ -17,6 +17,11 @@ namespace IxsaNia
     /// </summary>
     public class InvaderSprite : AutomatedSprite
     {
+        // NumID of each invader type
+        public const int invader1 = 1;
+        public const int invader2 = 2;
+        public const int invader3 = 3;
+
         private const int numHitsToDestroyDefault = 1;
         private const int fadeIncrement = 2;
 

@@ -50,6 +50,7 @@ namespace IxsaNia
         /// </summary>
         public override void CleanUp()
         {
+            base.CleanUp();
             manager.rocketsPlayerIndex = -1;
             manager.CurrentPowerupType = PowerUpDownManager.PowerupTypes.None;
         }

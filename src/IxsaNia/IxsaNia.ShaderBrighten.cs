@@ -101,25 +101,16 @@ namespace IxsaNia
                 return;
 
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
-
-
             effect.CurrentTechnique = effect.Techniques["Technique1"];
             effect.Parameters["brightness"].SetValue(brightness);
             effect.Parameters["finalColour"].SetValue(finalColour);
 
 
-            effect.Begin();
-            effect.CurrentTechnique.Passes[0].Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, effect);
 
-            spriteBatch.Draw(renderTarget.GetTexture(), Vector2.Zero, Color.White);
-
-            effect.CurrentTechnique.Passes[0].End();
+            spriteBatch.Draw(renderTarget, Vector2.Zero, Color.White);
 
             spriteBatch.End();
-
-            // Closed after spriteBatch.End for the same deferred-drawing reason as the shockwave.
-            effect.End();
         }
 
         /// <summary>
@@ -133,27 +124,19 @@ namespace IxsaNia
             return;
 
 
-          spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
-
-
           effect.CurrentTechnique = effect.Techniques["Technique1"];
           effect.Parameters["brightness"].SetValue(brightness);
           effect.Parameters["finalColour"].SetValue(finalColour);
 
 
-          effect.Begin();
-          effect.CurrentTechnique.Passes[0].Begin();
+          spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, effect);
 
-          spriteBatch.Draw(renderTarget.GetTexture(),
+          spriteBatch.Draw(renderTarget,
             new Vector2(theGame.ClientLeftOffset,theGame.ClientTopOffset), null,
                  Color.White, 0, Vector2.Zero,
                  theGame.ClientScale, SpriteEffects.None, 0);
 
-          effect.CurrentTechnique.Passes[0].End();
-
           spriteBatch.End();
-
-          effect.End();
         }
 
     }

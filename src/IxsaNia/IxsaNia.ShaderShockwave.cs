@@ -66,8 +66,6 @@ namespace IxsaNia
         {
           // Draw the game
    
-          spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
-
           if (isEnabled)
           {
               effect.CurrentTechnique = effect.Techniques["Technique1"];
@@ -75,27 +73,19 @@ namespace IxsaNia
               effect.Parameters["time"].SetValue(shocktime);
               effect.Parameters["shockParams"].SetValue(shockParams);
 
-              effect.Begin();
-              effect.CurrentTechnique.Passes[0].Begin();
+              spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, effect);
  
-              spriteBatch.Draw(renderTarget.GetTexture(), Vector2.Zero, Color.White);
-
-              effect.CurrentTechnique.Passes[0].End();
+              spriteBatch.Draw(renderTarget, Vector2.Zero, Color.White);
 
           }
           else
           {
-              spriteBatch.Draw(renderTarget.GetTexture(), Vector2.Zero, Color.White);
+              spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+
+              spriteBatch.Draw(renderTarget, Vector2.Zero, Color.White);
           }
 
           spriteBatch.End();
-
-          // SpriteBatch is begun in its default deferred mode, so sprites reach the device only at
-          // End; the effect is closed after that so its shader is still set when they do.
-          if (isEnabled)
-          {
-              effect.End();
-          }
 
         }
     }

@@ -420,8 +420,7 @@ namespace IxsaNia
                 }
                 #endregion
 
-                // When on the normal level - count shots fired.
-                if ((((Game1)this.theGame).GameplayStateManager.CurrentLevelType == GameplayStateManager.EnumLevelType.LevelNormal) || (((Game1)this.theGame).GameplayStateManager.CurrentGameType != GameplayStateManager.EnumGameType.TripleX2))
+                // Count shots fired, on every level and in every game type.
                     ((Game1)this.theGame).Stats.IncNumFired(id);
 
                 // Update the side guns shot count if currently a side guns powerup

@@ -73,6 +73,10 @@ namespace IxsaNia
         public string Player2Name { get { return player2Name; } set { player2Name = value; } }
         public string Player3Name { get { return player3Name; } set { player3Name = value; } }
         public string Player4Name { get { return player4Name; } set { player4Name = value; } }
+        public const int Player1Index = 0;
+        public const int Player2Index = 1;
+        public const int Player3Index = 2;
+        public const int Player4Index = 3;
         public bool IsScalingUp { set { isScalingUp = value; } }
         public bool IsScalingDown { set { isScalingDown = value; } }
 

@@ -7,7 +7,7 @@ namespace IxsaNia
     /// </summary>
     class PowerupRewind : PowerUpDown
     {
-        public PowerupRewind(PowerUpDownManager manager, Microsoft.Xna.Framework.Graphics.Color colour)
+        public PowerupRewind(PowerUpDownManager manager, Microsoft.Xna.Framework.Color colour)
             : base(manager,colour)
         {
 
@@ -16,7 +16,7 @@ namespace IxsaNia
         /// <summary>
         /// Records Rewind as the manager's current powerup type.
         /// </summary>
-        public override void Init(PowerUpDownManager manager, Microsoft.Xna.Framework.Graphics.Color colour)
+        public override void Init(PowerUpDownManager manager, Microsoft.Xna.Framework.Color colour)
         {
             base.Init(manager, colour);
             manager.CurrentPowerupType = PowerUpDownManager.PowerupTypes.Rewind;

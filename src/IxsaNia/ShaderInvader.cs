@@ -133,27 +133,19 @@ namespace IxsaNia
             if (!isEnabled)
                 return;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-
-            // Parameters must be set before the pass begins so the sprite batch draws below use
-            // this frame's brightness and colour.
+            // Parameters must be set before the batch begins with the effect so the sprite batch
+            // draws below use this frame's brightness and colour.
             effect.CurrentTechnique = effect.Techniques["Technique1"];
             effect.Parameters["brightness"].SetValue(brightness);
             effect.Parameters["finalColour"].SetValue(finalColour);
 
-            effect.Begin();
-            effect.CurrentTechnique.Passes[0].Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, effect);
 
             gameLevelManager.InvadersGrid.DrawHighlightedInvader(gameTime, spriteBatch);
             gameLevelManager.ParticlesManager.Draw(gameTime, spriteBatch);
             gameLevelManager.ExplodingInvaders.Draw(gameTime, spriteBatch);
 
-            effect.CurrentTechnique.Passes[0].End();
             spriteBatch.End();
-
-            // The effect is ended after the batch, since deferred sprites are only drawn at
-            // spriteBatch.End.
-            effect.End();
         }
     }
 }

@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 #endregion
 
 namespace IxsaNia
@@ -256,13 +254,13 @@ namespace IxsaNia
 	    public void Hide()
 	    {
 		    // Only alpha is cleared, so Show brings back the same tint.
-		    colour = new Color(colour.R, colour.G, colour.B, 0);
+		    colour = new Color(colour.R, colour.G, colour.B, (byte)0);
 	    }
 
 	    
 	    public void Show()
 	    {
-		    colour = new Color(colour.R, colour.G, colour.B, 255);
+		    colour = new Color(colour.R, colour.G, colour.B, (byte)255);
 	    }
 	    
 

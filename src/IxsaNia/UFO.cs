@@ -68,7 +68,7 @@ namespace IxsaNia
             // Stats are counted only on the bonus invaders level or outside arcade games. An
             // ordinary arcade level still scores the chain and bonus below.
             if (theGame.GameplayStateManager.CurrentLevelType == GameplayStateManager.EnumLevelType.LevelBonusInvaders ||
-                theGame.GameplayStateManager.CurrentGameType != GameplayStateManager.EnumGameType.Arcade)
+                theGame.GameplayStateManager.CurrentGameType != GameplayStateManager.EnumGameType.Normal)
             {
                 theGame.Stats.IncUfos(playerIndex);
                 theGame.Stats.IncNumHit(playerIndex); // Number of shots that successfully hit UFO
@@ -348,7 +348,7 @@ namespace IxsaNia
         {
             // if powerups are not on-> no delays -> ufo powerups on level start (?!)
             if (!theGame.Options.IsPowerupsOn && 
-                theGame.GameplayStateManager.CurrentGameType == GameplayStateManager.EnumGameType.Arcade)
+                theGame.GameplayStateManager.CurrentGameType == GameplayStateManager.EnumGameType.Normal)
             {
                 return;
             }

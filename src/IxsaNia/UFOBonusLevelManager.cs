@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using GameStateManagement;
 
 namespace IxsaNia
@@ -209,7 +207,7 @@ namespace IxsaNia
             string      text;
             if (bonusLevelClear)
             {
-                if (theGame.GameplayStateManager.CurrentGameType == GameplayStateManager.EnumGameType.BonusLevel)
+                if (theGame.GameplayStateManager.CurrentGameType == GameplayStateManager.EnumGameType.Blaster)
                 {
                     text = "BONUS LEVEL CLEAR.  NICE ONE!";
                 }
@@ -234,8 +232,8 @@ namespace IxsaNia
                                                rotateTimeTotal, true,false,false);
 
             // The message naming the player who messed up is added only when more than one player
-            // is active and the game type is BonusLevel.
-            if ((theGame.Players.GetNumActivePlayers() > 1) && (theGame.GameplayStateManager.CurrentGameType == GameplayStateManager.EnumGameType.BonusLevel))
+            // is active and the game type is Blaster.
+            if ((theGame.Players.GetNumActivePlayers() > 1) && (theGame.GameplayStateManager.CurrentGameType == GameplayStateManager.EnumGameType.Blaster))
             {
                 int     letDownPlayerIndex = this.LetDownPlayerIndex;
                 if (letDownPlayerIndex != -1)
@@ -264,7 +262,7 @@ namespace IxsaNia
             if (!trialMessageShown && Guide.IsTrialMode)
             {
                 //Show trial message
-                if (theGame.GameplayStateManager.CurrentGameType==GameplayStateManager.EnumGameType.BonusLevel)
+                if (theGame.GameplayStateManager.CurrentGameType==GameplayStateManager.EnumGameType.Blaster)
                 {
                     TrialMessages.ShowBlasterTrialMessage(ScreenManager, false);
                 }
@@ -390,7 +388,7 @@ namespace IxsaNia
 
             // The render target is unbound before resources are freed, so the device is not left
             // drawing into a released target.
-            theGame.GraphicsDevice.SetRenderTarget(0, null);
+            theGame.GraphicsDevice.SetRenderTarget(null);
 
             FreeResources();
             SoundManager.StopAllSounds();
@@ -637,7 +635,7 @@ namespace IxsaNia
         {
             Rumblers.StopAndRemoveAll();
 
-            theGame.GraphicsDevice.SetRenderTarget(0, null);
+            theGame.GraphicsDevice.SetRenderTarget(null);
             // The level type is set back to normal so the next screen does not run another bonus
             // level.
             theGame.GameplayStateManager.CurrentLevelType = GameplayStateManager.EnumLevelType.LevelNormal;
@@ -656,7 +654,7 @@ namespace IxsaNia
             twinklingStars.Draw(gameTime,null);
             // Every state draws inside one deferred alpha-blend batch. The Blaster timer UI is
             // drawn afterwards in its own batch so it sits on top.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             
             switch (CurrentGameState)
             {
@@ -705,7 +703,7 @@ namespace IxsaNia
             if ((screenManager.Game as Game1).UseMainGameRenderTarget)
             {
 
-                (screenManager.Game as Game1).GraphicsDevice.SetRenderTarget(0, null);
+                (screenManager.Game as Game1).GraphicsDevice.SetRenderTarget(null);
 
                 //-------------------------------
                 //Shockwave - Shader
@@ -716,17 +714,18 @@ namespace IxsaNia
                 }
                 else
                 {
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
-                    spriteBatch.Draw((screenManager.Game as Game1).MainRenderTarget.GetTexture(), Vector2.Zero, Color.White);
+                    spriteBatch.Draw((screenManager.Game as Game1).MainRenderTarget, Vector2.Zero, Color.White);
 
-                    // Premultiplied blend (One, InverseSourceAlpha) is set inside a deferred
-                    // batch, so it applies when the batch is sent at End. The shockwave layer is
-                    // drawn over the main target with the client offset and scale.
-                    spriteBatch.GraphicsDevice.RenderState.SourceBlend = Blend.One;
-                    spriteBatch.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+                    spriteBatch.End();
 
-                    Texture2D texture = (screenManager.Game as Game1).ShockwaveRenderTarget.GetTexture();
+                    // Premultiplied blend (One, InverseSourceAlpha) gets a batch of its own. The
+                    // shockwave layer is drawn over the main target with the client offset and
+                    // scale.
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
+
+                    Texture2D texture = (screenManager.Game as Game1).ShockwaveRenderTarget;
                     spriteBatch.Draw(texture,
                         new Vector2(theGame.ClientLeftOffset, theGame.ClientTopOffset), null, Color.White, 0.0f,
                         Vector2.Zero, theGame.ClientScale, SpriteEffects.None, 0);

@@ -52,13 +52,13 @@ namespace IxsaNia
 
         //same as the base sprite's constructor
         public UserControlledSprite(Texture2D textureImage, Vector2 position, Point frameSize, int collisionOffset, Point currentFrame, Point sheetSize, Vector2 speed)
-            : base(textureImage, position, frameSize, collisionOffset, currentFrame, sheetSize, speed)
+            : base(textureImage, position, frameSize, collisionOffset, currentFrame, sheetSize, speed, null, 0)
         {
 
         }
         //also we need our own version of this one since we assume default value of timePerFrame
         public UserControlledSprite(Texture2D textureImage, Vector2 position, Point frameSize, int collisionOffset, Point currentFrame, Point sheetSize, Vector2 speed, int millisecondsPerFrame)
-            : base(textureImage, position, frameSize, collisionOffset, currentFrame, sheetSize, speed, millisecondsPerFrame)
+            : base(textureImage, position, frameSize, collisionOffset, currentFrame, sheetSize, speed, millisecondsPerFrame, null, 0)
         {
 
         }
