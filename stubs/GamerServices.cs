@@ -72,10 +72,7 @@ namespace Microsoft.Xna.Framework.GamerServices
             {
                 IsVisible = false;
             }
-            if (callback != null)
-            {
-                callback(result.Task);
-            }
+            callback(result.Task);
             return result.Task;
         }
 
