@@ -137,8 +137,8 @@ namespace IxsaNia
             }
             catch
             {
-                // On failure the method returns a table with null arrays and Count 0. Initialize
-                // then reads Score[9] from it, which throws a NullReferenceException.
+                // On failure the method returns a table with null arrays and Count 0; Initialize
+                // puts the defaults in its place.
                 currentDataLoaded = new HighScoreData();
                 canSave = false;
                 return currentDataLoaded;
@@ -552,7 +552,8 @@ namespace IxsaNia
 
         /// <summary>
         /// The order matters. All three Init calls run before any load, so a failure in one turns
-        /// off loading for the rest, and those tables keep the defaults assigned in memory.
+        /// off loading for the rest. A table that a failed save or load left unset is then given
+        /// its defaults in memory by running its Init again with saving off.
         /// </summary>
         public virtual void Initialize(ISaveDevice saveDevice)
         {
@@ -564,6 +565,10 @@ namespace IxsaNia
             {
                 mainGameHighScores = LoadHighScores(saveDevice, theContainerName, MainHighScoresFilename);
             }
+            if (!canSave)
+            {
+                InitMainHighScores(theContainerName, MainHighScoresFilename, saveDevice);
+            }
             // Score[9] assumes the table holds at least ten entries. A file with fewer entries
             // throws here.
             lowestMainGameHighScore = mainGameHighScores.Score[9];
@@ -572,11 +577,19 @@ namespace IxsaNia
             {
                 blasterBonusHighScores = LoadHighScores(saveDevice, theContainerName, BlasterBonusHighScoresFilename);
             }
+            if (!canSave)
+            {
+                InitBlasterBonusHighScores(theContainerName, BlasterBonusHighScoresFilename, saveDevice);
+            }
             lowestBlasterBonusHighScore = blasterBonusHighScores.Score[9];
 
             if (canSave)
             {
                 skillShotBonusHighScores = LoadHighScores(saveDevice, theContainerName, SkillShotBonusHighScoresFilename);
+            }
+            if (!canSave)
+            {
+                InitSkillShotBonusHighScores(theContainerName, SkillShotBonusHighScoresFilename, saveDevice);
             }
             lowestSkillShotBonusHighScore = skillShotBonusHighScores.Score[9];
         }
