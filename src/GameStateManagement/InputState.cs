@@ -123,12 +123,11 @@ namespace GameStateManagement
         }
 
         /// <summary>
-        /// Escape or B.
+        /// Escape or B, as IsMenuCancel.
         /// </summary>
         public bool IsBack(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.B, controllingPlayer, out playerIndex);
+            return IsMenuCancel(controllingPlayer, out playerIndex);
         }
 
         /// <summary>
@@ -150,30 +149,27 @@ namespace GameStateManagement
         }
 
         /// <summary>
-        /// Space or A.
+        /// Space or A, as IsMenuSelect.
         /// </summary>
         public bool IsJoinGame(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsNewKeyPress(Keys.Space, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.A, controllingPlayer, out playerIndex);
+            return IsMenuSelect(controllingPlayer, out playerIndex);
         }
 
         /// <summary>
-        /// Space or A.
+        /// Space or A, as IsMenuSelect.
         /// </summary>
         public bool IsStartGame(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsNewKeyPress(Keys.Space, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.A, controllingPlayer, out playerIndex);
+            return IsMenuSelect(controllingPlayer, out playerIndex);
         }
 
         /// <summary>
-        /// Enter or Start.
+        /// Enter or Start, as IsPauseGame.
         /// </summary>
         public bool IsStartNewGame(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsNewKeyPress(Keys.Enter, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex);
+            return IsPauseGame(controllingPlayer, out playerIndex);
         }
 
         /// <summary>
@@ -196,12 +192,11 @@ namespace GameStateManagement
         }
 
         /// <summary>
-        /// Enter or Start.
+        /// Enter or Start, as IsPauseGame.
         /// </summary>
         public bool IsResumeGame(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsNewKeyPress(Keys.Enter, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex);
+            return IsPauseGame(controllingPlayer, out playerIndex);
         }
 
         /// <summary>
@@ -225,15 +220,12 @@ namespace GameStateManagement
         }
 
         /// <summary>
-        /// Escape, Backspace, B or Back: the same buttons as IsLeaveGameSession, taken as quitting
-        /// when the player was not in the game.
+        /// Escape, Backspace, B or Back, as IsLeaveGameSession: the main menu takes the press
+        /// as quitting when the player was not in the game.
         /// </summary>
         public bool IsQuitGame(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsNewKeyPress(Keys.Escape, controllingPlayer, out playerIndex) ||
-                   IsNewKeyPress(Keys.Back, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.B, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Back, controllingPlayer, out playerIndex);
+            return IsLeaveGameSession(controllingPlayer, out playerIndex);
         }
 
         /// <summary>
