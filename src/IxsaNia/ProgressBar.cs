@@ -1,12 +1,13 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using IxsaNia;
 
 namespace Progress
 {
     /// <summary>
     /// A horizontal bar filled from the left by (value - minimum) / (maximum - minimum), kept
-    /// between empty and full. It draws with its own 1x1 white texture into a batch the caller
-    /// has begun.
+    /// between empty and full. It draws into a batch the caller has begun: the fill with its own
+    /// 1x1 white texture, the borders as BasicPrimitives outlines.
     /// </summary>
     public class ProgressBar
     {
@@ -21,6 +22,7 @@ namespace Progress
 
         private Rectangle bounds;
         private Texture2D pixel;
+        private BasicPrimitives border;
         private float fillAmount;
         private bool drawBackgroundAndBorders = true;
         private Color backgroundColor = Color.Black;
@@ -45,6 +47,7 @@ namespace Progress
             this.bounds = bounds;
             pixel = new Texture2D(game.GraphicsDevice, 1, 1);
             pixel.SetData(new Color[] { Color.White });
+            border = new BasicPrimitives(game.GraphicsDevice);
         }
 
         /// <summary>
@@ -74,10 +77,10 @@ namespace Progress
 
         private void DrawBorder(SpriteBatch spriteBatch, Rectangle rect, int thickness, Color colour)
         {
-            spriteBatch.Draw(pixel, new Rectangle(rect.Left, rect.Top, rect.Width, thickness), colour);
-            spriteBatch.Draw(pixel, new Rectangle(rect.Left, rect.Bottom - thickness, rect.Width, thickness), colour);
-            spriteBatch.Draw(pixel, new Rectangle(rect.Left, rect.Top, thickness, rect.Height), colour);
-            spriteBatch.Draw(pixel, new Rectangle(rect.Right - thickness, rect.Top, thickness, rect.Height), colour);
+            border.Colour = colour;
+            border.Thickness = thickness;
+            border.CreateSquare(new Vector2(rect.Left, rect.Top), new Vector2(rect.Right, rect.Bottom));
+            border.RenderSquarePrimitive(spriteBatch);
         }
     }
 }
