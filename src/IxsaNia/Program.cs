@@ -20,12 +20,13 @@ namespace IxsaNia
 			}
 			else
 			{
+				// The main game is disposed only after the crash screen has run: MonoGame DesktopGL
+				// deletes a disposed game's GL context late, while the next game's context is current.
+				Game1 mainGame = null;
 				try
 				{
-					using (Game1 game = new Game1())
-					{
-						game.Run();
-					}
+					mainGame = new Game1();
+					mainGame.Run();
 				}
 				catch (Exception exc)
 				{
@@ -34,6 +35,11 @@ namespace IxsaNia
 					{
 						game.Run();
 					}
+				}
+				finally
+				{
+					if (mainGame != null)
+						mainGame.Dispose();
 				}
 			}
         }
