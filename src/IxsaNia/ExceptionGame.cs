@@ -108,7 +108,7 @@ namespace IxsaNia
                 Viewport viewport = GraphicsDevice.Viewport;
                 // Kept inside the title-safe area so the text is not cut off on a television.
                 pos = new Vector2(viewport.TitleSafeArea.X, GraphicsDevice.Viewport.TitleSafeArea.Y);
-                batch.Begin();
+                batch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 batch.DrawString(font, exception.ToString(), pos, Color.White);
                 batch.End();
             }
