@@ -266,6 +266,10 @@ namespace Basic2DParticleSystem
                 {
                     particle.Reset();
                     particle.Color = color;
+                    particle.LifeTime = _lifeTime;
+                    particle.Age = 0;
+                    particle.Position = _position;
+                    particle.velocity = RandomVector(minVelocity, maxVelocity);
                 }
             }
             if (allocatParticles)
