@@ -247,8 +247,6 @@ namespace Basic2DParticleSystem
         {
             this.emitterStartedEventFired = false;
             this.EmitterStartedEvent = null;
-            this.minVelocity = defaultMinVelocity;
-            this.maxVelocity = defaultMaxVelocity;
             this.delay = 0;
             this.layerDepth = 0;
             this.numParticlesFinished = 0;
@@ -274,8 +272,7 @@ namespace Basic2DParticleSystem
             }
             if (allocatParticles)
             {
-                // Velocities use the default min and max, because Init has just restored them
-                // before this loop.
+                // Velocities use the MinVelocity and MaxVelocity set before Init, or the defaults.
                 this._particles.Clear();
                     
                 for (int i = 0; i < this._particleCount; i++)
@@ -292,8 +289,6 @@ namespace Basic2DParticleSystem
         {
             this.EmitterStartedEvent = null;
             this.emitterStartedEventFired = false;
-            this.minVelocity = defaultMinVelocity;
-            this.maxVelocity = defaultMaxVelocity;
             this.delay = 0;
             this.layerDepth = 0;
             this.numParticlesFinished = 0;

@@ -1,5 +1,6 @@
 using Basic2DParticleSystem;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace IxsaNia.Tests
@@ -36,6 +37,55 @@ namespace IxsaNia.Tests
             Assert.False(emitter.Finished);
             Step(emitter, 7);
             Assert.True(emitter.Finished);
+        }
+
+        /// <summary>
+        /// Velocity bounds set before Reset or Init are the ones the particles get: at most 10
+        /// pixels a second, so after 0.05 s every particle is still on the emitter's spot.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ParticlesMoveWithinTheVelocityBoundsSetBeforeResetOrInit(bool init)
+        {
+            fixture.Run(() =>
+            {
+                GraphicsDevice device = fixture.Game.GraphicsDevice;
+                Texture2D texture = fixture.Game.Content.Load<Texture2D>("images\\particlewhite");
+                Vector2 position = new Vector2(50, 50);
+                Emitter emitter = new Emitter(texture, position, 5f, 50, Color.White);
+                emitter.MinVelocity = -10;
+                emitter.MaxVelocity = 10;
+                if (init)
+                    emitter.Init(texture, position, 5f, 50, true, Color.White);
+                else
+                    emitter.Reset();
+                emitter.Update(0.05f);
+
+                using (RenderTarget2D target = new RenderTarget2D(device, 100, 100))
+                using (SpriteBatch spriteBatch = new SpriteBatch(device))
+                {
+                    device.SetRenderTarget(target);
+                    device.Clear(Color.Black);
+                    spriteBatch.Begin();
+                    emitter.Draw(spriteBatch);
+                    spriteBatch.End();
+                    device.SetRenderTarget(null);
+
+                    Color[] pixels = new Color[100 * 100];
+                    target.GetData(pixels);
+                    Rectangle spot = new Rectangle(49, 49, texture.Width + 2, texture.Height + 2);
+                    int lit = 0;
+                    for (int i = 0; i < pixels.Length; i++)
+                    {
+                        if (pixels[i] == Color.Black)
+                            continue;
+                        lit++;
+                        Assert.True(spot.Contains(i % 100, i / 100), "A particle drawn at " + (i % 100) + "," + (i / 100));
+                    }
+                    Assert.True(lit > 0);
+                }
+            });
         }
     }
 }
