@@ -383,7 +383,7 @@ namespace Basic2DParticleSystem
 
             for (int i = 0; i < _particleCount; i++)
             {
-                _particles[i].Draw(spriteBatch, _texture);
+                _particles[i].Draw(spriteBatch, _texture, layerDepth);
                 
             }
 
