@@ -37,15 +37,13 @@ namespace BezierCurves
             finished = false;
             currentPointIndex = -1;
             currentDistance = 0;
-            // Overwritten to 0 a few lines below, so after Init a repeating path runs just once
-            // until NumTimesToRepeat is set again.
+            // -1: a repeating path repeats forever unless NumTimesToRepeat is set after Init.
             NumTimesToRepeat = -1;
             nextPos = Vector2.Zero;
             stepCount = 0;
             stepSize = 0;
             repeat = false;
             numTimesRepeated = 0;
-            NumTimesToRepeat = 0;
             speed = 0;
             startingPoint = Vector2.Zero;
             time = 0;
