@@ -123,9 +123,9 @@ namespace BezierCurves
                 SetCurrentPoints();
                 sampleLength = 0;
                 time = 0;
-                // Waypoints are taken without StartingPoint on this line but with it on the
-                // sampled points; the lengths come out the same only when StartingPoint is zero.
-                prevPosition = points[currentPointIndex];
+                // The first chord starts at the curve's first waypoint, offset by StartingPoint
+                // like the sampled points.
+                prevPosition = GetWayPoint(currentPointIndex);
                 for (int i = 0; i < numSamples; i++)
                 {
                     time += 1f / numSamples;

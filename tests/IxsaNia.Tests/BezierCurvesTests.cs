@@ -39,5 +39,18 @@ namespace IxsaNia.Tests
             Assert.False(mc.Finished);
             Assert.True(mc.NumTimesRepeated >= 3);
         }
+
+        /// <summary>
+        /// At speed 100, a sampled curve moves 10 a step of 0.1 s, from a starting point too.
+        /// </summary>
+        [Fact]
+        public void SampledCurvesAreCrossedAtTheirSpeed()
+        {
+            CurveMoveController mc = QuadCurve(100f, false, new Vector2(1000, 0));
+            AddLine(mc, 0, 100);
+            mc.SampleCurves(10);
+            float x = Move(mc, 3);
+            Assert.InRange(Move(mc, 1) - x, 9.5f, 10.5f);
+        }
     }
 }
