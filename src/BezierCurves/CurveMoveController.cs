@@ -110,6 +110,7 @@ namespace BezierCurves
             Vector2 newPosition = Vector2.Zero;
 
             ResetPosition();
+            curveLengths.Clear();
 
             currentPointIndex = 0;
             if (!ValidateCurrentPoint())
