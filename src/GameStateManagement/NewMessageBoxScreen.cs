@@ -235,10 +235,9 @@ namespace GameStateManagement
             if (bIncludeButtonB)
             {
                 bButtonPos.X = (viewport.Width - bSize.X) / 2;
-                // This counts from aMessagePos, which already has 10 added, and subtracts 10
-                // again, so when A is shown, B sits exactly one A-row height below A. If A is left
-                // out, aMessagePos keeps its earlier value, or zero, and aSize is zero.
-                bButtonPos.Y = aMessagePos.Y + aSize.Y - 10;
+                // The B row sits 10 pixels below the message text, as the A row does, and one
+                // A-row height lower when A is shown; if A is left out, aSize is zero.
+                bButtonPos.Y = pos.Y + mes.Y + 10 + aSize.Y;
                 bMessagePos.X = bButtonPos.X + bButton.Width * buttonScale;
                 bMessagePos.Y = bButtonPos.Y + 10;
             }
