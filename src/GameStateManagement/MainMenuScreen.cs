@@ -635,10 +635,11 @@ namespace GameStateManagement
             }
 
             // Leaving can make the remaining joined players all ready, e.g. two joined, one ready,
-            // the unready one leaves, which starts the game at once. Player One is passed as the
-            // controlling index whichever player left.
+            // the unready one leaves, which starts the game at once. The first remaining ready
+            // player is passed as the controlling index.
             if (CheckAllJoinedPlayersReady())
-                StartGame(PlayerIndex.One);
+                StartGame(isPlayer1Ready ? PlayerIndex.One : isPlayer2Ready ? PlayerIndex.Two :
+                    isPlayer3Ready ? PlayerIndex.Three : PlayerIndex.Four);
 
             return played;
         }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using GameStateManagement;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace IxsaNia.Tests
@@ -15,6 +16,54 @@ namespace IxsaNia.Tests
         public GameStateManagementTests(GameFixture fixture)
         {
             this.fixture = fixture;
+        }
+
+        /// <summary>
+        /// Gamepad pad presses the button for one frame: the top screen reads it as the screen
+        /// manager would hand it over, then the game runs a tick.
+        /// </summary>
+        void PadPress(PlayerIndex pad, Buttons button)
+        {
+            InputState input = new InputState();
+            input.CurrentGamePadStates[(int)pad] = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, button);
+            fixture.Top.HandleInput(input);
+            fixture.Step();
+        }
+
+        [Fact]
+        public void WhenTheUnreadyPlayerLeavesTheReadyOneStartsAndControlsTheGame()
+        {
+            fixture.Run(() =>
+            {
+                fixture.BackToMainMenu();
+                fixture.Game.Options.GameType = GameplayStateManager.EnumGameType.Normal;
+                // Pads Two and Three join, Two is ready, Three leaves: the game starts at once.
+                PadPress(PlayerIndex.Two, Buttons.A);
+                PadPress(PlayerIndex.Three, Buttons.A);
+                PadPress(PlayerIndex.Two, Buttons.Start);
+                PadPress(PlayerIndex.Three, Buttons.B);
+                try
+                {
+                    Assert.True(fixture.Until(() => fixture.Top is GameplayScreen, 15), "No level started");
+                    Assert.True(fixture.Game.Players.IsActivePlayer(1));
+                    Assert.False(fixture.Game.Players.IsActivePlayer(0));
+                    Assert.Equal(PlayerIndex.Two, fixture.Top.ControllingPlayer);
+                }
+                finally
+                {
+                    // Pad Two pauses once the level has run a second, leaves and confirms.
+                    if (fixture.Until(() => fixture.Top is GameplayScreen, 15))
+                    {
+                        fixture.Frames(1.5);
+                        PadPress(PlayerIndex.Two, Buttons.Start);
+                        fixture.Frames(0.6);
+                        PadPress(PlayerIndex.Two, Buttons.Back);
+                        fixture.Frames(0.3);
+                        PadPress(PlayerIndex.Two, Buttons.A);
+                    }
+                    fixture.BackToMainMenu();
+                }
+            });
         }
 
         [Fact]
