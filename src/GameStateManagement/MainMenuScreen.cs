@@ -200,8 +200,8 @@ namespace GameStateManagement
         public MainMenuScreen()
             : base("Main Menu")
         {
-            // Player names, sign-in state and join/ready flags start empty; names are filled later
-            // by sign-in events.
+            // Join/ready flags start empty; names and sign-in state come from the gamers already
+            // signed in, and later from sign-in events.
             skipSelect = true;
             isPlayer1Joined = isPlayer2Joined = isPlayer3Joined = isPlayer4Joined = false;
             isPlayer1SignedIn = isPlayer2SignedIn = isPlayer3SignedIn = isPlayer4SignedIn = false;
@@ -210,6 +210,7 @@ namespace GameStateManagement
             // reachable until StartGame removes them.
             SignedInGamer.SignedIn += new EventHandler<SignedInEventArgs>(HandlePlayerSignedIn);
             SignedInGamer.SignedOut += new EventHandler<SignedOutEventArgs>(HandlePlayerSignedOut);
+            GetPlayerNames(out player1Name, out player2Name, out player3Name, out player4Name);
 
             gameTypeMenuEntry = new MenuEntryInvaders(GetGameTypeNameString, GetGameTypeValueString);
 
