@@ -1236,10 +1236,6 @@ namespace GameStateManagement
         {
             Game1 game = (ScreenManager.Game as Game1);
 
-            // Stop the gamer sign-in/out handlers
-            SignedInGamer.SignedIn -= new EventHandler<SignedInEventArgs>(HandlePlayerSignedIn);
-            SignedInGamer.SignedOut -= new EventHandler<SignedOutEventArgs>(HandlePlayerSignedOut);
-
             game.IsGameOver = false;
 
             game.Players.Init();
@@ -1330,11 +1326,16 @@ namespace GameStateManagement
                     break;
             }
 
+            // Stop the gamer sign-in/out handlers
+            SignedInGamer.SignedIn -= new EventHandler<SignedInEventArgs>(HandlePlayerSignedIn);
+            SignedInGamer.SignedOut -= new EventHandler<SignedOutEventArgs>(HandlePlayerSignedOut);
+
             game.SoundManager.StopMenuMusic();
 
-            // Stops menu music and loads the gameplay screen; only reached when no trial prompt
-            // returned first, so a trial Blaster or SkillShot start that shows its purchase
-            // message leaves the menu running and music playing.
+            // Removes the sign-in/out handlers, stops menu music and loads the gameplay screen;
+            // only reached when no trial prompt returned first, so a trial Blaster or SkillShot
+            // start that shows its purchase message leaves the menu running, its handlers
+            // attached and music playing.
             LoadingScreen.Load(ScreenManager, false, playerIndex, new GameplayScreen());
         }
 
