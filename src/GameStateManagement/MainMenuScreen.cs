@@ -1405,7 +1405,9 @@ namespace GameStateManagement
 
         /// <summary>
         /// Runs on the completion callback, not the game loop; any failure, including a null
-        /// profile, leaves the previous picture in place.
+        /// profile, leaves the previous picture in place. The picture is kept only while the
+        /// gamer is still signed in on that pad, so a late callback after a sign-out does not
+        /// bring it back.
         /// </summary>
         void endGetProfile(IAsyncResult result)
         {
@@ -1414,7 +1416,12 @@ namespace GameStateManagement
                 SignedInGamer gamer = result.AsyncState as SignedInGamer;
                 GamerProfile gamerProfile = gamer.EndGetProfile(result);
                 int playerIndex = (int)gamer.PlayerIndex;
-                (ScreenManager.Game as Game1).Players.gamerPictures[playerIndex] = gamerProfile.GamerPicture;
+                Texture2D[] gamerPictures = (ScreenManager.Game as Game1).Players.gamerPictures;
+                lock (gamerPictures)
+                {
+                    if (Gamer.SignedInGamers[gamer.PlayerIndex] == gamer)
+                        gamerPictures[playerIndex] = gamerProfile.GamerPicture;
+                }
             }
             catch { }
         }
@@ -1423,7 +1430,9 @@ namespace GameStateManagement
         {
             SignedInGamer gamer = e.Gamer;
             PlayerIndex playerIndex = gamer.PlayerIndex;
-            (ScreenManager.Game as Game1).Players.gamerPictures[(int)playerIndex] = null;
+            Texture2D[] gamerPictures = (ScreenManager.Game as Game1).Players.gamerPictures;
+            lock (gamerPictures)
+                gamerPictures[(int)playerIndex] = null;
             switch (playerIndex)
             {
                 case PlayerIndex.One:
