@@ -168,22 +168,6 @@ namespace GameStateManagement
 
                 namePosition = origPos;
                 valuePosition = new Vector2(origPos.X + nameSize.X, origPos.Y);
-
-                // Name/value entries get the slide a second time on top of origPos. At an offset
-                // of 0.5 while moving on, that is 256 to the left rather than 128.
-                if (screen.ScreenState == ScreenState.TransitionOn)
-                {
-                    namePosition.X -= transitionOffset * 256;
-                    valuePosition.X -= transitionOffset * 256;
-                }
-                else
-                {
-                    namePosition.X += transitionOffset * 512;
-                    valuePosition.X += transitionOffset * 512;
-                }
-
-                
-                
             }
             colour = new Color(colour.R, colour.G, colour.B, screen.TransitionAlpha);
 
