@@ -33,8 +33,8 @@ namespace GameStateManagement
         private const int colHeadingXOffset = 100;
         private const int numHighScores = 10;
         /// <summary>
-        /// Five fonts are loaded, but Update wraps fontOffset at 4, so the row colours shift
-        /// through only four starting offsets before repeating.
+        /// Five fonts are loaded, and Update wraps fontOffset at the same count, so the row colours
+        /// shift through all five starting offsets before repeating.
         /// </summary>
         private const int numHighscoreFonts = 5; //we alternative between 5 "high score" fonts to give the illusion of a rainbow effect
         private const int paddingHighScores = 5;
@@ -394,7 +394,7 @@ namespace GameStateManagement
                 currentTimeCycleFont = timeCycleFont;
                 // Moving the offset makes each row and column take a different colour than on the
                 // last tick, which gives the rainbow effect.
-                fontOffset = (fontOffset + 1) % 4;
+                fontOffset = (fontOffset + 1) % numHighscoreFonts;
             }
             scrollingBackground.Update(gameTime);            
             twinklingStars.Update(gameTime);
