@@ -200,8 +200,8 @@ namespace GameStateManagement
         public MainMenuScreen()
             : base("Main Menu")
         {
-            // Player names, sign-in state and join/ready flags start empty; names are filled later
-            // by sign-in events.
+            // Join/ready flags start empty; names and sign-in state come from the gamers already
+            // signed in, and later from sign-in events.
             skipSelect = true;
             isPlayer1Joined = isPlayer2Joined = isPlayer3Joined = isPlayer4Joined = false;
             isPlayer1SignedIn = isPlayer2SignedIn = isPlayer3SignedIn = isPlayer4SignedIn = false;
@@ -210,6 +210,7 @@ namespace GameStateManagement
             // reachable until StartGame removes them.
             SignedInGamer.SignedIn += new EventHandler<SignedInEventArgs>(HandlePlayerSignedIn);
             SignedInGamer.SignedOut += new EventHandler<SignedOutEventArgs>(HandlePlayerSignedOut);
+            GetPlayerNames(out player1Name, out player2Name, out player3Name, out player4Name);
 
             gameTypeMenuEntry = new MenuEntryInvaders(GetGameTypeNameString, GetGameTypeValueString);
 
@@ -635,10 +636,11 @@ namespace GameStateManagement
             }
 
             // Leaving can make the remaining joined players all ready, e.g. two joined, one ready,
-            // the unready one leaves, which starts the game at once. Player One is passed as the
-            // controlling index whichever player left.
+            // the unready one leaves, which starts the game at once. The first remaining ready
+            // player is passed as the controlling index.
             if (CheckAllJoinedPlayersReady())
-                StartGame(PlayerIndex.One);
+                StartGame(isPlayer1Ready ? PlayerIndex.One : isPlayer2Ready ? PlayerIndex.Two :
+                    isPlayer3Ready ? PlayerIndex.Three : PlayerIndex.Four);
 
             return played;
         }
@@ -1234,10 +1236,6 @@ namespace GameStateManagement
         {
             Game1 game = (ScreenManager.Game as Game1);
 
-            // Stop the gamer sign-in/out handlers
-            SignedInGamer.SignedIn -= new EventHandler<SignedInEventArgs>(HandlePlayerSignedIn);
-            SignedInGamer.SignedOut -= new EventHandler<SignedOutEventArgs>(HandlePlayerSignedOut);
-
             game.IsGameOver = false;
 
             game.Players.Init();
@@ -1328,11 +1326,16 @@ namespace GameStateManagement
                     break;
             }
 
+            // Stop the gamer sign-in/out handlers
+            SignedInGamer.SignedIn -= new EventHandler<SignedInEventArgs>(HandlePlayerSignedIn);
+            SignedInGamer.SignedOut -= new EventHandler<SignedOutEventArgs>(HandlePlayerSignedOut);
+
             game.SoundManager.StopMenuMusic();
 
-            // Stops menu music and loads the gameplay screen; only reached when no trial prompt
-            // returned first, so a trial Blaster or SkillShot start that shows its purchase
-            // message leaves the menu running and music playing.
+            // Removes the sign-in/out handlers, stops menu music and loads the gameplay screen;
+            // only reached when no trial prompt returned first, so a trial Blaster or SkillShot
+            // start that shows its purchase message leaves the menu running, its handlers
+            // attached and music playing.
             LoadingScreen.Load(ScreenManager, false, playerIndex, new GameplayScreen());
         }
 
@@ -1402,7 +1405,9 @@ namespace GameStateManagement
 
         /// <summary>
         /// Runs on the completion callback, not the game loop; any failure, including a null
-        /// profile, leaves the previous picture in place.
+        /// profile, leaves the previous picture in place. The picture is kept only while the
+        /// gamer is still signed in on that pad, so a late callback after a sign-out does not
+        /// bring it back.
         /// </summary>
         void endGetProfile(IAsyncResult result)
         {
@@ -1411,7 +1416,12 @@ namespace GameStateManagement
                 SignedInGamer gamer = result.AsyncState as SignedInGamer;
                 GamerProfile gamerProfile = gamer.EndGetProfile(result);
                 int playerIndex = (int)gamer.PlayerIndex;
-                (ScreenManager.Game as Game1).Players.gamerPictures[playerIndex] = gamerProfile.GamerPicture;
+                Texture2D[] gamerPictures = (ScreenManager.Game as Game1).Players.gamerPictures;
+                lock (gamerPictures)
+                {
+                    if (Gamer.SignedInGamers[gamer.PlayerIndex] == gamer)
+                        gamerPictures[playerIndex] = gamerProfile.GamerPicture;
+                }
             }
             catch { }
         }
@@ -1420,7 +1430,9 @@ namespace GameStateManagement
         {
             SignedInGamer gamer = e.Gamer;
             PlayerIndex playerIndex = gamer.PlayerIndex;
-            (ScreenManager.Game as Game1).Players.gamerPictures[(int)playerIndex] = null;
+            Texture2D[] gamerPictures = (ScreenManager.Game as Game1).Players.gamerPictures;
+            lock (gamerPictures)
+                gamerPictures[(int)playerIndex] = null;
             switch (playerIndex)
             {
                 case PlayerIndex.One:
