@@ -430,8 +430,8 @@ namespace IxsaNia
                     // Update the current time fading this player
                     currentFadeOutTime += deltaTimeSeconds;
                     // The fraction goes past 1 on the final frame. Lerp extrapolates without
-                    // clamping, so the result is negative before the byte cast.
-                    alpha = (byte)MathHelper.Lerp(255.0f, 0.0f, currentFadeOutTime / timeFadeOut);
+                    // clamping, so the result is clamped to 0..255 before the byte cast.
+                    alpha = (byte)MathHelper.Clamp(MathHelper.Lerp(255.0f, 0.0f, currentFadeOutTime / timeFadeOut), 0.0f, 255.0f);
 
                     if (currentFadeOutTime >= timeFadeOut)
                     {
@@ -451,7 +451,7 @@ namespace IxsaNia
                     currentFadeInTime += deltaTimeSeconds;
                     // The fade in divides by timeFadeOut but ends on timeFadeIn. The two are equal
                     // at 0.5 seconds, so both stay in step only while those values match.
-                    alpha = (byte)MathHelper.Lerp(0.0f, 255.0f, currentFadeInTime / timeFadeOut);
+                    alpha = (byte)MathHelper.Clamp(MathHelper.Lerp(0.0f, 255.0f, currentFadeInTime / timeFadeOut), 0.0f, 255.0f);
 
                     if (currentFadeInTime >= timeFadeIn)
                     {
