@@ -474,9 +474,9 @@ namespace IxsaNia
             bubbleFadeTimeElapsed += elapsed;
 
             // Alpha rises linearly from 0 to 255. Halfway through, at 0.2 of 0.4 seconds, it is
-            // (byte)127.5 = 127.
-            speechBubbleSprite.SetAlpha((byte)MathHelper.Lerp(0, 255, bubbleFadeTimeElapsed / bubbleFadeTime));
-            fontSprite.SetAlpha((byte)MathHelper.Lerp(0, 255, bubbleFadeTimeElapsed / bubbleFadeTime));
+            // (byte)127.5 = 127. The last frame can end past the fade time, so it is held at 255.
+            speechBubbleSprite.SetAlpha((byte)MathHelper.Clamp(MathHelper.Lerp(0, 255, bubbleFadeTimeElapsed / bubbleFadeTime), 0, 255));
+            fontSprite.SetAlpha((byte)MathHelper.Clamp(MathHelper.Lerp(0, 255, bubbleFadeTimeElapsed / bubbleFadeTime), 0, 255));
 
             if (bubbleFadeTimeElapsed >= bubbleFadeTime)
             {

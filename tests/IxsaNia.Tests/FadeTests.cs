@@ -49,5 +49,25 @@ namespace IxsaNia.Tests
                 Assert.All(lives, life => Assert.Equal(255, life.Colour.A));
             });
         }
+
+        [Fact]
+        public void ThePopOutAliensBubbleAndTextFadeInToFullAlpha()
+        {
+            fixture.Run(() =>
+            {
+                GameLevelManager level = fixture.StartGame();
+                PopOutAlien alien = level.PopOutAlien;
+                while (Field<bool>(alien, "isActive"))
+                    alien.Update(frame);
+
+                // 0.1 s to come on, then 0.4 s for the bubble to fade in, and 0.5 s held.
+                alien.Start("NICE!", false);
+                for (int i = 0; i < 20; i++)
+                    alien.Update(frame);
+                Assert.Equal("SpeechOn", Field<object>(alien, "currentState").ToString());
+                Assert.Equal(255, Field<AutomatedSprite>(alien, "speechBubbleSprite").Colour.A);
+                Assert.Equal(255, Field<AutomatedSprite>(alien, "fontSprite").Colour.A);
+            });
+        }
     }
 }
