@@ -128,8 +128,8 @@ namespace IxsaNia
             AutomatedSprite sprite;
             sprite = base.GetCollidedBullet(enemy);
 
-            // No collision or not rockets, just return
-            if ((sprite == null) || (sprite != null && !this.gameLevelManager.PowerupManager.IsRocketsPowerup(sprite.NumID)))
+            // No collision, no powerup manager or not rockets, just return
+            if ((sprite == null) || (this.gameLevelManager.PowerupManager == null) || (sprite != null && !this.gameLevelManager.PowerupManager.IsRocketsPowerup(sprite.NumID)))
                 return sprite;
             
             // For rockets, we want to allow 4 hits before getting the bonus
