@@ -290,8 +290,10 @@ namespace IxsaNia
             isScalingDown = false;
             isScalingUp = false;
             scale = 0.9f;
-            ResetPlayerPositions();
+            // Exploding flags are cleared first, so a ship that was exploding is put back in its
+            // slot too instead of staying parked off screen.
             ResetExplodingPlayers();
+            ResetPlayerPositions();
             ResetScale();
             ResetInvincibility();
             ResetLevelTimes();
