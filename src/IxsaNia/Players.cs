@@ -386,6 +386,8 @@ namespace IxsaNia
 
             int playerIndex = player.NumID;
            
+            // Update puts the ship back here once the hit timer runs out.
+            SetLastPosition(playerIndex, player.Position);
             gameLevelManager.Players.SetExplodingPlayer(playerIndex, true);
 
             if (theGame.GameplayStateManager.CurrentLevelType != GameplayStateManager.EnumLevelType.LevelBonusInvaders)
