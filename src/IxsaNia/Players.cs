@@ -366,8 +366,9 @@ namespace IxsaNia
         }
 
         /// <summary>
-        /// A let-down ball explodes the ship on every level type. The rumble, let-down player and
-        /// level restart are skipped on the bonus invaders level.
+        /// A let-down ball explodes the ship on every level type; in Blaster it costs a life
+        /// through HandleCollision. The rumble, let-down player and level restart are skipped on
+        /// the bonus invaders level.
         /// </summary>
         public void HandleCollisionWithPowerupBall(Sprite player)
         {
@@ -376,13 +377,18 @@ namespace IxsaNia
                 return;
             }
 
-            gameLevelManager.ParticlesManager.AddPlayerParticles(player.Middle);
-            gameLevelManager.PlayerExplosion.Add((player.Position + playerExplosionOffset), SmallExplosions.NextLayerDepth, "Player Explo");
-            theGame.SoundManager.PlayPlayerHitSound();
-            gameLevelManager.ShaderShockwave.Start(theGame.ScreenToGPU(player.Middle));
-            gameLevelManager.ShaderBrighten.BrightnessInc = 0.2f;
-            gameLevelManager.ShaderBrighten.FinalColour = new Vector3(1f, 1f, 1f);
-            gameLevelManager.ShaderBrighten.Start();
+            // In Blaster, HandleCollision below explodes the ship for the life it costs, with these
+            // effects and the rumble, so they are not added here as well.
+            if (theGame.GameplayStateManager.CurrentGameType != GameplayStateManager.EnumGameType.Blaster)
+            {
+                gameLevelManager.ParticlesManager.AddPlayerParticles(player.Middle);
+                gameLevelManager.PlayerExplosion.Add((player.Position + playerExplosionOffset), SmallExplosions.NextLayerDepth, "Player Explo");
+                theGame.SoundManager.PlayPlayerHitSound();
+                gameLevelManager.ShaderShockwave.Start(theGame.ScreenToGPU(player.Middle));
+                gameLevelManager.ShaderBrighten.BrightnessInc = 0.2f;
+                gameLevelManager.ShaderBrighten.FinalColour = new Vector3(1f, 1f, 1f);
+                gameLevelManager.ShaderBrighten.Start();
+            }
 
             int playerIndex = player.NumID;
            
@@ -393,13 +399,13 @@ namespace IxsaNia
             if (theGame.GameplayStateManager.CurrentLevelType != GameplayStateManager.EnumLevelType.LevelBonusInvaders)
             {
                 gameLevelManager.LetDownPlayerIndex = player.NumID;
-                gameLevelManager.Rumblers.AddRumbleKilled((PlayerIndex) player.NumID);
                 if (theGame.GameplayStateManager.CurrentGameType == GameplayStateManager.EnumGameType.Blaster)
                 {
                     //for blaster the whole player dies when the ball lets down
                     HandleCollision(theGame.Players.GetPlayerForPlayerIndex(playerIndex));
                     return;
                 }
+                gameLevelManager.Rumblers.AddRumbleKilled((PlayerIndex) player.NumID);
                 // In other game types, losing the ball restarts the level and costs no life.
                 gameLevelManager.CurrentGameState = GameLevelManager.GameState.NextLevelStart;
             }
