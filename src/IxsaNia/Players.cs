@@ -514,7 +514,7 @@ namespace IxsaNia
             {
                 if (IsPlayerInUse(i))
                 {
-                    if (xPos == 0 || (players[i].Position.X > xPos))
+                    if (xPos == 0 || (players[i].Position.X + PlayerWidth * scale > xPos))
                     {
                         xPos = players[i].Position.X + PlayerWidth * scale;
                     }
