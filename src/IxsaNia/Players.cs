@@ -189,7 +189,7 @@ namespace IxsaNia
             }
             else
             {
-                player4Name = "player4";
+                player4Name = "Player4";
             }
         }
 
