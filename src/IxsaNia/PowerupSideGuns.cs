@@ -121,6 +121,13 @@ namespace IxsaNia
 
         public override void Update(GameTime gameTime)
         {
+            // With no owning player Init placed no guns, so only the timer runs.
+            if (manager.SideGunsPlayerIndex == -1)
+            {
+                base.Update(gameTime);
+                return;
+            }
+
             AutomatedSprite playerLeft = playerSpritesLeft[manager.SideGunsPlayerIndex];
             playerLeft.Update(gameTime, manager.ClientRect);
             if (playerLeft.HasReachedBounds(rect))
@@ -155,14 +162,20 @@ namespace IxsaNia
 
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            playerSpritesLeft[manager.SideGunsPlayerIndex].Draw(gameTime, spriteBatch);
-            playerSpritesRight[manager.SideGunsPlayerIndex].Draw(gameTime, spriteBatch);
+            if (manager.SideGunsPlayerIndex != -1)
+            {
+                playerSpritesLeft[manager.SideGunsPlayerIndex].Draw(gameTime, spriteBatch);
+                playerSpritesRight[manager.SideGunsPlayerIndex].Draw(gameTime, spriteBatch);
+            }
             base.Draw(gameTime, spriteBatch);
         }
 
         public void Fire()
         {
             // fire from both side guns
+
+            if (manager.SideGunsPlayerIndex == -1)
+                return;
 
             AutomatedSprite player;
 
