@@ -135,7 +135,7 @@ namespace IxsaNia
                 // After the edge is hit, the gun moves 1 pixel back inward before its direction is
                 // reversed, so the bounds check does not trigger again next frame and hold it in
                 // place.
-                if (playerLeft.Position.Y <= 0)
+                if (playerLeft.Position.Y <= rect.Top)
                     playerLeft.Position = new Vector2(playerLeft.Position.X, playerLeft.Position.Y + 1);
                 else
                     playerLeft.Position = new Vector2(playerLeft.Position.X, playerLeft.Position.Y - 1);
@@ -147,7 +147,7 @@ namespace IxsaNia
             playerRight.Update(gameTime, manager.ClientRect);
             if (playerRight.HasReachedBounds(rect))
             {
-                if (playerRight.Position.Y <= 0)
+                if (playerRight.Position.Y <= rect.Top)
                     playerRight.Position = new Vector2(playerRight.Position.X, playerRight.Position.Y + 1);
                 else
                     playerRight.Position = new Vector2(playerRight.Position.X, playerRight.Position.Y - 1);
