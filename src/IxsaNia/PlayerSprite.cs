@@ -139,7 +139,7 @@ namespace IxsaNia
                     {
                         // The fraction of the phase left runs from 1 to 0. For example, with 0.1 s
                         // of 0.2 s left the fraction is 0.5 and alpha is 127.
-                        alpha = (byte)MathHelper.Lerp(255, 0, currentFadeTime / fadeTimeInit);
+                        alpha = (byte)MathHelper.Clamp(MathHelper.Lerp(255, 0, currentFadeTime / fadeTimeInit), 0, 255);
 
                         // At the end of each phase the direction flips and the phase timer
                         // restarts at 0.2 s.
@@ -151,7 +151,7 @@ namespace IxsaNia
                     }
                     else
                     {
-                        alpha = (byte)MathHelper.Lerp(0, 255, currentFadeTime / fadeTimeInit);
+                        alpha = (byte)MathHelper.Clamp(MathHelper.Lerp(0, 255, currentFadeTime / fadeTimeInit), 0, 255);
 
                         if (currentFadeTime <= 0)
                         {
