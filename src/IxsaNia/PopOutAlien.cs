@@ -309,7 +309,7 @@ namespace IxsaNia
                 return;
             }
 
-            if (grid.CurrentBottomRight.X < screenCentre.X)
+            if (grid.CurrentBottomRight.X < screenCentre.X - GetFullWidth())
             {
                 if (players.GetFurthestPlayerRightXPos() < screenCentre.X - GetFullWidth())
                 {
