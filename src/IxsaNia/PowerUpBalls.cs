@@ -220,14 +220,14 @@ namespace IxsaNia
         }
 
         /// <summary>
-        /// Mirror of AddWayPointsFromRight. It starts just beyond the left edge and bounces
+        /// Mirror of AddWayPointsFromRight. It first lands just inside the left edge and bounces
         /// rightwards until it passes the right edge.
         /// </summary>
         private void AddWayPointsFromLeft(BezierCurves.CurveMoveController mc, Vector2 pos)
         {
             Vector2 currentPoint = new Vector2(pos.X, pos.Y);
             Vector2 lastPoint = new Vector2(pos.X - (clientRect.Left - pos.X) / 2, pos.Y + clientRect.Height / 2);
-            Vector2 nextPoint = new Vector2(clientRect.Left - 30, clientRect.Bottom - 60);
+            Vector2 nextPoint = new Vector2(clientRect.Left + 30, clientRect.Bottom - 60);
             mc.AddWayPoint(currentPoint);
             mc.AddWayPoint(lastPoint);
             mc.AddWayPoint(nextPoint);
@@ -256,7 +256,7 @@ namespace IxsaNia
         {
             Vector2 currentPoint = new Vector2(pos.X, pos.Y);
             Vector2 lastPoint = new Vector2(pos.X - (clientRect.Left - pos.X) / 2, pos.Y + (clientRect.Bottom - pos.Y) / 2);
-            Vector2 nextPoint = new Vector2(clientRect.Left - 30, clientRect.Bottom - 60);
+            Vector2 nextPoint = new Vector2(clientRect.Left + 30, clientRect.Bottom - 60);
             mc.AddWayPoint(currentPoint);
             mc.AddWayPoint(lastPoint);
             mc.AddWayPoint(nextPoint);
