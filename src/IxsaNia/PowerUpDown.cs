@@ -324,11 +324,10 @@ namespace IxsaNia
             if (currentPowerup != null)
             {
                 bounceBulletPlayerIndex = -1;
+                // CleanUp plays the bonus-expired sound.
                 currentPowerup.CleanUp();
                 currentPowerup = null;
                 currentPowerupType = PowerupTypes.None;
-
-                theGame.SoundManager.PlayPowerdownExpiredSound();
             }
         }
 
