@@ -205,7 +205,7 @@ namespace IxsaNia
                 theGame.SoundManager.StartUfoSound();
                 isActive = true;
                 InitDirectionBonus();
-                InitPowerUp(); // we determine a delay then we're going to launch a power up                
+                InitPowerUpBonus(); // we determine a delay then we're going to launch a power up
             }
 
             ChangeDirectionMaybeBonus(gameTime);
