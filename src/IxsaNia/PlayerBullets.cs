@@ -151,8 +151,8 @@ namespace IxsaNia
             }
             else
             {
-                // First recorded hit for this rocket. Entries are never removed, so pooled rockets
-                // that are reused keep their old count.
+                // First recorded hit for this rocket. Add clears the count of a pooled rocket when
+                // it is reused.
                 this.mapInvaderBulletToNumHit[sprite] = 1;
             }
 
@@ -386,6 +386,9 @@ namespace IxsaNia
             bool added = base.Add(pos, layerDepth, id);
             if (added)
             {
+                // The new bullet is last in the list; a reused pooled sprite starts with no hits.
+                this.mapInvaderBulletToNumHit.Remove(this.bullets[this.bullets.Count - 1]);
+
                 #region Bullet Sound
                 // Sound choice follows level type first, then powerup; side guns win over
                 // multi-bullets, which win over rockets, when more than one applies.

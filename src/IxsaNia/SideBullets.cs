@@ -32,8 +32,7 @@ namespace IxsaNia
         List<Sprite> toRemove = new List<Sprite>(20);
         /// <summary>
         /// Counts hits per rocket while side guns are active; every fourth hit awards a bonus and
-        /// resets the count. Entries are never removed, so a pooled rocket reused later continues
-        /// from its old count.
+        /// resets the count. Add clears the count of a pooled rocket when it is reused.
         /// </summary>
         Dictionary<AutomatedSprite, int> mapInvaderBulletToNumHit = new Dictionary<AutomatedSprite, int>(20); 
 
@@ -185,6 +184,7 @@ namespace IxsaNia
                 return false;
 
             AutomatedSprite bullet = bulletsPool.New("SideBullet");
+            mapInvaderBulletToNumHit.Remove(bullet);
             bullet.Init(BulletTexture(id), pos, SpriteDimensions(id), CollisionOffset,
                         new Point(0, 0), SpriteSheetDimensions, Speed(id), AnimateSpeed, "", 0);
 
