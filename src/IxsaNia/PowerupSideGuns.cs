@@ -121,6 +121,13 @@ namespace IxsaNia
 
         public override void Update(GameTime gameTime)
         {
+            // With no owning player Init placed no guns, so only the timer runs.
+            if (manager.SideGunsPlayerIndex == -1)
+            {
+                base.Update(gameTime);
+                return;
+            }
+
             AutomatedSprite playerLeft = playerSpritesLeft[manager.SideGunsPlayerIndex];
             playerLeft.Update(gameTime, manager.ClientRect);
             if (playerLeft.HasReachedBounds(rect))
@@ -128,7 +135,7 @@ namespace IxsaNia
                 // After the edge is hit, the gun moves 1 pixel back inward before its direction is
                 // reversed, so the bounds check does not trigger again next frame and hold it in
                 // place.
-                if (playerLeft.Position.Y <= 0)
+                if (playerLeft.Position.Y <= rect.Top)
                     playerLeft.Position = new Vector2(playerLeft.Position.X, playerLeft.Position.Y + 1);
                 else
                     playerLeft.Position = new Vector2(playerLeft.Position.X, playerLeft.Position.Y - 1);
@@ -140,7 +147,7 @@ namespace IxsaNia
             playerRight.Update(gameTime, manager.ClientRect);
             if (playerRight.HasReachedBounds(rect))
             {
-                if (playerRight.Position.Y <= 0)
+                if (playerRight.Position.Y <= rect.Top)
                     playerRight.Position = new Vector2(playerRight.Position.X, playerRight.Position.Y + 1);
                 else
                     playerRight.Position = new Vector2(playerRight.Position.X, playerRight.Position.Y - 1);
@@ -155,14 +162,20 @@ namespace IxsaNia
 
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            playerSpritesLeft[manager.SideGunsPlayerIndex].Draw(gameTime, spriteBatch);
-            playerSpritesRight[manager.SideGunsPlayerIndex].Draw(gameTime, spriteBatch);
+            if (manager.SideGunsPlayerIndex != -1)
+            {
+                playerSpritesLeft[manager.SideGunsPlayerIndex].Draw(gameTime, spriteBatch);
+                playerSpritesRight[manager.SideGunsPlayerIndex].Draw(gameTime, spriteBatch);
+            }
             base.Draw(gameTime, spriteBatch);
         }
 
         public void Fire()
         {
             // fire from both side guns
+
+            if (manager.SideGunsPlayerIndex == -1)
+                return;
 
             AutomatedSprite player;
 
