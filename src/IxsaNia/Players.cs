@@ -150,8 +150,9 @@ namespace IxsaNia
 
         /// <summary>
         /// Runs on the profile callback. gamerPictures is indexed by PlayerIndex 0 to 3. Any
-        /// failure, including a gamer that is no longer signed in, is swallowed and leaves the
-        /// picture unchanged.
+        /// failure is swallowed and leaves the picture unchanged. The picture is kept only while
+        /// the gamer is still signed in on that pad, so a late callback after a sign-out does not
+        /// bring it back.
         /// </summary>
         void endGetProfile(IAsyncResult result)
         {
@@ -160,7 +161,11 @@ namespace IxsaNia
                 SignedInGamer gamer = result.AsyncState as SignedInGamer;
                 GamerProfile gamerProfile = gamer.EndGetProfile(result);
                 int gamerIndex = (int) gamer.PlayerIndex;
-                gamerPictures[gamerIndex] = gamerProfile.GamerPicture;      
+                lock (gamerPictures)
+                {
+                    if (Gamer.SignedInGamers[gamer.PlayerIndex] == gamer)
+                        gamerPictures[gamerIndex] = gamerProfile.GamerPicture;
+                }
             }
             catch
             {
@@ -174,7 +179,8 @@ namespace IxsaNia
         {
             SignedInGamer gamer = e.Gamer;
             PlayerIndex playerIndex = gamer.PlayerIndex;
-            gamerPictures[(int) playerIndex] = null;
+            lock (gamerPictures)
+                gamerPictures[(int) playerIndex] = null;
             if (playerIndex == PlayerIndex.One)
             {
                 player1Name = "Player1";
