@@ -304,7 +304,7 @@ namespace GameStateManagement
             KeyboardState keyboardState = input.CurrentKeyboardStates[playerIndexAsInt];
 
             // Each frame checks all four pad slots. Active players are checked for a disconnect,
-            // and free slots may join.
+            // and free slots may join; a player in use who is exploding or dead does not join again.
             for(int playerIndex = 0; playerIndex < 4; playerIndex++)
             {
                 if (game.Players.IsActivePlayer(playerIndex))
@@ -316,7 +316,7 @@ namespace GameStateManagement
                         PauseUntilControllerPluggedIn(playerIndex);
                     }
                 }
-                else
+                else if (!game.Players.IsPlayerInUse(playerIndex))
                 {
                     // CanPlayerJoin is evaluated again for each slot. After one join in a frame,
                     // the player limits already include the new player.

@@ -66,6 +66,33 @@ namespace IxsaNia.Tests
             });
         }
 
+        /// <summary>
+        /// Start on the pad of a player whose ship is exploding, early on level one, while players
+        /// may still join: the player is in the game already, so no new lives are handed out.
+        /// </summary>
+        [Fact]
+        public void AnExplodingPlayerPressingStartDoesNotJoinAgain()
+        {
+            fixture.Run(() =>
+            {
+                fixture.Game.Options.GameType = GameplayStateManager.EnumGameType.Normal;
+                GameLevelManager level = fixture.StartGame();
+                try
+                {
+                    Players players = fixture.Game.Players;
+                    players.HandleCollision(players.GetPlayerForPlayerIndex(0));
+                    int lives = fixture.Game.GameplayStateManager.GetNumLivesRemaining(0);
+                    Assert.False(players.IsActivePlayer(0));
+                    PadPress(PlayerIndex.One, Buttons.Start);
+                    Assert.Equal(lives, fixture.Game.GameplayStateManager.GetNumLivesRemaining(0));
+                }
+                finally
+                {
+                    fixture.BackToMainMenu();
+                }
+            });
+        }
+
         [Fact]
         public void AOneButtonMessageBoxPutsItsButtonBelowTheMessageWhicheverButtonItIs()
         {
