@@ -753,11 +753,12 @@ namespace IxsaNia
 
         protected virtual void DoNextLevel()
         {
-            // DoGameOver does not return early here, so the cleanup and LoadingScreen.Load below
-            // still run after it. In that case the stop and load steps run twice.
+            // DoGameOver does the same cleanup and loads the same screen, so nothing below runs
+            // after it.
             if (theGame.IsGameOver || !theGame.Players.IsSomeActivePlayers())
             {
                 DoGameOver();
+                return;
             }
 
             Rumblers.StopAndRemoveAll();
