@@ -493,7 +493,7 @@ namespace IxsaNia
 		    if (rotation != 0)
 		    {
 			    spriteBatch.Draw(textureImage,
-			                     pos2 + rotationOrigin,
+			                     pos2 + rotationOrigin * scale,
 			                     sourceRect,
 			                     col,
 			                     rotation,
@@ -536,7 +536,7 @@ namespace IxsaNia
 		    if (rotation != 0)
 		    {
 			    spriteBatch.Draw(textureImage,
-			                     pos + rotationOrigin,
+			                     pos + rotationOrigin * scale,
 			                     sourceRect,
 			                     colour,
 			                     rotation,

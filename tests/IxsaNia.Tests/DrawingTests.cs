@@ -1,0 +1,77 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Xunit;
+
+namespace IxsaNia.Tests
+{
+    [Collection("Game")]
+    public class DrawingTests
+    {
+        readonly GameFixture fixture;
+
+        public DrawingTests(GameFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        /// <summary>
+        /// Draws into a black target of the given size and returns the box of pixels drawn.
+        /// </summary>
+        Rectangle DrawnBox(int width, int height, Action<SpriteBatch> draw)
+        {
+            GraphicsDevice device = fixture.Game.GraphicsDevice;
+            using (RenderTarget2D target = new RenderTarget2D(device, width, height))
+            using (SpriteBatch spriteBatch = new SpriteBatch(device))
+            {
+                device.SetRenderTarget(target);
+                device.Clear(Color.Black);
+                spriteBatch.Begin();
+                draw(spriteBatch);
+                spriteBatch.End();
+                device.SetRenderTarget(null);
+
+                Color[] pixels = new Color[width * height];
+                target.GetData(pixels);
+                int left = width, top = height, right = 0, bottom = 0;
+                for (int i = 0; i < pixels.Length; i++)
+                {
+                    if (pixels[i] == Color.Black)
+                        continue;
+                    left = Math.Min(left, i % width);
+                    right = Math.Max(right, i % width + 1);
+                    top = Math.Min(top, i / width);
+                    bottom = Math.Max(bottom, i / width + 1);
+                }
+                return new Rectangle(left, top, right - left, bottom - top);
+            }
+        }
+
+        /// <summary>
+        /// A half-size sprite turned half a circle about its middle, as a dive bomber turns while
+        /// the teeny-weeny power-down shrinks the invaders, stays on the square it covers unturned.
+        /// </summary>
+        [Fact]
+        public void AScaledSpriteTurnsAboutItsOwnMiddle()
+        {
+            fixture.Run(() =>
+            {
+                using (Texture2D texture = new Texture2D(fixture.Game.GraphicsDevice, 40, 40))
+                {
+                    Color[] white = new Color[40 * 40];
+                    Array.Fill(white, Color.White);
+                    texture.SetData(white);
+                    AutomatedSprite sprite = new AutomatedSprite(texture, new Vector2(20, 20), new Point(40, 40), 0,
+                        Point.Zero, new Point(1, 1), Vector2.Zero, null, 0, 0.5f);
+
+                    Rectangle unturned = DrawnBox(100, 100, spriteBatch => sprite.Draw(new GameTime(), spriteBatch));
+                    Assert.Equal(new Rectangle(20, 20, 20, 20), unturned);
+
+                    sprite.Rotation = 180;
+                    sprite.SetRotationOriginMiddle();
+                    Assert.Equal(unturned, DrawnBox(100, 100, spriteBatch => sprite.Draw(new GameTime(), spriteBatch)));
+                }
+            });
+        }
+    }
+}
