@@ -127,10 +127,6 @@ namespace IxsaNia
             backgroundHeight = background.Height;
             this.viewportWidth = viewportWidth;
             this.viewportHeight = viewportHeight;
-            // Clamping between equal bounds always forces a 1280x720 viewport, whatever size is
-            // passed in; the overload with the parallax layer keeps the values it is given.
-            this.viewportWidth = (int)MathHelper.Clamp(viewportWidth, 1280f, 1280f);
-            this.viewportHeight = (int)MathHelper.Clamp(viewportHeight, 720f, 720f);
             isScrollingHorizontal = horizontal;
             this.drawParallax = false;
         }

@@ -73,5 +73,21 @@ namespace IxsaNia.Tests
                 }
             });
         }
+
+        /// <summary>
+        /// The single-layer background fills a viewport wider than 1280 across its whole width.
+        /// </summary>
+        [Fact]
+        public void ABackgroundFillsTheViewportItIsGiven()
+        {
+            fixture.Run(() =>
+            {
+                ScrollingBackground background = new ScrollingBackground(fixture.Game.Content,
+                    @"images\starbackground1", 1600, 900, false);
+                Rectangle drawn = DrawnBox(1600, 900, spriteBatch => background.Draw(spriteBatch));
+                Assert.Equal(0, drawn.Left);
+                Assert.Equal(1600, drawn.Right);
+            });
+        }
     }
 }
