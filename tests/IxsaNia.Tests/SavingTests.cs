@@ -76,6 +76,28 @@ namespace IxsaNia.Tests
         }
 
         /// <summary>
+        /// The main table's file is there from an earlier run, but the Blaster table's can't be
+        /// written (a folder stands in its place), so saving turns off: every table still has its
+        /// ten entries.
+        /// </summary>
+        [Fact]
+        public void WhenALaterTableCannotBeSavedTheMainTableIsStillFilled()
+        {
+            new HighScores().Initialize(NewRunDevice());
+            string blaster = Path.Combine(dataFolder, "Krazy Alienz", "blaster_highscores.xml");
+            File.Delete(blaster);
+            Directory.CreateDirectory(blaster);
+
+            HighScores scores = new HighScores();
+            scores.Initialize(NewRunDevice());
+
+            Assert.False(scores.CanSave);
+            Assert.Equal(10, scores.mainGameHighScores.Count);
+            Assert.Equal(8000, scores.blasterBonusHighScores.Score[0]);
+            Assert.True(scores.CheckAndUpdateMainHighScore(600000, "ACE", 12, "HARD"));
+        }
+
+        /// <summary>
         /// blocked: a file stands where the save container should be, so saving throws;
         /// corrupt: the save files hold no XML (a half-written save), so loading throws.
         /// </summary>
