@@ -535,7 +535,7 @@ namespace IxsaNia
 
             theBase.Texture.GetData<Color>(baseData);
 
-            for (int x = intersection.Bottom - 1; x > intersection.Top; x--)
+            for (int x = intersection.Bottom - 1; x >= intersection.Top; x--)
             {
                 for (int y = intersection.Left; y < intersection.Right; y++)
                 {
