@@ -666,8 +666,8 @@ namespace IxsaNia {
 
     /// <summary>
     /// ContentManager returns the same cached SpriteFont for a repeated asset name, so the arrays
-    /// below share objects with these fields. The later Spacing writes win: the 48pt fonts end at
-    /// -8, not -12.
+    /// below share objects with these fields, so the later Spacing writes must match: the 48pt
+    /// fonts stay at -12.
     /// </summary>
     public override void LoadContent() {
       // fonts
@@ -714,9 +714,9 @@ namespace IxsaNia {
       size48Fonts[2] = theGame.Content.Load<SpriteFont>(@"fonts\FontRed48");
       size48Fonts[3] = theGame.Content.Load<SpriteFont>(@"fonts\FontBlue48");
       size48Fonts[4] = theGame.Content.Load<SpriteFont>(@"fonts\FontOrange48");
-      // This overrides the -12 set above on the shared 48pt font objects.
+      // These are the same font objects as the 48pt mega-bonus fonts above, so they keep -12.
       for (int i = 0; i < numColouredFonts; i++) {
-        size48Fonts[i].Spacing = -8f;
+        size48Fonts[i].Spacing = -12f;
       }
     }
 
