@@ -349,11 +349,12 @@ namespace IxsaNia
             try
             {
                 // On first run the defaults are written to storage, and the load in Initialize
-                // then reads them back. When the file exists, the defaults are only a fallback
-                // until that load replaces them.
+                // then reads them back. Either way the defaults are held as a fallback until that
+                // load replaces them.
                 if (canSave && !saveDevice.FileExists(containerName, fileName))
                 {
                     SaveOptions(op, saveDevice, containerName, fileName);
+                    options = op;
                 }
                 else
                 {
