@@ -168,12 +168,12 @@ namespace IxsaNia
                 e.Init(texture, Vector2.Zero, playerLifeTime, playerParticleCount, true, Color.White);
             }
 
-            // The player gravity modifier is not enabled here, unlike the other five.
             ufoModifierGravity.Enabled = true;
             invaderModifierGravity.Enabled = true;
             powerupModifierGravity.Enabled = true;
             baseModifierGravity.Enabled = true;
             splitModifierGravity.Enabled = true;
+            playerModifierGravity.Enabled = true;
         }
         /// <summary>
         /// Detaches itself after the first start, so the sound plays once per start. A pooled
@@ -478,8 +478,7 @@ namespace IxsaNia
             splitEmitters.Add(emitter);
         }
         /// <summary>
-        /// Three 200-particle bursts with no start sound. The player gravity modifier added here is
-        /// never enabled in the constructor.
+        /// Three 200-particle bursts with no start sound.
         /// </summary>
         public void AddPlayerParticles(Vector2 position)
         {
