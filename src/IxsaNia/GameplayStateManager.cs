@@ -560,7 +560,7 @@ namespace IxsaNia
         /// <summary>
         /// Maps the real level onto 1..10 for the tuning tables. Example: 10 gives 10 and 23 gives
         /// 3. Past level 10, Normal and Hard raise a floor by stage. For Normal at level 23, 3
-        /// becomes 4; for Hard, anything below 4 becomes 6. Easy only wraps.
+        /// becomes 4; for Hard, anything below 6 becomes 6. Easy only wraps.
         /// </summary>
         public int ConstrainedLevel
         {
@@ -625,7 +625,7 @@ namespace IxsaNia
                                 break; // exit here at least level 7
                             }
 
-                            cLevel = cLevel < 4 ? 6 : cLevel;
+                            cLevel = cLevel < 6 ? 6 : cLevel;
                             break;
                     }
                 }
