@@ -263,11 +263,11 @@ namespace IxsaNia
             // draws from the same pool.
             emitter = invaderEmittersPool.New("Invader Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = invaderMinVelocity;
+            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.Init(texture, position, invaderLifeTime, invaderParticleCount, temp, Color.White);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
-            emitter.MinVelocity = invaderMinVelocity;
-            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = invaderParticleDelay1;
             emitter.Modifiers.Add(invaderModifierGravity);
@@ -276,11 +276,11 @@ namespace IxsaNia
 
             emitter = invaderEmittersPool.New("Invader Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = invaderMinVelocity;
+            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.Init(texture, position, invaderLifeTime, invaderParticleCount, temp, Color.Red);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
-            emitter.MinVelocity = invaderMinVelocity;
-            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = invaderParticleDelay2;
             emitter.Modifiers.Add(invaderModifierGravity);
@@ -299,11 +299,11 @@ namespace IxsaNia
                     colour = Color.Yellow;
                     break;
             }
+            emitter.MinVelocity = invaderMinVelocity;
+            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.Init(texture, position, invaderLifeTime, invaderParticleCount, temp, colour);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
-            emitter.MinVelocity = invaderMinVelocity;
-            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = invaderParticleDelay3;
             emitter.Modifiers.Add(invaderModifierGravity);
@@ -321,11 +321,11 @@ namespace IxsaNia
 
             emitter = invaderEmittersPool.New("Invader Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = invaderMinVelocity;
+            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.Init(texture, position, invaderLifeTime, invaderFewParticleCount, temp, Color.White);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
-            emitter.MinVelocity = invaderMinVelocity;
-            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = invaderParticleDelay1;
             emitter.Modifiers.Add(invaderModifierGravity);
@@ -334,11 +334,11 @@ namespace IxsaNia
 
             emitter = invaderEmittersPool.New("Invader Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = invaderMinVelocity;
+            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.Init(texture, position, invaderLifeTime, invaderFewParticleCount, temp, Color.Red);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
-            emitter.MinVelocity = invaderMinVelocity;
-            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = invaderParticleDelay2;
             emitter.Modifiers.Add(invaderModifierGravity);
@@ -347,11 +347,11 @@ namespace IxsaNia
 
             emitter = invaderEmittersPool.New("Invader Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = invaderMinVelocity;
+            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.Init(texture, position, invaderLifeTime, invaderFewParticleCount, temp, Color.Lime);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
-            emitter.MinVelocity = invaderMinVelocity;
-            emitter.MaxVelocity = invaderMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = invaderParticleDelay3;
             emitter.Modifiers.Add(invaderModifierGravity);
@@ -374,11 +374,11 @@ namespace IxsaNia
 
             emitter = powerupEmittersPool.New("Powerup Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = powerupMinVelocity;
+            emitter.MaxVelocity = powerupMaxVelocity;
             emitter.Init(texture, position, powerupLifeTime, particleCount, temp, colour);
             emitter.Reset();
             emitter.LifeTime = powerupLifeTime;
-            emitter.MinVelocity = powerupMinVelocity;
-            emitter.MaxVelocity = powerupMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = powerupParticleDelay1;
             emitter.Modifiers.Add(powerupModifierGravity);
@@ -387,11 +387,11 @@ namespace IxsaNia
 
             emitter = powerupEmittersPool.New("Powerup Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = powerupMinVelocity;
+            emitter.MaxVelocity = powerupMaxVelocity;
             emitter.Init(texture, position, powerupLifeTime, particleCount, temp, colour);
             emitter.Reset();
             emitter.LifeTime = powerupLifeTime;
-            emitter.MinVelocity = powerupMinVelocity;
-            emitter.MaxVelocity = powerupMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = powerupParticleDelay2;
             emitter.Modifiers.Add(powerupModifierGravity);
@@ -400,11 +400,11 @@ namespace IxsaNia
 
             emitter = powerupEmittersPool.New("Powerup emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = powerupMinVelocity;
+            emitter.MaxVelocity = powerupMaxVelocity;
             emitter.Init(texture, position, powerupLifeTime, particleCount, temp, colour);
             emitter.Reset();
             emitter.LifeTime = powerupLifeTime;
-            emitter.MinVelocity = powerupMinVelocity;
-            emitter.MaxVelocity = powerupMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = powerupParticleDelay3;
             emitter.Modifiers.Add(powerupModifierGravity);
@@ -423,11 +423,11 @@ namespace IxsaNia
             Basic2DParticleSystem.Emitter emitter;
             emitter = baseEmittersPool.New("Base emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = baseMinVelocity;
+            emitter.MaxVelocity = baseMaxVelocity;
             emitter.Init(texture, position, baseLifeTime, baseParticleCount, temp, Color.White);
             emitter.Reset();
             emitter.LifeTime = baseLifeTime;
-            emitter.MinVelocity = baseMinVelocity;
-            emitter.MaxVelocity = baseMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = baseParticleDelay1;
             emitter.Modifiers.Add(baseModifierGravity);
@@ -443,11 +443,11 @@ namespace IxsaNia
 
             emitter = splitEmittersPool.New("Split Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = splitMinVelocity;
+            emitter.MaxVelocity = splitMaxVelocity;
             emitter.Init(texture, position, splitLifeTime, splitParticleCount, temp, Color.White);
             emitter.Reset();
             emitter.LifeTime = splitLifeTime;
-            emitter.MinVelocity = splitMinVelocity;
-            emitter.MaxVelocity = splitMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = splitParticleDelay1;
             emitter.Modifiers.Add(splitModifierGravity);
@@ -455,11 +455,11 @@ namespace IxsaNia
 
             emitter = splitEmittersPool.New("Split Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = splitMinVelocity;
+            emitter.MaxVelocity = splitMaxVelocity;
             emitter.Init(texture, position, splitLifeTime, splitParticleCount, temp, Color.Yellow);
             emitter.Reset();
             emitter.LifeTime = splitLifeTime;
-            emitter.MinVelocity = splitMinVelocity;
-            emitter.MaxVelocity = splitMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = splitParticleDelay2;
             emitter.Modifiers.Add(splitModifierGravity);
@@ -467,11 +467,11 @@ namespace IxsaNia
 
             emitter = splitEmittersPool.New("Split Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = splitMinVelocity;
+            emitter.MaxVelocity = splitMaxVelocity;
             emitter.Init(texture, position, splitLifeTime, splitParticleCount, temp, Color.Yellow);
             emitter.Reset();
             emitter.LifeTime = splitLifeTime;
-            emitter.MinVelocity = splitMinVelocity;
-            emitter.MaxVelocity = splitMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = splitParticleDelay3;
             emitter.Modifiers.Add(splitModifierGravity);
@@ -487,11 +487,11 @@ namespace IxsaNia
 
             emitter = playerEmittersPool.New("Player Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = playerMinVelocity;
+            emitter.MaxVelocity = playerMaxVelocity;
             emitter.Init(texture, position, playerLifeTime, playerParticleCount, temp, Color.White);
             emitter.Reset();
             emitter.LifeTime = playerLifeTime;
-            emitter.MinVelocity = playerMinVelocity;
-            emitter.MaxVelocity = playerMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = playerParticleDelay1;
             emitter.Modifiers.Add(playerModifierGravity);
@@ -499,11 +499,11 @@ namespace IxsaNia
 
             emitter = playerEmittersPool.New("Player Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = playerMinVelocity;
+            emitter.MaxVelocity = playerMaxVelocity;
             emitter.Init(texture, position, playerLifeTime, playerParticleCount, temp, new Color(64, 100, 124));
             emitter.Reset();
             emitter.LifeTime = playerLifeTime;
-            emitter.MinVelocity = playerMinVelocity;
-            emitter.MaxVelocity = playerMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = playerParticleDelay2;
             emitter.Modifiers.Add(playerModifierGravity);
@@ -511,11 +511,11 @@ namespace IxsaNia
 
             emitter = playerEmittersPool.New("player Emitter");
             if (!emitter.ParticlesAllocated) temp = true;
+            emitter.MinVelocity = playerMinVelocity;
+            emitter.MaxVelocity = playerMaxVelocity;
             emitter.Init(texture, position, playerLifeTime, playerParticleCount, temp, new Color(120, 120, 120));
             emitter.Reset();
             emitter.LifeTime = playerLifeTime;
-            emitter.MinVelocity = playerMinVelocity;
-            emitter.MaxVelocity = playerMaxVelocity;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = playerParticleDelay3;
             emitter.Modifiers.Add(playerModifierGravity);
