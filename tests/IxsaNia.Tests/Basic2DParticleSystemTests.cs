@@ -50,7 +50,6 @@ namespace IxsaNia.Tests
         {
             fixture.Run(() =>
             {
-                GraphicsDevice device = fixture.Game.GraphicsDevice;
                 Texture2D texture = fixture.Game.Content.Load<Texture2D>("images\\particlewhite");
                 Vector2 position = new Vector2(50, 50);
                 Emitter emitter = new Emitter(texture, position, 5f, 50, Color.White);
@@ -62,29 +61,17 @@ namespace IxsaNia.Tests
                     emitter.Reset();
                 emitter.Update(0.05f);
 
-                using (RenderTarget2D target = new RenderTarget2D(device, 100, 100))
-                using (SpriteBatch spriteBatch = new SpriteBatch(device))
+                Color[] pixels = fixture.DrawPixels(100, 100, spriteBatch => emitter.Draw(spriteBatch));
+                Rectangle spot = new Rectangle(49, 49, texture.Width + 2, texture.Height + 2);
+                int lit = 0;
+                for (int i = 0; i < pixels.Length; i++)
                 {
-                    device.SetRenderTarget(target);
-                    device.Clear(Color.Black);
-                    spriteBatch.Begin();
-                    emitter.Draw(spriteBatch);
-                    spriteBatch.End();
-                    device.SetRenderTarget(null);
-
-                    Color[] pixels = new Color[100 * 100];
-                    target.GetData(pixels);
-                    Rectangle spot = new Rectangle(49, 49, texture.Width + 2, texture.Height + 2);
-                    int lit = 0;
-                    for (int i = 0; i < pixels.Length; i++)
-                    {
-                        if (pixels[i] == Color.Black)
-                            continue;
-                        lit++;
-                        Assert.True(spot.Contains(i % 100, i / 100), "A particle drawn at " + (i % 100) + "," + (i / 100));
-                    }
-                    Assert.True(lit > 0);
+                    if (pixels[i] == Color.Black)
+                        continue;
+                    lit++;
+                    Assert.True(spot.Contains(i % 100, i / 100), "A particle drawn at " + (i % 100) + "," + (i / 100));
                 }
+                Assert.True(lit > 0);
             });
         }
     }

@@ -20,31 +20,18 @@ namespace IxsaNia.Tests
         /// </summary>
         Rectangle DrawnBox(int width, int height, Action<SpriteBatch> draw)
         {
-            GraphicsDevice device = fixture.Game.GraphicsDevice;
-            using (RenderTarget2D target = new RenderTarget2D(device, width, height))
-            using (SpriteBatch spriteBatch = new SpriteBatch(device))
+            Color[] pixels = fixture.DrawPixels(width, height, draw);
+            int left = width, top = height, right = 0, bottom = 0;
+            for (int i = 0; i < pixels.Length; i++)
             {
-                device.SetRenderTarget(target);
-                device.Clear(Color.Black);
-                spriteBatch.Begin();
-                draw(spriteBatch);
-                spriteBatch.End();
-                device.SetRenderTarget(null);
-
-                Color[] pixels = new Color[width * height];
-                target.GetData(pixels);
-                int left = width, top = height, right = 0, bottom = 0;
-                for (int i = 0; i < pixels.Length; i++)
-                {
-                    if (pixels[i] == Color.Black)
-                        continue;
-                    left = Math.Min(left, i % width);
-                    right = Math.Max(right, i % width + 1);
-                    top = Math.Min(top, i / width);
-                    bottom = Math.Max(bottom, i / width + 1);
-                }
-                return new Rectangle(left, top, right - left, bottom - top);
+                if (pixels[i] == Color.Black)
+                    continue;
+                left = Math.Min(left, i % width);
+                right = Math.Max(right, i % width + 1);
+                top = Math.Min(top, i / width);
+                bottom = Math.Max(bottom, i / width + 1);
             }
+            return new Rectangle(left, top, right - left, bottom - top);
         }
 
         /// <summary>

@@ -8,6 +8,8 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using GameStateManagement;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -131,6 +133,29 @@ namespace IxsaNia.Tests
             try { Step(); }
             finally { keys.Remove(key); }
             Step();
+        }
+
+        /// <summary>
+        /// Draws into a black target of the given size, on the game's thread, and returns its
+        /// pixels row by row.
+        /// </summary>
+        public Color[] DrawPixels(int width, int height, Action<SpriteBatch> draw)
+        {
+            GraphicsDevice device = Game.GraphicsDevice;
+            using (RenderTarget2D target = new RenderTarget2D(device, width, height))
+            using (SpriteBatch spriteBatch = new SpriteBatch(device))
+            {
+                device.SetRenderTarget(target);
+                device.Clear(Color.Black);
+                spriteBatch.Begin();
+                draw(spriteBatch);
+                spriteBatch.End();
+                device.SetRenderTarget(null);
+
+                Color[] pixels = new Color[width * height];
+                target.GetData(pixels);
+                return pixels;
+            }
         }
 
         bool IsMenuReady()

@@ -27,7 +27,6 @@ namespace IxsaNia.Tests
         {
             fixture.Run(() =>
             {
-                GraphicsDevice device = fixture.Game.GraphicsDevice;
                 ProgressBar bar = new ProgressBar(fixture.Game, new Rectangle(0, 0, 100, 4));
                 bar.minimum = 0;
                 bar.maximum = 10f;
@@ -36,20 +35,8 @@ namespace IxsaNia.Tests
                 bar.value = timeRemaining;
                 bar.Update(new GameTime());
 
-                using (RenderTarget2D target = new RenderTarget2D(device, 100, 4))
-                using (SpriteBatch spriteBatch = new SpriteBatch(device))
-                {
-                    device.SetRenderTarget(target);
-                    device.Clear(Color.Black);
-                    spriteBatch.Begin();
-                    bar.Draw(spriteBatch);
-                    spriteBatch.End();
-                    device.SetRenderTarget(null);
-
-                    Color[] pixels = new Color[100 * 4];
-                    target.GetData(pixels);
-                    Assert.Equal(filledPixels, pixels.Take(100).Count(c => c == Color.White));
-                }
+                Color[] pixels = fixture.DrawPixels(100, 4, spriteBatch => bar.Draw(spriteBatch));
+                Assert.Equal(filledPixels, pixels.Take(100).Count(c => c == Color.White));
             });
         }
     }
