@@ -65,9 +65,6 @@ namespace ResourcePool
         {
             T item;
 
-            // This flag is computed but never read.
-            bool allocateItem = queue.Count == 0;
-
             if (queue.Count > 0)
             {
                 item = queue.Dequeue();
