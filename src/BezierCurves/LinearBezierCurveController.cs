@@ -33,9 +33,6 @@ namespace BezierCurves
 
         protected override Vector2 GetNextCurvePosition(float time, List<Vector2> currentPoints)
         {
-            // The base call's return value is discarded; only the linear position is used.
-            base.GetNextCurvePosition(time, currentPoints);
-
             return LinearBezierCurve(currentPoints[0], currentPoints[1], time);
         }
 
@@ -47,7 +44,7 @@ namespace BezierCurves
             //np = p1 + (p2 - p1) * displacement
 
 
-            return pos1 = pos1 + (pos2 - pos1) * t;
+            return pos1 + (pos2 - pos1) * t;
 
         }
 

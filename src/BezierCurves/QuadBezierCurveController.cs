@@ -30,7 +30,6 @@ namespace BezierCurves
 
         protected override Vector2 GetNextCurvePosition(float time, List<Vector2> currentPoints)
         {
-            base.GetNextCurvePosition(time, currentPoints);
             return QuadBezierCurve(currentPoints[0], currentPoints[1], currentPoints[2], time);
         }
 
