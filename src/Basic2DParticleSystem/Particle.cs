@@ -148,7 +148,7 @@ namespace Basic2DParticleSystem
            if (opacityByte != prevOpacity)
            {
                prevOpacity = opacityByte;
-               color.A = (byte)(255 * opacity);
+               color.A = opacityByte;
            }
 
 
