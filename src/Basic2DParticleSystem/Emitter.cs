@@ -243,7 +243,7 @@ namespace Basic2DParticleSystem
         }
 
 
-        public void Init(Texture2D texture, Vector2 position, float lifeTime,  long particleCount, bool allocatParticles, Color color)
+        public void Init(Texture2D texture, Vector2 position, float lifeTime,  long particleCount, bool allocateParticles, Color color)
         {
             this.emitterStartedEventFired = false;
             this.EmitterStartedEvent = null;
@@ -258,7 +258,7 @@ namespace Basic2DParticleSystem
             this.color = color;
 
             //Allocate the particles
-            if (!allocatParticles)
+            if (!allocateParticles)
             {
                 foreach (Particle particle in _particles)
                 {
@@ -270,7 +270,7 @@ namespace Basic2DParticleSystem
                     particle.velocity = RandomVector(minVelocity, maxVelocity);
                 }
             }
-            if (allocatParticles)
+            if (allocateParticles)
             {
                 // Velocities use the MinVelocity and MaxVelocity set before Init, or the defaults.
                 this._particles.Clear();
@@ -278,7 +278,7 @@ namespace Basic2DParticleSystem
                 for (int i = 0; i < this._particleCount; i++)
                 {
                     
-                    //create similaer particles
+                    //create similar particles
                     _particles.Add(new Particle(this._lifeTime, this._position, RandomVector (this.minVelocity, this.maxVelocity), color));
                     
                 }
