@@ -180,7 +180,7 @@ namespace IxsaNia
             }
         }
 
-        public ParticleEffect InvderEffect
+        public ParticleEffect InvaderEffect
         {
             get
             {

@@ -631,7 +631,7 @@ namespace IxsaNia
                 floatingScores.AddHighlightedInvaderBonus(pos1, playerIndex);
                 floatingScores.HighlightedInvaderChain++;
                 theGame.SoundManager.PlayHighlightedInvaderHitSound();
-                gameLevelManager.InvderEffect.Trigger(GetMiddle(invader));
+                gameLevelManager.InvaderEffect.Trigger(GetMiddle(invader));
                 HighlightNextInvader();
             }
             else
