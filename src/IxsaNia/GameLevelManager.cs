@@ -793,7 +793,7 @@ namespace IxsaNia
         }
 
         // Adds the text "Game Over" to the animation process
-        protected void AddGameOverTextText()
+        protected void AddGameOverText()
         {
             string caption = "GAME OVER";
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
@@ -934,13 +934,13 @@ namespace IxsaNia
         void UpdateGameOverStart(GameTime gameTime)
        {
                // This state lasts one frame: it arms the counter, freezes the grid, queues the
-               // text and moves straight to GameOver. Calling AddGameOverTextText again would add
+               // text and moves straight to GameOver. Calling AddGameOverText again would add
                // a second animated caption.
                gameOverTime = gameOverDelay;
 
            invadersGrid.StopInvadersMoving();
 
-           AddGameOverTextText();
+           AddGameOverText();
            CurrentGameState = GameState.GameOver;
 
        }

@@ -621,7 +621,7 @@ namespace IxsaNia
             // effects finish.
             invadersGrid.StopInvadersMoving();
 
-            AddGameOverTextText();
+            AddGameOverText();
 
             CurrentGameState = GameState.GameOver;
         }

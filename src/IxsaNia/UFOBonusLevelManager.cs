@@ -342,7 +342,7 @@ namespace IxsaNia
             theGame.SoundManager.SetUfoBonusMusicSpeedNormal();
 
             gameOverTime = gameOverDelay;
-            AddGameOverTextText();
+            AddGameOverText();
 
             CurrentGameState = GameState.GameOver;
             
