@@ -44,7 +44,7 @@ namespace IxsaNia
         bool isUpdateDelayOver;
         public GameStateManagement.GameplayScreen gamePlayScreen;
         protected Vector2 playerExplosionOffset = new Vector2(8, -8);
-		protected SpriteFont[] playerFonts = new SpriteFont[4];
+		protected SpriteFont[] playerFonts = new SpriteFont[GameConstants.MaxPlayers];
         const float zoomTime = 2.0f;
         const float startZoom = 0.1f;
         const float endZoom = 1.0f;
