@@ -82,7 +82,7 @@ namespace IxsaNia
 
             const int leftRange = 100;
 
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < GameConstants.MaxPlayers; ++i)
             {
                 if (gameLevelManager.Players.IsActivePlayer(i))
                 {
