@@ -59,9 +59,9 @@ namespace IxsaNia {
     /// Chain counters are indexed by player 0 to 3; -1 marks a shot with no owning player and is
     /// ignored by the Inc and Reset methods.
     /// </summary>
-    int[] ufoBlasterChains = new int[4];
-    int[] bonusBallBlasterChains = new int[4];
-    int[] sideSplitterChains = new int[4];
+    int[] ufoBlasterChains = new int[GameConstants.MaxPlayers];
+    int[] bonusBallBlasterChains = new int[GameConstants.MaxPlayers];
+    int[] sideSplitterChains = new int[GameConstants.MaxPlayers];
 
     /// <summary>
     /// Multiplies HighlightedInvaderBonus, so a chain of 0 credits and shows "+0".
@@ -108,7 +108,7 @@ namespace IxsaNia {
 
     public FloatingScores(Rectangle clientRect, Game theGame, GameLevelManager gameLevelManager)
         : base(clientRect, theGame, gameLevelManager) {
-      for (int n = 0; n < 4; n++) {
+      for (int n = 0; n < GameConstants.MaxPlayers; n++) {
         ufoBlasterChains[n] = 0;
       }
       currentLayerDepth = 0.3f;
@@ -152,7 +152,7 @@ namespace IxsaNia {
     }
 
     public void ResetUfoBlasterChains() {
-      for (int n = 0; n < 4; n++) {
+      for (int n = 0; n < GameConstants.MaxPlayers; n++) {
         ufoBlasterChains[n] = 0;
       }
     }
@@ -165,7 +165,7 @@ namespace IxsaNia {
     }
 
     public void ResetBonusBallBlasterChains() {
-      for (int n = 0; n < 4; n++) {
+      for (int n = 0; n < GameConstants.MaxPlayers; n++) {
         bonusBallBlasterChains[n] = 0;
       }
     }
@@ -178,7 +178,7 @@ namespace IxsaNia {
     }
 
     public void ResetSideSplitterChains() {
-      for (int n = 0; n < 4; n++) {
+      for (int n = 0; n < GameConstants.MaxPlayers; n++) {
         sideSplitterChains[n] = 0;
       }
     }
