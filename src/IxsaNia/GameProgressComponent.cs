@@ -53,9 +53,9 @@ namespace IxsaNia
         /// <summary>
         /// Slot i holds i for an active player and -1 otherwise.
         /// </summary>
-        int[] playerIndexes = new int[4];
+        int[] playerIndexes = new int[GameConstants.MaxPlayers];
 
-        SpriteFont[] playerFonts = new SpriteFont[4];
+        SpriteFont[] playerFonts = new SpriteFont[GameConstants.MaxPlayers];
 
         const string strLevelLabel = "LEVEL:";
         const float scaleGamerPic = 0.5f;
@@ -84,7 +84,7 @@ namespace IxsaNia
             this.alpha = 255;
 
             Players players = this.theGame.Players;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (players.IsActivePlayer(i))
                 {
@@ -131,7 +131,7 @@ namespace IxsaNia
             playerFonts[2] = content.Load<SpriteFont>("fonts/FontGreen38");
             playerFonts[3] = content.Load<SpriteFont>("fonts/FontBlue38");
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 playerFonts[i].Spacing = -4;
             }
@@ -148,7 +148,7 @@ namespace IxsaNia
 
             do
             {
-                if (index >= 4)
+                if (index >= GameConstants.MaxPlayers)
                 {
                     index = 0;
                 }
@@ -159,7 +159,7 @@ namespace IxsaNia
                 count++;
                 index++;
             }
-            while (count < 4);
+            while (count < GameConstants.MaxPlayers);
 
             return nextActivePlayerIndex;
         }
