@@ -89,7 +89,6 @@ namespace IxsaNia
                     Sprite player = gameLevelManager.Players.GetPlayerForPlayerIndex(i);
 
                     float playerX = player.Position.X;
-                    float playerWidth = player.Width;
                     float bomberX = s.Position.X;
                     float bomberWidth = s.Width;
                     float bomberRangeL = bomberX - leftRange;
