@@ -504,11 +504,7 @@ namespace IxsaNia
         /// </summary>
         public static Rectangle GetClientRect(Game theGame)
         {
-            Rectangle rect;
-
-            rect = new Rectangle(0, 0, 1280, 720);
-
-            return rect;
+            return new Rectangle(0, 0, 1280, 720);
         }
 
         protected virtual void AddJoinGameText()
