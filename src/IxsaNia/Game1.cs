@@ -111,8 +111,7 @@ namespace IxsaNia
         /// </summary>
         public Vector2 ScreenToGPU(Vector2 coords)
         {
-            Vector2 retVal = new Vector2(coords.X / viewportWidth, coords.Y / viewportHeight);
-            return retVal;
+            return new Vector2(coords.X / viewportWidth, coords.Y / viewportHeight);
         }
 
         private HighScores highscores;
