@@ -108,7 +108,6 @@ namespace IxsaNia
 
         public void AddPlayer(int playerIndex)
         {
-            Players players = this.theGame.Players;
             // Marks the slot active and counts the player, with no check for a slot already
             // active.
             playerIndexes[playerIndex] = playerIndex;
