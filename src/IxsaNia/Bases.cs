@@ -483,8 +483,6 @@ namespace IxsaNia
 
         private bool HasInvaderBulletHitBasePixels(Sprite bullet, Sprite theBase)
         {
-            Color nullColour = new Color(0, 0, 0, 0);
-
             Rectangle bulletRect = new Rectangle((int)bullet.Position.X, (int)bullet.Position.Y, (int)bullet.Width, (int)bullet.Height);
             Rectangle baseRect = new Rectangle((int)theBase.Position.X, (int)theBase.Position.Y, (int)theBase.Width, (int)theBase.Height);
 
@@ -526,8 +524,6 @@ namespace IxsaNia
 
         private bool HasPlayerBulletHitBasePixels(Sprite bullet, Sprite theBase)
         {
-            Color nullColour = new Color(0, 0, 0, 0);
-
             Rectangle bulletRect = new Rectangle((int)bullet.Position.X, (int)bullet.Position.Y, (int)bullet.Width, (int)bullet.Height);
             Rectangle baseRect = new Rectangle((int)theBase.Position.X, (int)theBase.Position.Y, (int)theBase.Width, (int)theBase.Height);
 
