@@ -172,7 +172,7 @@ namespace IxsaNia
             invaderPieces.Add(ds);
 
             // Bottom Left piece of invader - get a new sprite from the pool
-            newPos = new Vector2(pos.X, pos.Y + (float)tl_height * scale);
+            newPos = new Vector2(pos.X, pos.Y + tl_height * scale);
             ds = invaderPiecesPool.New("Exploding Invader");
 
             // Init the delayed sprite
@@ -188,7 +188,7 @@ namespace IxsaNia
             invaderPieces.Add(ds);
 
             // Top Right piece of invader - get a new sprite from the pool
-            newPos = new Vector2(pos.X + (float)tl_width * scale, pos.Y);
+            newPos = new Vector2(pos.X + tl_width * scale, pos.Y);
             ds = invaderPiecesPool.New("Exploding Invader");
 
             // Init the delayed sprite
@@ -204,7 +204,7 @@ namespace IxsaNia
             invaderPieces.Add(ds);
 
             // Bottom Right piece of invader - get a new sprite from the pool
-            newPos = new Vector2(pos.X + (float)tl_width * scale, pos.Y + (float)tl_height * scale);
+            newPos = new Vector2(pos.X + tl_width * scale, pos.Y + tl_height * scale);
             ds = invaderPiecesPool.New("Exploding Invader");
 
             // Init the delayed sprite
