@@ -102,12 +102,9 @@ namespace IxsaNia
         public void LoadContent()
         {
             // All invader pieces share one texture
-            string buffer;
-            
                 // One texture is loaded and shared by all twelve fields, so the invader type only
                 // changes the origins that Add uses.
-                buffer = @"images\bigTexture1";
-                invaderTLTexture = theGame.Content.Load<Texture2D>(buffer);
+                invaderTLTexture = theGame.Content.Load<Texture2D>(@"images\bigTexture1");
                 invaderBLTexture = invaderTLTexture; ;
                 invaderTRTexture = invaderTLTexture; ;
                 invaderBRTexture = invaderTLTexture;
