@@ -123,7 +123,7 @@ namespace IxsaNia
             spriteFontOrange.Spacing = -4;
 
             player1ScoreLabelPos = new Vector2(clientRect.X+2, clientRect.Y+2);
-            levelLabelPos = new Vector2((float)clientRect.Right - 280, (float)clientRect.Y+2);
+            levelLabelPos = new Vector2(clientRect.Right - 280, clientRect.Y+2);
 
             playerFonts[0] = content.Load<SpriteFont>("fonts/FontYellow38");
             playerFonts[1] = content.Load<SpriteFont>("fonts/FontRed38");
@@ -175,7 +175,7 @@ namespace IxsaNia
 
             // The level text's width keeps its right edge aligned with clientRect.Right.
             levelLabelPos = 
-                new Vector2((float)clientRect.Right - levelLabelSize.X, (float)clientRect.Y + 2);
+                new Vector2(clientRect.Right - levelLabelSize.X, clientRect.Y + 2);
 
             // With a single player the name and score stay fully shown and never cycle.
             if (numPlayers == 1)
