@@ -279,8 +279,6 @@ namespace IxsaNia
 
             // String builder for "LEVEL: n" string
             sbLevel.Remove(0, sbLevel.Length);
-
-            sbLevel.Remove(0, sbLevel.Length);
             StringBuilderExtensions.Concat(sbLevel, theGame.GameplayStateManager.Level);
 
             spriteBatch.DrawString(playerFonts[playerIndex], playerNameValueStr, levelLabelPos, Color.White,
