@@ -82,14 +82,13 @@ namespace IxsaNia
 
             const int leftRange = 100;
 
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < GameConstants.MaxPlayers; ++i)
             {
                 if (gameLevelManager.Players.IsActivePlayer(i))
                 {
                     Sprite player = gameLevelManager.Players.GetPlayerForPlayerIndex(i);
 
                     float playerX = player.Position.X;
-                    float playerWidth = player.Width;
                     float bomberX = s.Position.X;
                     float bomberWidth = s.Width;
                     float bomberRangeL = bomberX - leftRange;

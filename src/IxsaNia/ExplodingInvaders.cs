@@ -102,12 +102,9 @@ namespace IxsaNia
         public void LoadContent()
         {
             // All invader pieces share one texture
-            string buffer;
-            
                 // One texture is loaded and shared by all twelve fields, so the invader type only
                 // changes the origins that Add uses.
-                buffer = @"images\bigTexture1";
-                invaderTLTexture = theGame.Content.Load<Texture2D>(buffer);
+                invaderTLTexture = theGame.Content.Load<Texture2D>(@"images\bigTexture1");
                 invaderBLTexture = invaderTLTexture; ;
                 invaderTRTexture = invaderTLTexture; ;
                 invaderBRTexture = invaderTLTexture;
@@ -172,7 +169,7 @@ namespace IxsaNia
             invaderPieces.Add(ds);
 
             // Bottom Left piece of invader - get a new sprite from the pool
-            newPos = new Vector2(pos.X, pos.Y + (float)tl_height * scale);
+            newPos = new Vector2(pos.X, pos.Y + tl_height * scale);
             ds = invaderPiecesPool.New("Exploding Invader");
 
             // Init the delayed sprite
@@ -188,7 +185,7 @@ namespace IxsaNia
             invaderPieces.Add(ds);
 
             // Top Right piece of invader - get a new sprite from the pool
-            newPos = new Vector2(pos.X + (float)tl_width * scale, pos.Y);
+            newPos = new Vector2(pos.X + tl_width * scale, pos.Y);
             ds = invaderPiecesPool.New("Exploding Invader");
 
             // Init the delayed sprite
@@ -204,7 +201,7 @@ namespace IxsaNia
             invaderPieces.Add(ds);
 
             // Bottom Right piece of invader - get a new sprite from the pool
-            newPos = new Vector2(pos.X + (float)tl_width * scale, pos.Y + (float)tl_height * scale);
+            newPos = new Vector2(pos.X + tl_width * scale, pos.Y + tl_height * scale);
             ds = invaderPiecesPool.New("Exploding Invader");
 
             // Init the delayed sprite

@@ -44,7 +44,7 @@ namespace IxsaNia
         bool isUpdateDelayOver;
         public GameStateManagement.GameplayScreen gamePlayScreen;
         protected Vector2 playerExplosionOffset = new Vector2(8, -8);
-		protected SpriteFont[] playerFonts = new SpriteFont[4];
+		protected SpriteFont[] playerFonts = new SpriteFont[GameConstants.MaxPlayers];
         const float zoomTime = 2.0f;
         const float startZoom = 0.1f;
         const float endZoom = 1.0f;
@@ -180,7 +180,7 @@ namespace IxsaNia
             }
         }
 
-        public ParticleEffect InvderEffect
+        public ParticleEffect InvaderEffect
         {
             get
             {
@@ -504,11 +504,7 @@ namespace IxsaNia
         /// </summary>
         public static Rectangle GetClientRect(Game theGame)
         {
-            Rectangle rect;
-
-            rect = new Rectangle(0, 0, 1280, 720);
-
-            return rect;
+            return new Rectangle(0, 0, 1280, 720);
         }
 
         protected virtual void AddJoinGameText()
@@ -793,7 +789,7 @@ namespace IxsaNia
         }
 
         // Adds the text "Game Over" to the animation process
-        protected void AddGameOverTextText()
+        protected void AddGameOverText()
         {
             string caption = "GAME OVER";
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
@@ -934,13 +930,13 @@ namespace IxsaNia
         void UpdateGameOverStart(GameTime gameTime)
        {
                // This state lasts one frame: it arms the counter, freezes the grid, queues the
-               // text and moves straight to GameOver. Calling AddGameOverTextText again would add
+               // text and moves straight to GameOver. Calling AddGameOverText again would add
                // a second animated caption.
                gameOverTime = gameOverDelay;
 
            invadersGrid.StopInvadersMoving();
 
-           AddGameOverTextText();
+           AddGameOverText();
            CurrentGameState = GameState.GameOver;
 
        }

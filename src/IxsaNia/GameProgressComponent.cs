@@ -53,9 +53,9 @@ namespace IxsaNia
         /// <summary>
         /// Slot i holds i for an active player and -1 otherwise.
         /// </summary>
-        int[] playerIndexes = new int[4];
+        int[] playerIndexes = new int[GameConstants.MaxPlayers];
 
-        SpriteFont[] playerFonts = new SpriteFont[4];
+        SpriteFont[] playerFonts = new SpriteFont[GameConstants.MaxPlayers];
 
         const string strLevelLabel = "LEVEL:";
         const float scaleGamerPic = 0.5f;
@@ -84,7 +84,7 @@ namespace IxsaNia
             this.alpha = 255;
 
             Players players = this.theGame.Players;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (players.IsActivePlayer(i))
                 {
@@ -108,7 +108,6 @@ namespace IxsaNia
 
         public void AddPlayer(int playerIndex)
         {
-            Players players = this.theGame.Players;
             // Marks the slot active and counts the player, with no check for a slot already
             // active.
             playerIndexes[playerIndex] = playerIndex;
@@ -124,14 +123,14 @@ namespace IxsaNia
             spriteFontOrange.Spacing = -4;
 
             player1ScoreLabelPos = new Vector2(clientRect.X+2, clientRect.Y+2);
-            levelLabelPos = new Vector2((float)clientRect.Right - 280, (float)clientRect.Y+2);
+            levelLabelPos = new Vector2(clientRect.Right - 280, clientRect.Y+2);
 
             playerFonts[0] = content.Load<SpriteFont>("fonts/FontYellow38");
             playerFonts[1] = content.Load<SpriteFont>("fonts/FontRed38");
             playerFonts[2] = content.Load<SpriteFont>("fonts/FontGreen38");
             playerFonts[3] = content.Load<SpriteFont>("fonts/FontBlue38");
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 playerFonts[i].Spacing = -4;
             }
@@ -148,7 +147,7 @@ namespace IxsaNia
 
             do
             {
-                if (index >= 4)
+                if (index >= GameConstants.MaxPlayers)
                 {
                     index = 0;
                 }
@@ -159,7 +158,7 @@ namespace IxsaNia
                 count++;
                 index++;
             }
-            while (count < 4);
+            while (count < GameConstants.MaxPlayers);
 
             return nextActivePlayerIndex;
         }
@@ -176,7 +175,7 @@ namespace IxsaNia
 
             // The level text's width keeps its right edge aligned with clientRect.Right.
             levelLabelPos = 
-                new Vector2((float)clientRect.Right - levelLabelSize.X, (float)clientRect.Y + 2);
+                new Vector2(clientRect.Right - levelLabelSize.X, clientRect.Y + 2);
 
             // With a single player the name and score stay fully shown and never cycle.
             if (numPlayers == 1)
@@ -279,8 +278,6 @@ namespace IxsaNia
             scoreValuePos = new Vector2(levelLabelPos.X + playerNameValueSize.X, levelLabelPos.Y);
 
             // String builder for "LEVEL: n" string
-            sbLevel.Remove(0, sbLevel.Length);
-
             sbLevel.Remove(0, sbLevel.Length);
             StringBuilderExtensions.Concat(sbLevel, theGame.GameplayStateManager.Level);
 
