@@ -755,9 +755,9 @@ namespace IxsaNia
             {
                 speed = 22;
             }
-            else if (numInvaders >= invadersSlowBulletSpeed)
+            else if (numInvaders >= 20)
             {
-                speed = invadersSlowBulletSpeed;
+                speed = 20;
             }
             else if (numInvaders >= 15)
             {
@@ -841,7 +841,7 @@ namespace IxsaNia
             {
                 speed = 85.0f;
             }
-            else if (numInvaders >= invadersSlowBulletSpeed)
+            else if (numInvaders >= 20)
             {
                 speed = 90.0f;
             }
@@ -1248,7 +1248,7 @@ namespace IxsaNia
             {
                 probability = 40;
             }
-            else if (numInvaders >= invadersSlowBulletSpeed)
+            else if (numInvaders >= 20)
             {
                 probability = 64;
             }
