@@ -31,8 +31,7 @@ namespace IxsaNia
         const int initLevel = 0;
         const int initScore = 0;
         /// <summary>
-        /// ConstrainedLevel wraps the level into 1..levelModulus. This value is also the player's
-        /// bullet cap on UFO bonus levels and under the multi-bullet powerup.
+        /// ConstrainedLevel wraps the level into 1..levelModulus.
         /// </summary>
         const int levelModulus = 10;
 
@@ -1335,14 +1334,13 @@ namespace IxsaNia
         }
 
         /// <summary>
-        /// Normally one player bullet on screen at a time. UFO bonus and multi-bullets allow
-        /// levelModulus (10).
+        /// Normally one player bullet on screen at a time. UFO bonus and multi-bullets allow 10.
         /// </summary>
         public int GetPlayerMaxNumBullets(int playerIndex)
         {
             if (CurrentLevelType == EnumLevelType.LevelBonusUFO)
             {
-                return levelModulus;
+                return 10;
             }
 
             if (theGame.GameLevelManager.PowerupManager == null)
@@ -1352,7 +1350,7 @@ namespace IxsaNia
 
             if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup((int)playerIndex))
             {
-                return levelModulus;
+                return 10;
             }
 
             return 1;
