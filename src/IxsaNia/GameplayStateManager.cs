@@ -1382,11 +1382,11 @@ namespace IxsaNia
         
         /// <summary>
         /// Blaster bonus duration in seconds: 15 * constrained level + 15. Example: level 3 gives
-        /// 60. The fallback reuses the invader start speed constant, 60.
+        /// 60. The fallback is also 60.
         /// </summary>
         public float GetBlasterBonusTimeToLast()
         {
-            float timeToLast = invadersInitSpeed;
+            float timeToLast = 60.0f;
             switch (ConstrainedLevel)
             {
                 case 1:
