@@ -55,10 +55,10 @@ namespace IxsaNia
         EnumLevelType currentLevelType = EnumLevelType.LevelNormal;
         EnumLevelType nextLevelType = EnumLevelType.LevelNormal;
         int level;
-        int[] numLivesRemaining = new int[4];
-        int[] incLifeTally = new int[4];
-        int[] playerScores = new int[4];
-        bool[] playerInformedOfHighscore = new bool[4];
+        int[] numLivesRemaining = new int[GameConstants.MaxPlayers];
+        int[] incLifeTally = new int[GameConstants.MaxPlayers];
+        int[] playerScores = new int[GameConstants.MaxPlayers];
+        bool[] playerInformedOfHighscore = new bool[GameConstants.MaxPlayers];
         Vector2 playerSpeed = new Vector2(185.0f, 0.0f);
         Color currentNebulaColour = Color.White;
         /// <summary>
@@ -206,7 +206,7 @@ namespace IxsaNia
         {
             int score = 0;
             bool isNewHigh = false;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (theGame.Players.IsPlayerInUse(i))
                 {
@@ -229,7 +229,7 @@ namespace IxsaNia
         {
             int score = 0;
             bool isNewHigh = false;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (theGame.Players.IsPlayerInUse(i))
                 {
@@ -252,7 +252,7 @@ namespace IxsaNia
         {
             int score = 0;
             bool isNewHigh = false;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (theGame.Players.IsPlayerInUse(i))
                 {
@@ -279,7 +279,7 @@ namespace IxsaNia
         {
             if (playerIndex == -1)
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < GameConstants.MaxPlayers; i++)
                 {
                     if (theGame.Players.IsPlayerInUse(i)
                         && !theGame.Players.IsPlayerDead(i))
@@ -1792,7 +1792,7 @@ namespace IxsaNia
         {
             int initLives = GetNumberOfInitLives();
             level = initLevel;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 numLivesRemaining[i] = initLives;
                 incLifeTally[i] = 0;
