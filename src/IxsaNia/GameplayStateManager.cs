@@ -19,7 +19,7 @@ namespace IxsaNia
         /// One shuffled slot per bonus invader pattern, 0 to 20. Static, so the order is shared by
         /// every instance and lives across game resets.
         /// </summary>
-        static int[] arrRandomBonusInvaderPatterns = new int[21];
+        static int[] arrRandomBonusInvaderPatterns = new int[GameConstants.NumBonusInvaderPatterns];
         static int currentInvaderPatternIndex = 0;
 
 
@@ -671,7 +671,7 @@ namespace IxsaNia
         public static void GenerateRandomBonusInvaderPatterns()
         {
             currentInvaderPatternIndex = 0;
-            for (int i = 0; i < 21; i++)
+            for (int i = 0; i < GameConstants.NumBonusInvaderPatterns; i++)
             {
                 arrRandomBonusInvaderPatterns[i] = i;
             }
