@@ -145,7 +145,7 @@ namespace IxsaNia
                 return 0;
             }
 
-            return numLivesRemaining[(int)playerIndex];
+            return numLivesRemaining[playerIndex];
         }
 
         public void SetNumLivesRemaining(int playerIndex, int lives)
@@ -155,7 +155,7 @@ namespace IxsaNia
                 return;
             }
 
-            numLivesRemaining[(int)playerIndex] = lives;
+            numLivesRemaining[playerIndex] = lives;
         }
 
         public void IncLives(int playerIndex)
@@ -165,7 +165,7 @@ namespace IxsaNia
                 return;
             }
 
-            numLivesRemaining[(int)playerIndex]++;
+            numLivesRemaining[playerIndex]++;
         }
 
         /// <summary>
@@ -178,9 +178,9 @@ namespace IxsaNia
                 return;
             }
 
-            if (numLivesRemaining[(int)playerIndex] > 0)
+            if (numLivesRemaining[playerIndex] > 0)
             {
-                numLivesRemaining[(int)playerIndex]--;
+                numLivesRemaining[playerIndex]--;
             }
         }
 
@@ -311,8 +311,8 @@ namespace IxsaNia
         /// </summary>
         private void _AddScore(int score, int playerIndex)
         {
-            playerScores[(int)playerIndex] += score;
-            AddIncLifeTally(score, (int)playerIndex);
+            playerScores[playerIndex] += score;
+            AddIncLifeTally(score, playerIndex);
 
             // tell player if the score is higher than the current high score
             switch (CurrentGameType)
@@ -327,7 +327,7 @@ namespace IxsaNia
                             Level,
                             GetCurrentDifficultyString()))
                     {
-                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage((int)playerIndex);
+                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage(playerIndex);
                         playerInformedOfHighscore[playerIndex] = true;
                     }
                     break;
@@ -341,7 +341,7 @@ namespace IxsaNia
                             Level,
                             GetCurrentDifficultyString()))
                     {
-                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage((int)playerIndex);
+                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage(playerIndex);
                         playerInformedOfHighscore[playerIndex] = true;
                     }
                     break;
@@ -353,7 +353,7 @@ namespace IxsaNia
                             Level,
                             GetCurrentDifficultyString()))
                     {
-                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage((int)playerIndex);
+                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage(playerIndex);
                         playerInformedOfHighscore[playerIndex] = true;
                     }
                     break;
@@ -367,17 +367,17 @@ namespace IxsaNia
         /// </summary>
         private void AddIncLifeTally(int score, int playerIndex)
         {
-            incLifeTally[(int)playerIndex] += score;
-            if (incLifeTally[(int)playerIndex] >= IncLifeScore)
+            incLifeTally[playerIndex] += score;
+            if (incLifeTally[playerIndex] >= IncLifeScore)
             {
-                incLifeTally[(int)playerIndex] -= IncLifeScore;
+                incLifeTally[playerIndex] -= IncLifeScore;
                 IncPlayerLives(playerIndex);
             }
         }
 
         private void IncPlayerLives(int playerIndex)
         {
-            theGame.GameLevelManager.PlayerLives.IncLives((int)playerIndex);
+            theGame.GameLevelManager.PlayerLives.IncLives(playerIndex);
             theGame.GameLevelManager.PopOutAlien.Start("P" + (playerIndex + 1).ToString() + " XTRA LIFE!", false);
             theGame.SoundManager.PlayExtraLifeSound();
         }
@@ -867,7 +867,7 @@ namespace IxsaNia
 
             // The level bonus adds 5.1 per constrained level. Example: 50 invaders at constrained
             // level 4 gives 60 + 20.4 = 80.4.
-            speed += ((float)ConstrainedLevel * invadersSpeedModifier);
+            speed += (ConstrainedLevel * invadersSpeedModifier);
 
             // The bonus-invader cap comes after the level bonus but before Sprint and difficulty,
             // so the final value can still be above 75. Example: Hard with no Sprint gives 75 *
@@ -1301,7 +1301,7 @@ namespace IxsaNia
                 return playerBulletSpeed;
             }
 
-            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup((int)playerIndex))
+            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup(playerIndex))
             {
                 return -1400.0f;
             }
@@ -1325,7 +1325,7 @@ namespace IxsaNia
                 return 0.1f;
             }
 
-            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup((int)playerIndex))
+            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup(playerIndex))
             {
                 return 0.0f;
             }
@@ -1348,7 +1348,7 @@ namespace IxsaNia
                 return 1;
             }
 
-            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup((int)playerIndex))
+            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup(playerIndex))
             {
                 return 10;
             }
@@ -1372,7 +1372,7 @@ namespace IxsaNia
                 return playerSpeed;
             }
 
-            if (theGame.GameLevelManager.PowerupManager.IsGreasedLightningPowerup((int)playerIndex))
+            if (theGame.GameLevelManager.PowerupManager.IsGreasedLightningPowerup(playerIndex))
             {
                 return new Vector2(440.0f, 0.0f);
             }
