@@ -1280,9 +1280,7 @@ namespace IxsaNia
         /// </summary>
         public int GetInvaderFireChance(int numInvaders)
         {
-            int chance = 1000;
-
-            return chance;
+            return 1000;
         }
 
         /// <summary>
@@ -1668,7 +1666,7 @@ namespace IxsaNia
         {
             get
             {
-                return currentNebulaColour; ;
+                return currentNebulaColour;
             }
         }
 
@@ -1685,7 +1683,7 @@ namespace IxsaNia
         {
             get
             {
-                return currentBackgroundColour; ;
+                return currentBackgroundColour;
             }
         }
 
