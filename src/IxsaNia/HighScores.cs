@@ -167,12 +167,12 @@ namespace IxsaNia
                     data = new HighScoreData(numHighscores);
 
                     data.PlayerName[0] = "ZAPMASTER";
-                    data.Level[0] = numHighscores;
+                    data.Level[0] = 10;
                     data.Score[0] = 500000;
                     data.Difficulty[0] = "NORMAL";
 
                     data.PlayerName[1] = "BLIPSTER";
-                    data.Level[1] = numHighscores;
+                    data.Level[1] = 10;
                     data.Score[1] = 400000;
                     data.Difficulty[1] = "NORMAL";
 
@@ -234,12 +234,12 @@ namespace IxsaNia
                 data = new HighScoreData(numHighscores);
 
                 data.PlayerName[0] = "ZAPMASTER";
-                data.Level[0] = numHighscores;
+                data.Level[0] = 10;
                 data.Score[0] = 500000;
                 data.Difficulty[0] = "NORMAL";
 
                 data.PlayerName[1] = "BLIPSTER";
-                data.Level[1] = numHighscores;
+                data.Level[1] = 10;
                 data.Score[1] = 400000;
                 data.Difficulty[1] = "NORMAL";
 
@@ -300,12 +300,12 @@ namespace IxsaNia
                     data = new HighScoreData(numHighscores);
 
                     data.PlayerName[0] = "ZAPMASTER";
-                    data.Level[0] = numHighscores;
+                    data.Level[0] = 10;
                     data.Score[0] = 8000;
                     data.Difficulty[0] = "NORMAL";
 
                     data.PlayerName[1] = "BLIPSTER";
-                    data.Level[1] = numHighscores;
+                    data.Level[1] = 10;
                     data.Score[1] = 7000;
                     data.Difficulty[1] = "NORMAL";
 
@@ -365,12 +365,12 @@ namespace IxsaNia
                 data = new HighScoreData(numHighscores);
 
                 data.PlayerName[0] = "ZAPMASTER";
-                data.Level[0] = numHighscores;
+                data.Level[0] = 10;
                 data.Score[0] = 8000;
                 data.Difficulty[0] = "NORMAL";
 
                 data.PlayerName[1] = "BLIPSTER";
-                data.Level[1] = numHighscores;
+                data.Level[1] = 10;
                 data.Score[1] = 7000;
                 data.Difficulty[1] = "NORMAL";
 
@@ -431,12 +431,12 @@ namespace IxsaNia
                     data = new HighScoreData(numHighscores);
 
                     data.PlayerName[0] = "ZAPMASTER";
-                    data.Level[0] = numHighscores;
+                    data.Level[0] = 10;
                     data.Score[0] = 4000;
                     data.Difficulty[0] = "NORMAL";
 
                     data.PlayerName[1] = "BLIPSTER";
-                    data.Level[1] = numHighscores;
+                    data.Level[1] = 10;
                     data.Score[1] = 3000;
                     data.Difficulty[1] = "NORMAL";
 
@@ -496,12 +496,12 @@ namespace IxsaNia
                 data = new HighScoreData(numHighscores);
 
                 data.PlayerName[0] = "ZAPMASTER";
-                data.Level[0] = numHighscores;
+                data.Level[0] = 10;
                 data.Score[0] = 4000;
                 data.Difficulty[0] = "NORMAL";
 
                 data.PlayerName[1] = "BLIPSTER";
-                data.Level[1] = numHighscores;
+                data.Level[1] = 10;
                 data.Score[1] = 3000;
                 data.Difficulty[1] = "NORMAL";
 
