@@ -297,7 +297,7 @@ namespace IxsaNia
             Vector2 vecTextSize = font1.MeasureString(text);
             Vector2 textPos = (vecSize - vecTextSize) / 2.0f;
 
-            textEffectsLevelClear.AddZoomRotate(font1, text, textPos, 0.0f, 1.0f, startZoom, endZoom, 0.25f, 1.0f, true, false, false);
+            textEffectsLevelClear.AddZoomRotate(font1, text, textPos, 0.0f, zoomTime, startZoom, endZoom, rotateTime, rotateTimeTotal, true, false, false);
 
             // The blame line appears only in SkillShot games with more than one active player.
             // LetDownPlayerIndex is -1 when nobody is to blame, and then no line is shown.
@@ -318,7 +318,7 @@ namespace IxsaNia
                     // do not overlap.
                     textPos.Y += 60;
 
-                    textLetDown.AddZoomRotateGrowShrink(playerFonts[index], textPlayer, textPos, 0.0f, 1.0f, startZoom, endZoom, 0.25f, 1.0f, true, 0.25f, growEndZoom, false, false, true);
+                    textLetDown.AddZoomRotateGrowShrink(playerFonts[index], textPlayer, textPos, 0.0f, zoomTime, startZoom, endZoom, rotateTime, rotateTimeTotal, true, growZoomTime, growEndZoom, false, false, true);
                 }
             }
         }
