@@ -757,7 +757,7 @@ namespace IxsaNia
 
                 MercuryRenderer.RenderEffect(invaderEffect);
 
-                ((Game1)this.Game).GraphicsDevice.SetRenderTarget(null);
+                this.Game.GraphicsDevice.SetRenderTarget(null);
 
                 if (ShaderBrighten.IsEnabled)
                 {
