@@ -310,7 +310,7 @@ namespace IxsaNia
                     textPlayer += " MESSED UP!";
 
                     // The player's own font sets both the colour and the measured size. index must
-                    // be below MAX_PLAYERS for playerFonts.
+                    // be below GameConstants.MaxPlayers for playerFonts.
                     vecTextSize = playerFonts[index].MeasureString(textPlayer);
                     textPos = (vecSize - vecTextSize) / 2.0f;
 
