@@ -288,10 +288,10 @@ namespace IxsaNia
                 // sprite's bottom edge.
                 float acrossOffset = (Width * scale / 2) - 1;
                 float downOffset = (Height * scale) - 12;
-                Vector2 galacianPosition = new Vector2((currentPosition.X + acrossOffset), (currentPosition.Y + downOffset));
+                Vector2 bulletPosition = new Vector2((currentPosition.X + acrossOffset), (currentPosition.Y + downOffset));
                 // The sound plays only when a bullet was actually added, so a full bullet list
                 // stays silent.
-                bool added = bullets.Add(galacianPosition, 0.5f, -1);
+                bool added = bullets.Add(bulletPosition, 0.5f, -1);
 
                 if (added)
                 {
