@@ -173,9 +173,7 @@ namespace IxsaNia
 
         public override int MaxActiveBullets(int playerIndex)
         {
-            int maxNumInvaderBullets = gameLevelManager.GameplayStateManager.GetMaxBullets();
-
-            return maxNumInvaderBullets;
+            return gameLevelManager.GameplayStateManager.GetMaxBullets();
         }
 
         public override void LoadContent()
