@@ -19,7 +19,7 @@ namespace IxsaNia
         /// One shuffled slot per bonus invader pattern, 0 to 20. Static, so the order is shared by
         /// every instance and lives across game resets.
         /// </summary>
-        static int[] arrRandomBonusInvaderPatterns = new int[21];
+        static int[] arrRandomBonusInvaderPatterns = new int[GameConstants.NumBonusInvaderPatterns];
         static int currentInvaderPatternIndex = 0;
 
 
@@ -31,8 +31,7 @@ namespace IxsaNia
         const int initLevel = 0;
         const int initScore = 0;
         /// <summary>
-        /// ConstrainedLevel wraps the level into 1..levelModulus. This value is also the player's
-        /// bullet cap on UFO bonus levels and under the multi-bullet powerup.
+        /// ConstrainedLevel wraps the level into 1..levelModulus.
         /// </summary>
         const int levelModulus = 10;
 
@@ -56,10 +55,10 @@ namespace IxsaNia
         EnumLevelType currentLevelType = EnumLevelType.LevelNormal;
         EnumLevelType nextLevelType = EnumLevelType.LevelNormal;
         int level;
-        int[] numLivesRemaining = new int[4];
-        int[] incLifeTally = new int[4];
-        int[] playerScores = new int[4];
-        bool[] playerInformedOfHighscore = new bool[4];
+        int[] numLivesRemaining = new int[GameConstants.MaxPlayers];
+        int[] incLifeTally = new int[GameConstants.MaxPlayers];
+        int[] playerScores = new int[GameConstants.MaxPlayers];
+        bool[] playerInformedOfHighscore = new bool[GameConstants.MaxPlayers];
         Vector2 playerSpeed = new Vector2(185.0f, 0.0f);
         Color currentNebulaColour = Color.White;
         /// <summary>
@@ -146,7 +145,7 @@ namespace IxsaNia
                 return 0;
             }
 
-            return numLivesRemaining[(int)playerIndex];
+            return numLivesRemaining[playerIndex];
         }
 
         public void SetNumLivesRemaining(int playerIndex, int lives)
@@ -156,7 +155,7 @@ namespace IxsaNia
                 return;
             }
 
-            numLivesRemaining[(int)playerIndex] = lives;
+            numLivesRemaining[playerIndex] = lives;
         }
 
         public void IncLives(int playerIndex)
@@ -166,7 +165,7 @@ namespace IxsaNia
                 return;
             }
 
-            numLivesRemaining[(int)playerIndex]++;
+            numLivesRemaining[playerIndex]++;
         }
 
         /// <summary>
@@ -179,9 +178,9 @@ namespace IxsaNia
                 return;
             }
 
-            if (numLivesRemaining[(int)playerIndex] > 0)
+            if (numLivesRemaining[playerIndex] > 0)
             {
-                numLivesRemaining[(int)playerIndex]--;
+                numLivesRemaining[playerIndex]--;
             }
         }
 
@@ -207,7 +206,7 @@ namespace IxsaNia
         {
             int score = 0;
             bool isNewHigh = false;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (theGame.Players.IsPlayerInUse(i))
                 {
@@ -230,7 +229,7 @@ namespace IxsaNia
         {
             int score = 0;
             bool isNewHigh = false;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (theGame.Players.IsPlayerInUse(i))
                 {
@@ -253,7 +252,7 @@ namespace IxsaNia
         {
             int score = 0;
             bool isNewHigh = false;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (theGame.Players.IsPlayerInUse(i))
                 {
@@ -280,7 +279,7 @@ namespace IxsaNia
         {
             if (playerIndex == -1)
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < GameConstants.MaxPlayers; i++)
                 {
                     if (theGame.Players.IsPlayerInUse(i)
                         && !theGame.Players.IsPlayerDead(i))
@@ -312,8 +311,8 @@ namespace IxsaNia
         /// </summary>
         private void _AddScore(int score, int playerIndex)
         {
-            playerScores[(int)playerIndex] += score;
-            AddIncLifeTally(score, (int)playerIndex);
+            playerScores[playerIndex] += score;
+            AddIncLifeTally(score, playerIndex);
 
             // tell player if the score is higher than the current high score
             switch (CurrentGameType)
@@ -328,7 +327,7 @@ namespace IxsaNia
                             Level,
                             GetCurrentDifficultyString()))
                     {
-                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage((int)playerIndex);
+                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage(playerIndex);
                         playerInformedOfHighscore[playerIndex] = true;
                     }
                     break;
@@ -342,7 +341,7 @@ namespace IxsaNia
                             Level,
                             GetCurrentDifficultyString()))
                     {
-                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage((int)playerIndex);
+                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage(playerIndex);
                         playerInformedOfHighscore[playerIndex] = true;
                     }
                     break;
@@ -354,7 +353,7 @@ namespace IxsaNia
                             Level,
                             GetCurrentDifficultyString()))
                     {
-                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage((int)playerIndex);
+                        theGame.GameLevelManager.FloatingScores.AddNewHighScoreMessage(playerIndex);
                         playerInformedOfHighscore[playerIndex] = true;
                     }
                     break;
@@ -368,17 +367,17 @@ namespace IxsaNia
         /// </summary>
         private void AddIncLifeTally(int score, int playerIndex)
         {
-            incLifeTally[(int)playerIndex] += score;
-            if (incLifeTally[(int)playerIndex] >= IncLifeScore)
+            incLifeTally[playerIndex] += score;
+            if (incLifeTally[playerIndex] >= IncLifeScore)
             {
-                incLifeTally[(int)playerIndex] -= IncLifeScore;
+                incLifeTally[playerIndex] -= IncLifeScore;
                 IncPlayerLives(playerIndex);
             }
         }
 
         private void IncPlayerLives(int playerIndex)
         {
-            theGame.GameLevelManager.PlayerLives.IncLives((int)playerIndex);
+            theGame.GameLevelManager.PlayerLives.IncLives(playerIndex);
             theGame.GameLevelManager.PopOutAlien.Start("P" + (playerIndex + 1).ToString() + " XTRA LIFE!", false);
             theGame.SoundManager.PlayExtraLifeSound();
         }
@@ -672,7 +671,7 @@ namespace IxsaNia
         public static void GenerateRandomBonusInvaderPatterns()
         {
             currentInvaderPatternIndex = 0;
-            for (int i = 0; i < 21; i++)
+            for (int i = 0; i < GameConstants.NumBonusInvaderPatterns; i++)
             {
                 arrRandomBonusInvaderPatterns[i] = i;
             }
@@ -755,9 +754,9 @@ namespace IxsaNia
             {
                 speed = 22;
             }
-            else if (numInvaders >= invadersSlowBulletSpeed)
+            else if (numInvaders >= 20)
             {
-                speed = invadersSlowBulletSpeed;
+                speed = 20;
             }
             else if (numInvaders >= 15)
             {
@@ -841,7 +840,7 @@ namespace IxsaNia
             {
                 speed = 85.0f;
             }
-            else if (numInvaders >= invadersSlowBulletSpeed)
+            else if (numInvaders >= 20)
             {
                 speed = 90.0f;
             }
@@ -868,7 +867,7 @@ namespace IxsaNia
 
             // The level bonus adds 5.1 per constrained level. Example: 50 invaders at constrained
             // level 4 gives 60 + 20.4 = 80.4.
-            speed += ((float)ConstrainedLevel * invadersSpeedModifier);
+            speed += (ConstrainedLevel * invadersSpeedModifier);
 
             // The bonus-invader cap comes after the level bonus but before Sprint and difficulty,
             // so the final value can still be above 75. Example: Hard with no Sprint gives 75 *
@@ -1248,7 +1247,7 @@ namespace IxsaNia
             {
                 probability = 40;
             }
-            else if (numInvaders >= invadersSlowBulletSpeed)
+            else if (numInvaders >= 20)
             {
                 probability = 64;
             }
@@ -1281,9 +1280,7 @@ namespace IxsaNia
         /// </summary>
         public int GetInvaderFireChance(int numInvaders)
         {
-            int chance = 1000;
-
-            return chance;
+            return 1000;
         }
 
         /// <summary>
@@ -1302,7 +1299,7 @@ namespace IxsaNia
                 return playerBulletSpeed;
             }
 
-            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup((int)playerIndex))
+            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup(playerIndex))
             {
                 return -1400.0f;
             }
@@ -1326,7 +1323,7 @@ namespace IxsaNia
                 return 0.1f;
             }
 
-            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup((int)playerIndex))
+            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup(playerIndex))
             {
                 return 0.0f;
             }
@@ -1335,14 +1332,13 @@ namespace IxsaNia
         }
 
         /// <summary>
-        /// Normally one player bullet on screen at a time. UFO bonus and multi-bullets allow
-        /// levelModulus (10).
+        /// Normally one player bullet on screen at a time. UFO bonus and multi-bullets allow 10.
         /// </summary>
         public int GetPlayerMaxNumBullets(int playerIndex)
         {
             if (CurrentLevelType == EnumLevelType.LevelBonusUFO)
             {
-                return levelModulus;
+                return 10;
             }
 
             if (theGame.GameLevelManager.PowerupManager == null)
@@ -1350,9 +1346,9 @@ namespace IxsaNia
                 return 1;
             }
 
-            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup((int)playerIndex))
+            if (theGame.GameLevelManager.PowerupManager.IsMultiBulletsPowerup(playerIndex))
             {
-                return levelModulus;
+                return 10;
             }
 
             return 1;
@@ -1374,7 +1370,7 @@ namespace IxsaNia
                 return playerSpeed;
             }
 
-            if (theGame.GameLevelManager.PowerupManager.IsGreasedLightningPowerup((int)playerIndex))
+            if (theGame.GameLevelManager.PowerupManager.IsGreasedLightningPowerup(playerIndex))
             {
                 return new Vector2(440.0f, 0.0f);
             }
@@ -1384,11 +1380,11 @@ namespace IxsaNia
         
         /// <summary>
         /// Blaster bonus duration in seconds: 15 * constrained level + 15. Example: level 3 gives
-        /// 60. The fallback reuses the invader start speed constant, 60.
+        /// 60. The fallback is also 60.
         /// </summary>
         public float GetBlasterBonusTimeToLast()
         {
-            float timeToLast = invadersInitSpeed;
+            float timeToLast = 60.0f;
             switch (ConstrainedLevel)
             {
                 case 1:
@@ -1670,7 +1666,7 @@ namespace IxsaNia
         {
             get
             {
-                return currentNebulaColour; ;
+                return currentNebulaColour;
             }
         }
 
@@ -1687,7 +1683,7 @@ namespace IxsaNia
         {
             get
             {
-                return currentBackgroundColour; ;
+                return currentBackgroundColour;
             }
         }
 
@@ -1794,7 +1790,7 @@ namespace IxsaNia
         {
             int initLives = GetNumberOfInitLives();
             level = initLevel;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 numLivesRemaining[i] = initLives;
                 incLifeTally[i] = 0;
