@@ -207,7 +207,7 @@ namespace GameStateManagement
 
         string GetSharePowerupsValueString()
         {
-            if ((ScreenManager.Game as Game1).Options.IsSharePorwerups)
+            if ((ScreenManager.Game as Game1).Options.IsSharePowerups)
                 return "On";
             return "Off";
         }

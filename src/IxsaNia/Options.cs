@@ -269,7 +269,7 @@ namespace IxsaNia
         /// Gets or sets a value indicating whether this instance is power sharing on for co-op.
         /// </summary>
         /// <value><c>true</c> if this instance is player power up sharing on; otherwise, <c>false</c>.</value>
-        public bool IsSharePorwerups
+        public bool IsSharePowerups
         {
             get { return (options.isSharePowerups); }
             set { options.isSharePowerups = value; }

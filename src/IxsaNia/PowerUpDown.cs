@@ -172,7 +172,7 @@ namespace IxsaNia
         /// </summary>
         public bool IsRocketsPowerup(int playerIndex)
         {
-            if (theGame.Options.IsSharePorwerups)
+            if (theGame.Options.IsSharePowerups)
             {
                 return currentPowerupType == PowerupTypes.Rockets;
             }
@@ -181,7 +181,7 @@ namespace IxsaNia
 
         public bool IsMultiBulletsPowerup(int playerIndex)
         {
-            if (theGame.Options.IsSharePorwerups)
+            if (theGame.Options.IsSharePowerups)
             {
                 return currentPowerupType == PowerupTypes.MultiBullets;
             }
@@ -190,7 +190,7 @@ namespace IxsaNia
 
         public bool IsGreasedLightningPowerup(int playerIndex)
         {
-            if (theGame.Options.IsSharePorwerups)
+            if (theGame.Options.IsSharePowerups)
             {
                 return currentPowerupType == PowerupTypes.GreasedLightning;
             }
