@@ -16,7 +16,7 @@ namespace IxsaNia
 		/// <summary>
 		/// Up to five life images are drawn, after which the count is drawn as text.
 		/// </summary>
-		const int MaxPlayesrToShow = 5; // Any more than this extra lives are shown as a number to the right of the last player image
+		const int MaxLivesToShow = 5; // Any more than this extra lives are shown as a number to the right of the last player image
 
 		private Game theGame;
         private Rectangle clientRect;
@@ -513,8 +513,8 @@ namespace IxsaNia
 
             foreach (Sprite life in livesList)
             {
-                // At most MaxPlayesrToShow images are drawn.
-                if (lifeCount == MaxPlayesrToShow)
+                // At most MaxLivesToShow images are drawn.
+                if (lifeCount == MaxLivesToShow)
                     break;
 
                 life.Draw(gameTime, spriteBatch);
