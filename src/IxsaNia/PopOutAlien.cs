@@ -291,7 +291,7 @@ namespace IxsaNia
 
             if (grid == null)
             {
-                CalcRndomScreenSide();
+                CalcRandomScreenSide();
                 return;
             }
 
@@ -325,7 +325,7 @@ namespace IxsaNia
         /// <summary>
         /// Next(4) returns 0 to 3, so exactly one case always matches.
         /// </summary>
-        private void CalcRndomScreenSide()
+        private void CalcRandomScreenSide()
         {
             int side = rnd.Next(4);
 
