@@ -282,9 +282,8 @@ namespace IxsaNia
         private void CalcScreenSide()
         {
             Viewport viewport = theGame.GraphicsDevice.Viewport;
-            // This holds the full viewport size, not its centre. X is the right edge of the
-            // screen.
-            Vector2 screenCentre = new Vector2(viewport.Width, viewport.Height);
+            // The full viewport size, so X is the right edge of the screen.
+            Vector2 screenSize = new Vector2(viewport.Width, viewport.Height);
 
             InvadersGrid grid = gameLevelManager.InvadersGrid;
             Players players = gameLevelManager.Players;
@@ -309,9 +308,9 @@ namespace IxsaNia
                 return;
             }
 
-            if (grid.CurrentBottomRight.X < screenCentre.X - GetFullWidth())
+            if (grid.CurrentBottomRight.X < screenSize.X - GetFullWidth())
             {
-                if (players.GetFurthestPlayerRightXPos() < screenCentre.X - GetFullWidth())
+                if (players.GetFurthestPlayerRightXPos() < screenSize.X - GetFullWidth())
                 {
                     direction = eDirection.BottomRight;
                     return;
@@ -418,20 +417,20 @@ namespace IxsaNia
         private void CalcStartAndEndpositions()
         {
             Viewport viewport = theGame.GraphicsDevice.Viewport;
-            Vector2 screenCentre = new Vector2(viewport.Width, viewport.Height);
+            Vector2 screenSize = new Vector2(viewport.Width, viewport.Height);
 
-            bottomLeftStart = new Vector2(-alienFrameSize.X * scale, screenCentre.Y + (alienFrameSize.Y * scale));
-            bottomLeftEnd = new Vector2(0, screenCentre.Y - (alienFrameSize.Y * scale));
+            bottomLeftStart = new Vector2(-alienFrameSize.X * scale, screenSize.Y + (alienFrameSize.Y * scale));
+            bottomLeftEnd = new Vector2(0, screenSize.Y - (alienFrameSize.Y * scale));
 
-            bottomRightStart = new Vector2(screenCentre.X + (alienFrameSize.X * scale), screenCentre.Y + (alienFrameSize.Y * scale));
-            bottomRightEnd = new Vector2(screenCentre.X - (alienFrameSize.X * scale), screenCentre.Y - (alienFrameSize.Y * scale));
+            bottomRightStart = new Vector2(screenSize.X + (alienFrameSize.X * scale), screenSize.Y + (alienFrameSize.Y * scale));
+            bottomRightEnd = new Vector2(screenSize.X - (alienFrameSize.X * scale), screenSize.Y - (alienFrameSize.Y * scale));
 
             topLeftStart = new Vector2(-alienFrameSize.X * scale, -(alienFrameSize.X * scale));
             topLeftEnd = new Vector2(0, 0);
             
 
-            topRightStart = new Vector2(screenCentre.X + (alienFrameSize.X * scale), -(alienFrameSize.X * scale));
-            topRightEnd = new Vector2(screenCentre.X - (alienFrameSize.X * scale), 0);
+            topRightStart = new Vector2(screenSize.X + (alienFrameSize.X * scale), -(alienFrameSize.X * scale));
+            topRightEnd = new Vector2(screenSize.X - (alienFrameSize.X * scale), 0);
         }
 
 
