@@ -134,26 +134,26 @@ namespace IxsaNia
             
             // For rockets, we want to allow 4 hits before getting the bonus
             // With more than one player, they can share the points per ship
-            if (this.mapInvaderBulletToNumHit.ContainsKey(sprite) )
+            if (this.mapBulletToNumHit.ContainsKey(sprite) )
             {
                 // Counts hits per rocket sprite; on the fourth the bonus is shown and the count
                 // returns to 0, so hits 4, 8, 12 each pay out.
-                ++this.mapInvaderBulletToNumHit[sprite];
+                ++this.mapBulletToNumHit[sprite];
 
                 // Bonus points
-                if (this.mapInvaderBulletToNumHit[sprite] >= 4)
+                if (this.mapBulletToNumHit[sprite] >= 4)
                 {
                     // Bonus text is placed relative to the rocket, rising from 20 right and 50 up
                     // to 30 right and 20 up.
                     this.gameLevelManager.FloatingScores.AddRocketBonus(sprite.Position + new Vector2(20, -50), sprite.Position + new Vector2(30,-20), sprite.NumID);
-                    this.mapInvaderBulletToNumHit[sprite] = 0;
+                    this.mapBulletToNumHit[sprite] = 0;
                 }
             }
             else
             {
                 // First recorded hit for this rocket. Add clears the count of a pooled rocket when
                 // it is reused.
-                this.mapInvaderBulletToNumHit[sprite] = 1;
+                this.mapBulletToNumHit[sprite] = 1;
             }
 
             return sprite;
@@ -387,7 +387,7 @@ namespace IxsaNia
             if (added)
             {
                 // The new bullet is last in the list; a reused pooled sprite starts with no hits.
-                this.mapInvaderBulletToNumHit.Remove(this.bullets[this.bullets.Count - 1]);
+                this.mapBulletToNumHit.Remove(this.bullets[this.bullets.Count - 1]);
 
                 #region Bullet Sound
                 // Sound choice follows level type first, then powerup; side guns win over
@@ -560,7 +560,7 @@ namespace IxsaNia
         /// <summary>
         /// For rockets, we want 4 hits per ship.
         /// </summary>
-        Dictionary<AutomatedSprite, int> mapInvaderBulletToNumHit = new Dictionary<AutomatedSprite, int>(20);
+        Dictionary<AutomatedSprite, int> mapBulletToNumHit = new Dictionary<AutomatedSprite, int>(20);
 
         private void AddToDictionary(Dictionary<Sprite, int> dict, Sprite key)
         {
