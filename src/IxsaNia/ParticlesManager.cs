@@ -206,7 +206,7 @@ namespace IxsaNia
         {
             // Once set to true, this flag stays true for the later emitters in the same call, even
             // if they already have particles allocated.
-            bool temp = false;
+            bool allocateParticles = false;
             // On the bonus-UFO level the burst shrinks to 16 particles over 1 s, instead of 200
             // over 5 s.
             int particleCount = (theGame.GameplayStateManager.CurrentLevelType == GameplayStateManager.EnumLevelType.LevelBonusUFO) ? ufoFewParticleCount : ufoParticleCount;
@@ -215,8 +215,8 @@ namespace IxsaNia
             Basic2DParticleSystem.Emitter emitter;
 
             emitter = ufoEmittersPool.New("UFO Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
-            emitter.Init(texture, position, lifetime, particleCount, temp, Color.White);
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
+            emitter.Init(texture, position, lifetime, particleCount, allocateParticles, Color.White);
             // LifeTime is reset to the full ufoLifeTime after Init. This overrides the shorter
             // bonus-level lifetime passed to Init for the emitter's own lifetime.
             emitter.Reset(); emitter.LifeTime = ufoLifeTime;
@@ -227,8 +227,8 @@ namespace IxsaNia
             ufoEmitters.Add(emitter);
 
             emitter = ufoEmittersPool.New("UFO Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
-            emitter.Init(texture, position, lifetime, particleCount, temp, Color.Yellow);
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
+            emitter.Init(texture, position, lifetime, particleCount, allocateParticles, Color.Yellow);
             emitter.Reset(); emitter.LifeTime = ufoLifeTime;
             emitter.LayerDepth = 0.902f;
             emitter.Delay = ufoParticleDelay2;
@@ -237,8 +237,8 @@ namespace IxsaNia
             ufoEmitters.Add(emitter);
 
             emitter = ufoEmittersPool.New("UFO Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
-            emitter.Init(texture, position, lifetime, particleCount, temp, Color.Lime);
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
+            emitter.Init(texture, position, lifetime, particleCount, allocateParticles, Color.Lime);
             // Here LifeTime is set before Reset, the reverse of the order in the two blocks above.
             // Whether Reset touches LifeTime is decided inside Emitter.
             emitter.LifeTime = ufoLifeTime;
@@ -255,17 +255,17 @@ namespace IxsaNia
         /// </summary>
         public void AddInvaderParticles(InvaderSprite invader, Vector2 position)
         {
-            bool temp = false;
+            bool allocateParticles = false;
             Basic2DParticleSystem.Emitter emitter;
 
             // Each call takes three emitters from a pool of 120, so about 40 invader explosions
             // can be live at once before the pool's own growth rules apply. AddFewInvaderParticles
             // draws from the same pool.
             emitter = invaderEmittersPool.New("Invader Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = invaderMinVelocity;
             emitter.MaxVelocity = invaderMaxVelocity;
-            emitter.Init(texture, position, invaderLifeTime, invaderParticleCount, temp, Color.White);
+            emitter.Init(texture, position, invaderLifeTime, invaderParticleCount, allocateParticles, Color.White);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -275,10 +275,10 @@ namespace IxsaNia
             invaderEmitters.Add(emitter);
 
             emitter = invaderEmittersPool.New("Invader Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = invaderMinVelocity;
             emitter.MaxVelocity = invaderMaxVelocity;
-            emitter.Init(texture, position, invaderLifeTime, invaderParticleCount, temp, Color.Red);
+            emitter.Init(texture, position, invaderLifeTime, invaderParticleCount, allocateParticles, Color.Red);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -288,7 +288,7 @@ namespace IxsaNia
             invaderEmitters.Add(emitter);
 
             emitter = invaderEmittersPool.New("Invader Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             Color colour = Color.Lime;
             switch (invader.NumID)
             {
@@ -301,7 +301,7 @@ namespace IxsaNia
             }
             emitter.MinVelocity = invaderMinVelocity;
             emitter.MaxVelocity = invaderMaxVelocity;
-            emitter.Init(texture, position, invaderLifeTime, invaderParticleCount, temp, colour);
+            emitter.Init(texture, position, invaderLifeTime, invaderParticleCount, allocateParticles, colour);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -316,14 +316,14 @@ namespace IxsaNia
         /// </summary>
         public void AddFewInvaderParticles(Vector2 position)
         {
-            bool temp = false;
+            bool allocateParticles = false;
             Basic2DParticleSystem.Emitter emitter;
 
             emitter = invaderEmittersPool.New("Invader Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = invaderMinVelocity;
             emitter.MaxVelocity = invaderMaxVelocity;
-            emitter.Init(texture, position, invaderLifeTime, invaderFewParticleCount, temp, Color.White);
+            emitter.Init(texture, position, invaderLifeTime, invaderFewParticleCount, allocateParticles, Color.White);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -333,10 +333,10 @@ namespace IxsaNia
             invaderEmitters.Add(emitter);
 
             emitter = invaderEmittersPool.New("Invader Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = invaderMinVelocity;
             emitter.MaxVelocity = invaderMaxVelocity;
-            emitter.Init(texture, position, invaderLifeTime, invaderFewParticleCount, temp, Color.Red);
+            emitter.Init(texture, position, invaderLifeTime, invaderFewParticleCount, allocateParticles, Color.Red);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -346,10 +346,10 @@ namespace IxsaNia
             invaderEmitters.Add(emitter);
 
             emitter = invaderEmittersPool.New("Invader Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = invaderMinVelocity;
             emitter.MaxVelocity = invaderMaxVelocity;
-            emitter.Init(texture, position, invaderLifeTime, invaderFewParticleCount, temp, Color.Lime);
+            emitter.Init(texture, position, invaderLifeTime, invaderFewParticleCount, allocateParticles, Color.Lime);
             emitter.Reset();
             emitter.LifeTime = invaderLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -364,7 +364,7 @@ namespace IxsaNia
         /// </summary>
         public void AddPowerupParticles(Vector2 position, Color colour)
         {
-            bool temp = false;
+            bool allocateParticles = false;
             int particleCount = (theGame.GameplayStateManager.CurrentLevelType == GameplayStateManager.EnumLevelType.LevelBonusUFO) ? powerupFewParticleCount : powerupParticleCount;
             // This lifetime is never used below: Init and LifeTime both take powerupLifeTime. Only
             // the particle count changes on the bonus-UFO level.
@@ -373,10 +373,10 @@ namespace IxsaNia
             Basic2DParticleSystem.Emitter emitter;
 
             emitter = powerupEmittersPool.New("Powerup Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = powerupMinVelocity;
             emitter.MaxVelocity = powerupMaxVelocity;
-            emitter.Init(texture, position, powerupLifeTime, particleCount, temp, colour);
+            emitter.Init(texture, position, powerupLifeTime, particleCount, allocateParticles, colour);
             emitter.Reset();
             emitter.LifeTime = powerupLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -386,10 +386,10 @@ namespace IxsaNia
             powerupEmitters.Add(emitter);
 
             emitter = powerupEmittersPool.New("Powerup Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = powerupMinVelocity;
             emitter.MaxVelocity = powerupMaxVelocity;
-            emitter.Init(texture, position, powerupLifeTime, particleCount, temp, colour);
+            emitter.Init(texture, position, powerupLifeTime, particleCount, allocateParticles, colour);
             emitter.Reset();
             emitter.LifeTime = powerupLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -399,10 +399,10 @@ namespace IxsaNia
             powerupEmitters.Add(emitter);
 
             emitter = powerupEmittersPool.New("Powerup emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = powerupMinVelocity;
             emitter.MaxVelocity = powerupMaxVelocity;
-            emitter.Init(texture, position, powerupLifeTime, particleCount, temp, colour);
+            emitter.Init(texture, position, powerupLifeTime, particleCount, allocateParticles, colour);
             emitter.Reset();
             emitter.LifeTime = powerupLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -419,13 +419,13 @@ namespace IxsaNia
         /// </summary>
         public void AddBaseParticles(Vector2 position)
         {
-            bool temp = false;
+            bool allocateParticles = false;
             Basic2DParticleSystem.Emitter emitter;
             emitter = baseEmittersPool.New("Base emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = baseMinVelocity;
             emitter.MaxVelocity = baseMaxVelocity;
-            emitter.Init(texture, position, baseLifeTime, baseParticleCount, temp, Color.White);
+            emitter.Init(texture, position, baseLifeTime, baseParticleCount, allocateParticles, Color.White);
             emitter.Reset();
             emitter.LifeTime = baseLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -438,14 +438,14 @@ namespace IxsaNia
         /// </summary>
         public void AddSplitBonusParticles(Vector2 position)
         {
-            bool temp = false;
+            bool allocateParticles = false;
             Basic2DParticleSystem.Emitter emitter;
 
             emitter = splitEmittersPool.New("Split Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = splitMinVelocity;
             emitter.MaxVelocity = splitMaxVelocity;
-            emitter.Init(texture, position, splitLifeTime, splitParticleCount, temp, Color.White);
+            emitter.Init(texture, position, splitLifeTime, splitParticleCount, allocateParticles, Color.White);
             emitter.Reset();
             emitter.LifeTime = splitLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -454,10 +454,10 @@ namespace IxsaNia
             splitEmitters.Add(emitter);
 
             emitter = splitEmittersPool.New("Split Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = splitMinVelocity;
             emitter.MaxVelocity = splitMaxVelocity;
-            emitter.Init(texture, position, splitLifeTime, splitParticleCount, temp, Color.Yellow);
+            emitter.Init(texture, position, splitLifeTime, splitParticleCount, allocateParticles, Color.Yellow);
             emitter.Reset();
             emitter.LifeTime = splitLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -466,10 +466,10 @@ namespace IxsaNia
             splitEmitters.Add(emitter);
 
             emitter = splitEmittersPool.New("Split Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = splitMinVelocity;
             emitter.MaxVelocity = splitMaxVelocity;
-            emitter.Init(texture, position, splitLifeTime, splitParticleCount, temp, Color.Yellow);
+            emitter.Init(texture, position, splitLifeTime, splitParticleCount, allocateParticles, Color.Yellow);
             emitter.Reset();
             emitter.LifeTime = splitLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -482,14 +482,14 @@ namespace IxsaNia
         /// </summary>
         public void AddPlayerParticles(Vector2 position)
         {
-            bool temp = false;
+            bool allocateParticles = false;
             Basic2DParticleSystem.Emitter emitter;
 
             emitter = playerEmittersPool.New("Player Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = playerMinVelocity;
             emitter.MaxVelocity = playerMaxVelocity;
-            emitter.Init(texture, position, playerLifeTime, playerParticleCount, temp, Color.White);
+            emitter.Init(texture, position, playerLifeTime, playerParticleCount, allocateParticles, Color.White);
             emitter.Reset();
             emitter.LifeTime = playerLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -498,10 +498,10 @@ namespace IxsaNia
             playerEmitters.Add(emitter);
 
             emitter = playerEmittersPool.New("Player Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = playerMinVelocity;
             emitter.MaxVelocity = playerMaxVelocity;
-            emitter.Init(texture, position, playerLifeTime, playerParticleCount, temp, new Color(64, 100, 124));
+            emitter.Init(texture, position, playerLifeTime, playerParticleCount, allocateParticles, new Color(64, 100, 124));
             emitter.Reset();
             emitter.LifeTime = playerLifeTime;
             emitter.LayerDepth = 0.902f;
@@ -510,10 +510,10 @@ namespace IxsaNia
             playerEmitters.Add(emitter);
 
             emitter = playerEmittersPool.New("player Emitter");
-            if (!emitter.ParticlesAllocated) temp = true;
+            if (!emitter.ParticlesAllocated) allocateParticles = true;
             emitter.MinVelocity = playerMinVelocity;
             emitter.MaxVelocity = playerMaxVelocity;
-            emitter.Init(texture, position, playerLifeTime, playerParticleCount, temp, new Color(120, 120, 120));
+            emitter.Init(texture, position, playerLifeTime, playerParticleCount, allocateParticles, new Color(120, 120, 120));
             emitter.Reset();
             emitter.LifeTime = playerLifeTime;
             emitter.LayerDepth = 0.902f;
