@@ -366,9 +366,6 @@ namespace IxsaNia
         {
             bool allocateParticles = false;
             int particleCount = (theGame.GameplayStateManager.CurrentLevelType == GameplayStateManager.EnumLevelType.LevelBonusUFO) ? powerupFewParticleCount : powerupParticleCount;
-            // This lifetime is never used below: Init and LifeTime both take powerupLifeTime. Only
-            // the particle count changes on the bonus-UFO level.
-            float lifetime = (theGame.GameplayStateManager.CurrentLevelType == GameplayStateManager.EnumLevelType.LevelBonusUFO) ? powerupFewLifeTime : powerupLifeTime;
 
             Basic2DParticleSystem.Emitter emitter;
 
