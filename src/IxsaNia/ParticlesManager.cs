@@ -97,42 +97,42 @@ namespace IxsaNia
         private List<Basic2DParticleSystem.Emitter> ufoEmittersToReturn =
             new List<Basic2DParticleSystem.Emitter>(20);
         private Pool<Basic2DParticleSystem.Emitter> ufoEmittersPool =
-            new Pool<Basic2DParticleSystem.Emitter>(null, 30, true);
+            new Pool<Basic2DParticleSystem.Emitter>(null, PoolConstants.ufoEmittersPoolCapacity, true);
 
         private List<Basic2DParticleSystem.Emitter> invaderEmitters =
             new List<Basic2DParticleSystem.Emitter>(20);
         private List<Basic2DParticleSystem.Emitter> invaderEmittersToReturn =
             new List<Basic2DParticleSystem.Emitter>(20);
         private Pool<Basic2DParticleSystem.Emitter> invaderEmittersPool =
-            new Pool<Basic2DParticleSystem.Emitter>(null, 120, true);
+            new Pool<Basic2DParticleSystem.Emitter>(null, PoolConstants.invaderEmittersPoolCapacity, true);
 
         private List<Basic2DParticleSystem.Emitter> powerupEmitters =
             new List<Basic2DParticleSystem.Emitter>(20);
         private List<Basic2DParticleSystem.Emitter> powerupEmittersToReturn =
             new List<Basic2DParticleSystem.Emitter>(20);
         private Pool<Basic2DParticleSystem.Emitter> powerupEmittersPool =
-            new Pool<Basic2DParticleSystem.Emitter>(null, 60, true);
+            new Pool<Basic2DParticleSystem.Emitter>(null, PoolConstants.powerupEmittersPoolCapacity, true);
 
         private List<Basic2DParticleSystem.Emitter> baseEmitters =
             new List<Basic2DParticleSystem.Emitter>(20);
         private List<Basic2DParticleSystem.Emitter> baseEmittersToReturn =
             new List<Basic2DParticleSystem.Emitter>(20);
         private Pool<Basic2DParticleSystem.Emitter> baseEmittersPool =
-            new Pool<Basic2DParticleSystem.Emitter>(null, 80, true);
+            new Pool<Basic2DParticleSystem.Emitter>(null, PoolConstants.baseEmittersPoolCapacity, true);
 
         private List<Basic2DParticleSystem.Emitter> splitEmitters =
             new List<Basic2DParticleSystem.Emitter>(20);
         private List<Basic2DParticleSystem.Emitter> splitEmittersToReturn =
             new List<Basic2DParticleSystem.Emitter>(20);
         private Pool<Basic2DParticleSystem.Emitter> splitEmittersPool =
-            new Pool<Basic2DParticleSystem.Emitter>(null, 40, true);
+            new Pool<Basic2DParticleSystem.Emitter>(null, PoolConstants.splitEmittersPoolCapacity, true);
 
         private List<Basic2DParticleSystem.Emitter> playerEmitters =
             new List<Basic2DParticleSystem.Emitter>(20);
         private List<Basic2DParticleSystem.Emitter> playerEmittersToReturn =
             new List<Basic2DParticleSystem.Emitter>(20);
         private Pool<Basic2DParticleSystem.Emitter> playerEmittersPool =
-            new Pool<Basic2DParticleSystem.Emitter>(null, 20, true);
+            new Pool<Basic2DParticleSystem.Emitter>(null, PoolConstants.playerEmittersPoolCapacity, true);
 
         public ParticlesManager(Rectangle clientRect, Game1 theGame, GameLevelManager gameLevelManager)
         {
