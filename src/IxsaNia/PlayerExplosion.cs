@@ -35,7 +35,7 @@ namespace IxsaNia
 
         public override int PoolCapacity
         {
-            get { return 10; }
+            get { return PoolConstants.playerExplosionsCapacity; }
         }
 
         public override Texture2D Texture
