@@ -170,7 +170,7 @@ namespace IxsaNia
         /// </summary>
         public override int PoolCapacity
         {
-            get { return (40); }
+            get { return (PoolConstants.playerBulletsCapacity); }
         }
 
         /// <summary>
