@@ -43,10 +43,6 @@ namespace IxsaNia
          /// 50 × 2 + 20 = 120.
          /// </summary>
          public const int floatingScoresCapacity = 50 * modifier+20;
-         /// <summary>
-         /// Matches the value returned by PowerUpBalls.PoolCapacity, which is written there
-         /// directly rather than taken from this constant.
-         /// </summary>
          public const int powerUpBallsCapacity = 200;
          public const int ufoEmittersPoolCapacity = 30;
          public const int invaderEmittersPoolCapacity = 60 * modifier;

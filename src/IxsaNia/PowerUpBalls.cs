@@ -110,7 +110,7 @@ namespace IxsaNia
 
         public override int PoolCapacity
         {
-            get { return 200; }
+            get { return PoolConstants.powerUpBallsCapacity; }
         }
 
         #endregion
