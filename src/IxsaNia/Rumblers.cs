@@ -14,7 +14,7 @@ namespace IxsaNia
         //Actual rumbles ,stored in list for easy nulling when necessary, and pool for-rumble handling.
         private List<Rumble> rumbleList = new List<Rumble>(20);
         private List<Rumble> rumblesToRemoveList = new List<Rumble>(20);
-        private ResourcePool.Pool<Rumble> rumblePool = new ResourcePool.Pool<Rumble>(null, 24, true);
+        private ResourcePool.Pool<Rumble> rumblePool = new ResourcePool.Pool<Rumble>(null, PoolConstants.rumblersCapacity, true);
         #endregion
 
         #region Constructor
