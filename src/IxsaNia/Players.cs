@@ -67,7 +67,7 @@ namespace IxsaNia
 	public class Players
     {
 		Vector2 playerExplosionOffset = new Vector2(8, -8);
-        public Texture2D[] gamerPictures = new Texture2D[4];
+        public Texture2D[] gamerPictures = new Texture2D[GameConstants.MaxPlayers];
         public GameLevelManager GameLevelManager { set { gameLevelManager = value; } }
         public string Player1Name { get { return player1Name; } set { player1Name = value; } }
         public string Player2Name { get { return player2Name; } set { player2Name = value; } }
@@ -103,9 +103,9 @@ namespace IxsaNia
         Game1 theGame = null;
         GameLevelManager gameLevelManager = null;
 
-        Dictionary<int, PlayerSprite> mapPlayerIndexToPlayer = new Dictionary<int, PlayerSprite>(4);
-        bool[] playersInUse = new bool[4];
-        int[] orderAdded = new int[4];
+        Dictionary<int, PlayerSprite> mapPlayerIndexToPlayer = new Dictionary<int, PlayerSprite>(GameConstants.MaxPlayers);
+        bool[] playersInUse = new bool[GameConstants.MaxPlayers];
+        int[] orderAdded = new int[GameConstants.MaxPlayers];
 
         string player1Name;
         string player2Name;
@@ -277,11 +277,11 @@ namespace IxsaNia
             ResetDeadPlayers();
             ResetInvincibility();
             ResetLevelTimes();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 orderAdded[i] = -1;
             }
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 playersInUse[i] = false;
             }
@@ -303,7 +303,7 @@ namespace IxsaNia
             ResetScale();
             ResetInvincibility();
             ResetLevelTimes();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 orderAdded[i] = -1;
             }
@@ -428,7 +428,7 @@ namespace IxsaNia
             Texture2D tmpTexture = player1Texture;
             float tmp_depth;
             Point cellOrigin = Point.Zero;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 switch (i)
                 {
@@ -500,7 +500,7 @@ namespace IxsaNia
             // Zero doubles as "none found yet". With no players in use the result is 0, and a ship
             // standing exactly at x 0 does not count as found.
             float xPos = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (IsPlayerInUse(i))
                 {
@@ -516,7 +516,7 @@ namespace IxsaNia
         public float GetFurthestPlayerRightXPos()
         {
             float xPos = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (IsPlayerInUse(i))
                 {
@@ -563,7 +563,7 @@ namespace IxsaNia
 
         public void Update(GameTime gameTime)
 		{
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex) && !deadPlayers[playerIndex])
                 {
@@ -629,7 +629,7 @@ namespace IxsaNia
 
 		public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
 		{
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 // Exploding ships are not drawn. Their sprites are parked off screen anyway.
                 if (IsPlayerInUse(playerIndex) && !explodingPlayers[playerIndex])
@@ -677,7 +677,7 @@ namespace IxsaNia
         void SetPlayersScale(float scale)
         {
             this.scale = scale;
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {
@@ -688,7 +688,7 @@ namespace IxsaNia
 
         public void ModifyScale(float scale)
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {
@@ -699,7 +699,7 @@ namespace IxsaNia
 
 		public void ResetScale()
 		{
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {
@@ -710,7 +710,7 @@ namespace IxsaNia
 
         public void ResetInvincibility()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {
@@ -725,7 +725,7 @@ namespace IxsaNia
 		/// </summary>
 		public void ResetPlayerPositions()
 		{
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsActivePlayer(playerIndex))
                 {
@@ -740,7 +740,7 @@ namespace IxsaNia
             // 1280-wide rect at X 0: each ship is 82 * 0.9 = 73.8 wide, so widthInc = (1280 -
             // 295.2) / 4 = 246.2 and wox = 123.1. Ship n then sits at 123.1 + 320 * n, giving
             // 123.1, 443.1, 763.1 and 1083.1.
-            float widthInc = (clientRect.Width - Players.PlayerWidth * 4 * 0.9f) / 4;
+            float widthInc = (clientRect.Width - Players.PlayerWidth * GameConstants.MaxPlayers * 0.9f) / GameConstants.MaxPlayers;
             float wox = widthInc / 2;
             float lifeLineY = PlayerLives.GetLifeLineY(theGame);
             // Puts the bottom of the ship on the life line.
@@ -753,7 +753,7 @@ namespace IxsaNia
         
         public PlayerSprite GetPlayerCollidedWithSprite(Sprite sprite)
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex) && players[playerIndex].HasCollided(sprite))
                 {
@@ -807,33 +807,33 @@ namespace IxsaNia
             gameLevelManager.PlayerBullets.Add(new Vector2(x, y), 0.5f, (int) playerIndex);
 		}
         
-        List<PlayerSprite> players = new List<PlayerSprite>(4);
-        List<Vector2> listPreviousPlayerPositions = new List<Vector2>(4);
+        List<PlayerSprite> players = new List<PlayerSprite>(GameConstants.MaxPlayers);
+        List<Vector2> listPreviousPlayerPositions = new List<Vector2>(GameConstants.MaxPlayers);
 
-        bool[] explodingPlayers = new bool[4];
-        bool[] deadPlayers = new bool[4];
-        float[] levelTime = new float[4];
+        bool[] explodingPlayers = new bool[GameConstants.MaxPlayers];
+        bool[] deadPlayers = new bool[GameConstants.MaxPlayers];
+        float[] levelTime = new float[GameConstants.MaxPlayers];
 
-        Vector2[] lastPositions = new Vector2[4];
-        float[] currentPlayerHitTimes = new float[4];
+        Vector2[] lastPositions = new Vector2[GameConstants.MaxPlayers];
+        float[] currentPlayerHitTimes = new float[GameConstants.MaxPlayers];
 
         private void ResetCurrentPlayerHitTimesPlayers()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 currentPlayerHitTimes[playerIndex] = -1f;
             }
         }
         public void ResetExplodingPlayers()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 explodingPlayers[playerIndex] = false;
             }
         }
         public void ResetLevelTimes()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 levelTime[playerIndex] = 0;
             }
@@ -868,7 +868,7 @@ namespace IxsaNia
 
         private void ResetDeadPlayers()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 deadPlayers[playerIndex] = false;
             }
@@ -917,7 +917,7 @@ namespace IxsaNia
         {
             int playerIndex = -1;
             int num = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (mapPlayerIndexToPlayer.ContainsKey((int)i))
                 {
@@ -953,7 +953,7 @@ namespace IxsaNia
 
         public bool IsSomeActivePlayers()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex) && !deadPlayers[playerIndex])
                 {
@@ -966,7 +966,7 @@ namespace IxsaNia
 		public int GetNumActivePlayers()
 		{
             int num = 0;
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
 				if (IsPlayerInUse(playerIndex) && !deadPlayers[playerIndex])
 				{
@@ -979,7 +979,7 @@ namespace IxsaNia
         public int GetNumPlayersInUse()
         {
             int num = 0;
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {
