@@ -59,7 +59,7 @@ namespace IxsaNia
         /// Indexed by player number. Each entry holds that number when the player is active and -1
         /// otherwise.
         /// </summary>
-        private int[] playerIndexes = new int[4];
+        private int[] playerIndexes = new int[GameConstants.MaxPlayers];
         private int currentPlayerNum;
         private int playerIndex;
         private int numPlayers = 0;
@@ -121,7 +121,7 @@ namespace IxsaNia
             alpha = 255;
 
             Players thePlayers = ((Game1)theGame).Players;
-            for (int i = 0; i < 4; i++ )
+            for (int i = 0; i < GameConstants.MaxPlayers; i++ )
             {
                 if (thePlayers.IsActivePlayer(i))
                 {
@@ -386,7 +386,7 @@ namespace IxsaNia
             do
             {
                 // Wrapping here comes before the lookup, so a start of 3 checks slot 0 next.
-                if (playerNum >= 4)
+                if (playerNum >= GameConstants.MaxPlayers)
                 {
                     playerNum = 0;
                 }
@@ -398,7 +398,7 @@ namespace IxsaNia
 
                 checkCount++;
                 playerNum++;
-            } while (checkCount < 4);
+            } while (checkCount < GameConstants.MaxPlayers);
 
             return nextActivePlayerIndex;
         }
