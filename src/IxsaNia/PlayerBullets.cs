@@ -81,7 +81,7 @@ namespace IxsaNia
         /// <summary>
         /// Timers to control RoF of multiple players.
         /// </summary>
-        private float[] fireTimers = new float[4];
+        private float[] fireTimers = new float[GameConstants.MaxPlayers];
 
         /// <summary>
         /// This bullet has no animation
@@ -112,7 +112,7 @@ namespace IxsaNia
         {
             // One timer slot per player index 0-3; any player index of 4 or more would index past
             // these arrays.
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < GameConstants.MaxPlayers; ++i)
             {
                 this.fireTimers[i] = 0.0f;
             }
@@ -462,7 +462,7 @@ namespace IxsaNia
         /// <param name="gameTime"></param>
         public override void Update(GameTime gameTime)
         {
-            for (int i = 0; i < 4; ++i)
+            for (int i = 0; i < GameConstants.MaxPlayers; ++i)
             {
                 // Timers keep dropping below zero while idle; Add only tests for greater than
                 // zero, so the size of the negative value does not matter.
