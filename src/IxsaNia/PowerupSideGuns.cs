@@ -18,10 +18,10 @@ namespace IxsaNia
         Rectangle rect;
         float playerScale = 0.75f;
 
-        Texture2D[] playerTextures = new Texture2D[4];
+        Texture2D[] playerTextures = new Texture2D[GameConstants.MaxPlayers];
 
-        AutomatedSprite[] playerSpritesLeft = new AutomatedSprite[4];
-        AutomatedSprite[] playerSpritesRight = new AutomatedSprite[4];
+        AutomatedSprite[] playerSpritesLeft = new AutomatedSprite[GameConstants.MaxPlayers];
+        AutomatedSprite[] playerSpritesRight = new AutomatedSprite[GameConstants.MaxPlayers];
 
         float speed = 400;
 
@@ -97,7 +97,7 @@ namespace IxsaNia
             playerTextures[2] = manager.Game.Content.Load<Texture2D>("images\\playerRotated3");
             playerTextures[3] = manager.Game.Content.Load<Texture2D>("images\\playerRotated4");
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 // They are created far off screen and only moved into the play area by Init.
                 playerSpritesLeft[i] = new AutomatedSprite(playerTextures[i],
