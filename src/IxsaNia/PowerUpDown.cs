@@ -941,23 +941,23 @@ namespace IxsaNia {
     /// <summary>
     /// Each array holds one slot per player, indexed 0 to 3.
     /// </summary>
-    private int[] arrLevelNumFired = new int[4];
-    private int[] arrLevelNumHit = new int[4];
-    private int[] arrLevelNumSplit = new int[4];
-    private int[] arrLevelPowerups = new int[4];
-    private int[] arrLevelPowerdowns = new int[4];
-    private int[] arrLevelUfos = new int[4];
-    private int[] arrLevelScores = new int[4];
+    private int[] arrLevelNumFired = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelNumHit = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelNumSplit = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelPowerups = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelPowerdowns = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelUfos = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelScores = new int[GameConstants.MaxPlayers];
     /// <summary>
     /// Game totals cover shots, hits, splits, power-ups, power-downs and saucers only. The game
     /// score is read from GameplayStateManager instead.
     /// </summary>
-    private int[] arrGameNumFired = new int[4];
-    private int[] arrGameNumHit = new int[4];
-    private int[] arrGameNumSplit = new int[4];
-    private int[] arrGamePowerups = new int[4];
-    private int[] arrGamePowerdowns = new int[4];
-    private int[] arrGameUfos = new int[4];
+    private int[] arrGameNumFired = new int[GameConstants.MaxPlayers];
+    private int[] arrGameNumHit = new int[GameConstants.MaxPlayers];
+    private int[] arrGameNumSplit = new int[GameConstants.MaxPlayers];
+    private int[] arrGamePowerups = new int[GameConstants.MaxPlayers];
+    private int[] arrGamePowerdowns = new int[GameConstants.MaxPlayers];
+    private int[] arrGameUfos = new int[GameConstants.MaxPlayers];
 
     public Stats(Game1 theGame) {
       this.theGame = theGame;
@@ -980,7 +980,7 @@ namespace IxsaNia {
 
     public void ResetLevelStats() {
       for (int i = 0;
-          i < 4;
+          i < GameConstants.MaxPlayers;
           ++i) {
         arrLevelNumFired[i] = 0;
         arrLevelNumHit[i] = 0;
@@ -997,7 +997,7 @@ namespace IxsaNia {
     public void ResetGameStats() {
       ResetLevelStats();
       for (int i = 0;
-          i < 4;
+          i < GameConstants.MaxPlayers;
           ++i) {
         arrGameNumFired[i] = 0;
         arrGameNumHit[i] = 0;
