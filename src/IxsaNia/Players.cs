@@ -271,7 +271,7 @@ namespace IxsaNia
         {
             isScalingDown = false;
             isScalingUp = false;
-            scale = 0.9f;
+            scale = playerZoom;
             mapPlayerIndexToPlayer.Clear();
             ResetExplodingPlayers();
             ResetDeadPlayers();
@@ -295,7 +295,7 @@ namespace IxsaNia
         {
             isScalingDown = false;
             isScalingUp = false;
-            scale = 0.9f;
+            scale = playerZoom;
             // Exploding flags are cleared first, so a ship that was exploding is put back in its
             // slot too instead of staying parked off screen.
             ResetExplodingPlayers();
@@ -740,15 +740,15 @@ namespace IxsaNia
             // 1280-wide rect at X 0: each ship is 82 * 0.9 = 73.8 wide, so widthInc = (1280 -
             // 295.2) / 4 = 246.2 and wox = 123.1. Ship n then sits at 123.1 + 320 * n, giving
             // 123.1, 443.1, 763.1 and 1083.1.
-            float widthInc = (clientRect.Width - Players.PlayerWidth * GameConstants.MaxPlayers * 0.9f) / GameConstants.MaxPlayers;
+            float widthInc = (clientRect.Width - Players.PlayerWidth * GameConstants.MaxPlayers * playerZoom) / GameConstants.MaxPlayers;
             float wox = widthInc / 2;
             float lifeLineY = PlayerLives.GetLifeLineY(theGame);
             // Puts the bottom of the ship on the life line.
-            float playerYPos = lifeLineY - PlayerHeight * 0.9f;
+            float playerYPos = lifeLineY - PlayerHeight * playerZoom;
 
             // The slot follows the player number, not join order, so a lone player 3 still starts
             // in the third position.
-            players[playerNum].Position = new Vector2(clientRect.X + wox + ((PlayerWidth * 0.9f) + widthInc) * playerNum, playerYPos);
+            players[playerNum].Position = new Vector2(clientRect.X + wox + ((PlayerWidth * playerZoom) + widthInc) * playerNum, playerYPos);
         }
         
         public PlayerSprite GetPlayerCollidedWithSprite(Sprite sprite)
