@@ -919,7 +919,7 @@ namespace IxsaNia
             int num = 0;
             for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
-                if (mapPlayerIndexToPlayer.ContainsKey((int)i))
+                if (mapPlayerIndexToPlayer.ContainsKey(i))
                 {
                     if (num == playerNum)
                     {
