@@ -283,7 +283,7 @@ namespace IxsaNia
             // The controller is taken from the pool here and handed back in IsFinishedCallback.
             BezierCurves.CurveMoveController mc = curvePool.New(id);
 
-            mc.Init((float)(theGame as Game1).GameplayStateManager.GetPlasmaBallSpeed(), false);
+            mc.Init((theGame as Game1).GameplayStateManager.GetPlasmaBallSpeed(), false);
 
             // Values 51..99 go left and 0..50 go right, so the split is 49 to 51.
             int isLeftRight = rnd.Next(100);
