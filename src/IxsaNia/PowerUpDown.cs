@@ -1092,7 +1092,7 @@ namespace IxsaNia {
         SetString("0");
       } else {
         SetString("{0}", (int) (((float)arrLevelNumHit[playerIndex]) /
-            (float)arrLevelNumFired[playerIndex] * 100.0f));
+            arrLevelNumFired[playerIndex] * 100.0f));
       }
       return sbBuffer;
     }
@@ -1105,7 +1105,7 @@ namespace IxsaNia {
         SetString("0");
       } else {
         SetString("{0}", (int) (((float)arrGameNumHit[playerIndex]) /
-            (float)arrGameNumFired[playerIndex] * 100.0f));
+            arrGameNumFired[playerIndex] * 100.0f));
       }
       return sbBuffer;
     }
