@@ -425,7 +425,6 @@ namespace IxsaNia
             player3Texture = player1Texture;
             player4Texture = player1Texture;
 
-            Texture2D tmpTexture = player1Texture;
             float tmp_depth;
             Point cellOrigin = Point.Zero;
             for (int i = 0; i < GameConstants.MaxPlayers; i++)
@@ -455,7 +454,7 @@ namespace IxsaNia
                 }
                 // All four ships share one sheet. Only the cell origin and layer depth differ, so
                 // overlapping ships always draw in the same order.
-                PlayerSprite newPlayer = new PlayerSprite(tmpTexture, Vector2.Zero,
+                PlayerSprite newPlayer = new PlayerSprite(player1Texture, Vector2.Zero,
                                                     new Point(playerWidth, playerHeight),
                                                     10,
                                                     new Point(0, 0), 
