@@ -425,7 +425,7 @@ namespace IxsaNia
             player3Texture = player1Texture;
             player4Texture = player1Texture;
 
-            float tmp_depth;
+            float layerDepth;
             Point cellOrigin = Point.Zero;
             for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
@@ -434,22 +434,22 @@ namespace IxsaNia
                     case 0:
                         cellOrigin.X = 0;
                         cellOrigin.Y = 588;
-                        tmp_depth = 0.601f;
+                        layerDepth = 0.601f;
                         break;
                     case 1:
                         cellOrigin.X = 164;
                         cellOrigin.Y = 588;
-                        tmp_depth = 0.602f;
+                        layerDepth = 0.602f;
                         break;
                     case 2:
                         cellOrigin.X = 585;
                         cellOrigin.Y = 320;
-                        tmp_depth = 0.603f;
+                        layerDepth = 0.603f;
                         break;
                     default: //3                    
                         cellOrigin.X = 585;
                         cellOrigin.Y = 544;
-                        tmp_depth = 0.604f;
+                        layerDepth = 0.604f;
                         break;
                 }
                 // All four ships share one sheet. Only the cell origin and layer depth differ, so
@@ -465,7 +465,7 @@ namespace IxsaNia
 
                 newPlayer.origin.X = cellOrigin.X;
                 newPlayer.origin.Y = cellOrigin.Y;
-                newPlayer.LayerDepth = tmp_depth;
+                newPlayer.LayerDepth = layerDepth;
                 newPlayer.ModifyScale(playerZoom);
 				newPlayer.NumID = i;
                 // Sprites go into the list in index order, so players[i].NumID == i.
