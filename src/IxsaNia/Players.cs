@@ -764,8 +764,7 @@ namespace IxsaNia
 
         public PlayerSprite GetPlayerForPlayerIndex(int intPlayerIndex)
         {
-            PlayerIndex playerIndex = (PlayerIndex)intPlayerIndex;
-            return GetPlayerForPlayerIndex(playerIndex);
+            return GetPlayerForPlayerIndex((PlayerIndex)intPlayerIndex);
         }
 
         /// <summary>
