@@ -126,8 +126,7 @@ namespace IxsaNia
         /// </summary>
         private string GetRandomMessage()
         {
-            int rndMsg = rnd.Next(messages.Length);
-            return messages[rndMsg];
+            return messages[rnd.Next(messages.Length)];
         }
 
 
