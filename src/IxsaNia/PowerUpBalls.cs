@@ -789,9 +789,9 @@ namespace IxsaNia
                 // The trail colour must be set before Add, because Trails reads NextColour when
                 // the sprite is created.
                 gameLevelManager.Trails.NextColour = gameLevelManager.PowerUpBalls.GetColourForTexture(ks.Texture);
-                KickSprite tmp = gameLevelManager.Trails.Add(offset, 0.66f, "ball trail");
+                KickSprite trail = gameLevelManager.Trails.Add(offset, 0.66f, "ball trail");
                 // Trail sprites are drawn at three quarters of full size.
-                tmp.Scale = 0.75f;
+                trail.Scale = 0.75f;
             }
         }
 
