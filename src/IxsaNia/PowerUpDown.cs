@@ -70,7 +70,7 @@ namespace IxsaNia
         private Color colPowerdown = Color.White;
         /// <summary>
         /// Holds the ids of recently picked penalties so that AddPowerdown can avoid repeating
-        /// them. Its size is capped at MaxPowerdownCheck by EnqueueLastUsedPowerup.
+        /// them. Its size is capped at MaxPowerdownCheck by EnqueueLastUsedPowerdown.
         /// </summary>
         private Queue<int> lastUsedPowerdownsQueue = new Queue<int>(PowerdownQueueSize);
         /// <summary>
@@ -347,7 +347,7 @@ namespace IxsaNia
         /// Keeps the last MaxPowerdownCheck ids. For example, with 1, 4, 2 queued, enqueuing 5
         /// drops the 1 and leaves 4, 2, 5.
         /// </summary>
-        private void EnqueueLastUsedPowerup(int n)
+        private void EnqueueLastUsedPowerdown(int n)
         {
             if (lastUsedPowerdownsQueue.Count >= MaxPowerdownCheck)
             {
@@ -395,7 +395,7 @@ namespace IxsaNia
             }
 
             // Add powerdown
-            EnqueueLastUsedPowerup(powerDownId);
+            EnqueueLastUsedPowerdown(powerDownId);
 
             switch (powerDownId)
             {
