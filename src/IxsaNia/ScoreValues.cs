@@ -206,7 +206,7 @@ namespace IxsaNia
         {
             get
             {
-                return megaUfoBlasterString; ;
+                return megaUfoBlasterString;
             }
         }
 
@@ -220,7 +220,7 @@ namespace IxsaNia
         {
             get
             {
-                return megaBonusBallBlasterString; ;
+                return megaBonusBallBlasterString;
             }
         }
 
