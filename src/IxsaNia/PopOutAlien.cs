@@ -154,7 +154,7 @@ namespace IxsaNia
                     break;
 
                 case eDirection.TopLeft:
-                    fontPos.X = speechPos.X + ((bubbleFramesize.X - fontExtents.X) / 2) + 10; ;
+                    fontPos.X = speechPos.X + ((bubbleFramesize.X - fontExtents.X) / 2) + 10;
                     fontPos.Y = speechPos.Y + 60;
                     break;
 
