@@ -21,7 +21,7 @@ namespace IxsaNia
 
         protected override float Duration
         {
-            get { return 5f; }
+            get { return PowerupConstants.alienSprintDuration; }
         }
 
         public override string PowerupString
