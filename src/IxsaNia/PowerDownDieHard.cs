@@ -35,7 +35,7 @@ namespace IxsaNia
             get
             {
                 // Lasts 10 seconds.
-                return 10;
+                return PowerupConstants.dieHardDuration;
             }
         }
 
