@@ -31,7 +31,7 @@ namespace IxsaNia
 
         protected override float Duration
         {
-            get { return 10.0f; }
+            get { return PowerupConstants.diveBombersDuration; }
         }
 
         public override string PowerupString
