@@ -26,7 +26,7 @@ namespace IxsaNia
         protected override float Duration
         {
             // The effect lasts ten seconds.
-            get { return 10.0f; }
+            get { return PowerupConstants.exposedDuration; }
         }
 
         public override string PowerupString
