@@ -36,7 +36,7 @@ namespace IxsaNia
         {
             get
             {
-                return 10.0f;
+                return PowerupConstants.reignOfFireDuration;
             }
         }
 
