@@ -34,7 +34,7 @@ namespace IxsaNia
 
         protected override float Duration
         {
-            get { return 10.0f; }
+            get { return PowerupConstants.teenyWeenyDuration; }
         }
 
         public override string PowerupString
