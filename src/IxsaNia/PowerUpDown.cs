@@ -878,7 +878,7 @@ namespace IxsaNia {
 
     protected override float Duration {
       get {
-        return 10.0f;
+        return PowerupConstants.multiBulletsDuration;
       }
     }
 
@@ -909,7 +909,7 @@ namespace IxsaNia {
 
     protected override float Duration {
       get {
-        return 10.0f;
+        return PowerupConstants.greasedLightningDuration;
       }
     }
 
