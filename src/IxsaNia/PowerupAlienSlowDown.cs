@@ -55,7 +55,7 @@ namespace IxsaNia
         protected override float Duration
         {
             // Lasts 10 seconds.
-            get { return 10; }
+            get { return PowerupConstants.alienSlowdownDuration; }
         }
 
         public override string PowerupString
