@@ -27,7 +27,7 @@ namespace IxsaNia
         /// </summary>
         protected override float Duration
         {
-            get { return 10.0f; }
+            get { return PowerupConstants.bouncingBulletsDuration; }
         }
 
         public override string PowerupString
