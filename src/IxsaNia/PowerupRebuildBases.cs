@@ -33,7 +33,7 @@ namespace IxsaNia
 
         protected override float Duration
         {
-            get { return 10.0f; }
+            get { return PowerupConstants.rebuildBasesDuration; }
         }
 
         public override string PowerupString
