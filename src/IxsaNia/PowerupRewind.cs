@@ -33,7 +33,7 @@ namespace IxsaNia
         protected override float Duration
         {
             // Lasts 5.
-            get { return 5f; }
+            get { return PowerupConstants.rewindDuration; }
         }
 
         public override string PowerupString
