@@ -80,7 +80,7 @@ namespace IxsaNia
 
         protected override float Duration
         {
-            get { return 10.0f; }
+            get { return PowerupConstants.sideGunsDuration; }
         }
 
         public override string PowerupString
