@@ -16,7 +16,7 @@ namespace IxsaNia
 		/// <summary>
 		/// Up to five life images are drawn, after which the count is drawn as text.
 		/// </summary>
-		const int MaxPlayesrToShow = 5; // Any more than this extra lives are shown as a number to the right of the last player image
+		const int MaxLivesToShow = 5; // Any more than this extra lives are shown as a number to the right of the last player image
 
 		private Game theGame;
         private Rectangle clientRect;
@@ -59,7 +59,7 @@ namespace IxsaNia
         /// Indexed by player number. Each entry holds that number when the player is active and -1
         /// otherwise.
         /// </summary>
-        private int[] playerIndexes = new int[4];
+        private int[] playerIndexes = new int[GameConstants.MaxPlayers];
         private int currentPlayerNum;
         private int playerIndex;
         private int numPlayers = 0;
@@ -121,7 +121,7 @@ namespace IxsaNia
             alpha = 255;
 
             Players thePlayers = ((Game1)theGame).Players;
-            for (int i = 0; i < 4; i++ )
+            for (int i = 0; i < GameConstants.MaxPlayers; i++ )
             {
                 if (thePlayers.IsActivePlayer(i))
                 {
@@ -386,7 +386,7 @@ namespace IxsaNia
             do
             {
                 // Wrapping here comes before the lookup, so a start of 3 checks slot 0 next.
-                if (playerNum >= 4)
+                if (playerNum >= GameConstants.MaxPlayers)
                 {
                     playerNum = 0;
                 }
@@ -398,7 +398,7 @@ namespace IxsaNia
 
                 checkCount++;
                 playerNum++;
-            } while (checkCount < 4);
+            } while (checkCount < GameConstants.MaxPlayers);
 
             return nextActivePlayerIndex;
         }
@@ -513,8 +513,8 @@ namespace IxsaNia
 
             foreach (Sprite life in livesList)
             {
-                // At most MaxPlayesrToShow images are drawn.
-                if (lifeCount == MaxPlayesrToShow)
+                // At most MaxLivesToShow images are drawn.
+                if (lifeCount == MaxLivesToShow)
                     break;
 
                 life.Draw(gameTime, spriteBatch);

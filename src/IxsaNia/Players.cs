@@ -67,7 +67,7 @@ namespace IxsaNia
 	public class Players
     {
 		Vector2 playerExplosionOffset = new Vector2(8, -8);
-        public Texture2D[] gamerPictures = new Texture2D[4];
+        public Texture2D[] gamerPictures = new Texture2D[GameConstants.MaxPlayers];
         public GameLevelManager GameLevelManager { set { gameLevelManager = value; } }
         public string Player1Name { get { return player1Name; } set { player1Name = value; } }
         public string Player2Name { get { return player2Name; } set { player2Name = value; } }
@@ -103,9 +103,9 @@ namespace IxsaNia
         Game1 theGame = null;
         GameLevelManager gameLevelManager = null;
 
-        Dictionary<int, PlayerSprite> mapPlayerIndexToPlayer = new Dictionary<int, PlayerSprite>(4);
-        bool[] playersInUse = new bool[4];
-        int[] orderAdded = new int[4];
+        Dictionary<int, PlayerSprite> mapPlayerIndexToPlayer = new Dictionary<int, PlayerSprite>(GameConstants.MaxPlayers);
+        bool[] playersInUse = new bool[GameConstants.MaxPlayers];
+        int[] orderAdded = new int[GameConstants.MaxPlayers];
 
         string player1Name;
         string player2Name;
@@ -271,17 +271,17 @@ namespace IxsaNia
         {
             isScalingDown = false;
             isScalingUp = false;
-            scale = 0.9f;
+            scale = playerZoom;
             mapPlayerIndexToPlayer.Clear();
             ResetExplodingPlayers();
             ResetDeadPlayers();
             ResetInvincibility();
             ResetLevelTimes();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 orderAdded[i] = -1;
             }
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 playersInUse[i] = false;
             }
@@ -295,7 +295,7 @@ namespace IxsaNia
         {
             isScalingDown = false;
             isScalingUp = false;
-            scale = 0.9f;
+            scale = playerZoom;
             // Exploding flags are cleared first, so a ship that was exploding is put back in its
             // slot too instead of staying parked off screen.
             ResetExplodingPlayers();
@@ -303,7 +303,7 @@ namespace IxsaNia
             ResetScale();
             ResetInvincibility();
             ResetLevelTimes();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 orderAdded[i] = -1;
             }
@@ -425,37 +425,36 @@ namespace IxsaNia
             player3Texture = player1Texture;
             player4Texture = player1Texture;
 
-            Texture2D tmpTexture = player1Texture;
-            float tmp_depth;
+            float layerDepth;
             Point cellOrigin = Point.Zero;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 switch (i)
                 {
                     case 0:
                         cellOrigin.X = 0;
                         cellOrigin.Y = 588;
-                        tmp_depth = 0.601f;
+                        layerDepth = 0.601f;
                         break;
                     case 1:
                         cellOrigin.X = 164;
                         cellOrigin.Y = 588;
-                        tmp_depth = 0.602f;
+                        layerDepth = 0.602f;
                         break;
                     case 2:
                         cellOrigin.X = 585;
                         cellOrigin.Y = 320;
-                        tmp_depth = 0.603f;
+                        layerDepth = 0.603f;
                         break;
                     default: //3                    
                         cellOrigin.X = 585;
                         cellOrigin.Y = 544;
-                        tmp_depth = 0.604f;
+                        layerDepth = 0.604f;
                         break;
                 }
                 // All four ships share one sheet. Only the cell origin and layer depth differ, so
                 // overlapping ships always draw in the same order.
-                PlayerSprite newPlayer = new PlayerSprite(tmpTexture, Vector2.Zero,
+                PlayerSprite newPlayer = new PlayerSprite(player1Texture, Vector2.Zero,
                                                     new Point(playerWidth, playerHeight),
                                                     10,
                                                     new Point(0, 0), 
@@ -466,7 +465,7 @@ namespace IxsaNia
 
                 newPlayer.origin.X = cellOrigin.X;
                 newPlayer.origin.Y = cellOrigin.Y;
-                newPlayer.LayerDepth = tmp_depth;
+                newPlayer.LayerDepth = layerDepth;
                 newPlayer.ModifyScale(playerZoom);
 				newPlayer.NumID = i;
                 // Sprites go into the list in index order, so players[i].NumID == i.
@@ -500,7 +499,7 @@ namespace IxsaNia
             // Zero doubles as "none found yet". With no players in use the result is 0, and a ship
             // standing exactly at x 0 does not count as found.
             float xPos = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (IsPlayerInUse(i))
                 {
@@ -516,7 +515,7 @@ namespace IxsaNia
         public float GetFurthestPlayerRightXPos()
         {
             float xPos = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 if (IsPlayerInUse(i))
                 {
@@ -563,7 +562,7 @@ namespace IxsaNia
 
         public void Update(GameTime gameTime)
 		{
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex) && !deadPlayers[playerIndex])
                 {
@@ -629,7 +628,7 @@ namespace IxsaNia
 
 		public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
 		{
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 // Exploding ships are not drawn. Their sprites are parked off screen anyway.
                 if (IsPlayerInUse(playerIndex) && !explodingPlayers[playerIndex])
@@ -677,7 +676,7 @@ namespace IxsaNia
         void SetPlayersScale(float scale)
         {
             this.scale = scale;
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {
@@ -688,7 +687,7 @@ namespace IxsaNia
 
         public void ModifyScale(float scale)
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {
@@ -699,7 +698,7 @@ namespace IxsaNia
 
 		public void ResetScale()
 		{
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {
@@ -710,7 +709,7 @@ namespace IxsaNia
 
         public void ResetInvincibility()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {
@@ -725,7 +724,7 @@ namespace IxsaNia
 		/// </summary>
 		public void ResetPlayerPositions()
 		{
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsActivePlayer(playerIndex))
                 {
@@ -740,20 +739,20 @@ namespace IxsaNia
             // 1280-wide rect at X 0: each ship is 82 * 0.9 = 73.8 wide, so widthInc = (1280 -
             // 295.2) / 4 = 246.2 and wox = 123.1. Ship n then sits at 123.1 + 320 * n, giving
             // 123.1, 443.1, 763.1 and 1083.1.
-            float widthInc = (clientRect.Width - Players.PlayerWidth * 4 * 0.9f) / 4;
+            float widthInc = (clientRect.Width - Players.PlayerWidth * GameConstants.MaxPlayers * playerZoom) / GameConstants.MaxPlayers;
             float wox = widthInc / 2;
             float lifeLineY = PlayerLives.GetLifeLineY(theGame);
             // Puts the bottom of the ship on the life line.
-            float playerYPos = lifeLineY - PlayerHeight * 0.9f;
+            float playerYPos = lifeLineY - PlayerHeight * playerZoom;
 
             // The slot follows the player number, not join order, so a lone player 3 still starts
             // in the third position.
-            players[playerNum].Position = new Vector2(clientRect.X + wox + ((PlayerWidth * 0.9f) + widthInc) * playerNum, playerYPos);
+            players[playerNum].Position = new Vector2(clientRect.X + wox + ((PlayerWidth * playerZoom) + widthInc) * playerNum, playerYPos);
         }
         
         public PlayerSprite GetPlayerCollidedWithSprite(Sprite sprite)
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex) && players[playerIndex].HasCollided(sprite))
                 {
@@ -765,8 +764,7 @@ namespace IxsaNia
 
         public PlayerSprite GetPlayerForPlayerIndex(int intPlayerIndex)
         {
-            PlayerIndex playerIndex = (PlayerIndex)intPlayerIndex;
-            return GetPlayerForPlayerIndex(playerIndex);
+            return GetPlayerForPlayerIndex((PlayerIndex)intPlayerIndex);
         }
 
         /// <summary>
@@ -807,33 +805,33 @@ namespace IxsaNia
             gameLevelManager.PlayerBullets.Add(new Vector2(x, y), 0.5f, (int) playerIndex);
 		}
         
-        List<PlayerSprite> players = new List<PlayerSprite>(4);
-        List<Vector2> listPreviousPlayerPositions = new List<Vector2>(4);
+        List<PlayerSprite> players = new List<PlayerSprite>(GameConstants.MaxPlayers);
+        List<Vector2> listPreviousPlayerPositions = new List<Vector2>(GameConstants.MaxPlayers);
 
-        bool[] explodingPlayers = new bool[4];
-        bool[] deadPlayers = new bool[4];
-        float[] levelTime = new float[4];
+        bool[] explodingPlayers = new bool[GameConstants.MaxPlayers];
+        bool[] deadPlayers = new bool[GameConstants.MaxPlayers];
+        float[] levelTime = new float[GameConstants.MaxPlayers];
 
-        Vector2[] lastPositions = new Vector2[4];
-        float[] currentPlayerHitTimes = new float[4];
+        Vector2[] lastPositions = new Vector2[GameConstants.MaxPlayers];
+        float[] currentPlayerHitTimes = new float[GameConstants.MaxPlayers];
 
         private void ResetCurrentPlayerHitTimesPlayers()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 currentPlayerHitTimes[playerIndex] = -1f;
             }
         }
         public void ResetExplodingPlayers()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 explodingPlayers[playerIndex] = false;
             }
         }
         public void ResetLevelTimes()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 levelTime[playerIndex] = 0;
             }
@@ -868,7 +866,7 @@ namespace IxsaNia
 
         private void ResetDeadPlayers()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 deadPlayers[playerIndex] = false;
             }
@@ -917,9 +915,9 @@ namespace IxsaNia
         {
             int playerIndex = -1;
             int num = 0;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
-                if (mapPlayerIndexToPlayer.ContainsKey((int)i))
+                if (mapPlayerIndexToPlayer.ContainsKey(i))
                 {
                     if (num == playerNum)
                     {
@@ -953,7 +951,7 @@ namespace IxsaNia
 
         public bool IsSomeActivePlayers()
         {
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex) && !deadPlayers[playerIndex])
                 {
@@ -966,7 +964,7 @@ namespace IxsaNia
 		public int GetNumActivePlayers()
 		{
             int num = 0;
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
 				if (IsPlayerInUse(playerIndex) && !deadPlayers[playerIndex])
 				{
@@ -979,7 +977,7 @@ namespace IxsaNia
         public int GetNumPlayersInUse()
         {
             int num = 0;
-            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
+            for (int playerIndex = 0; playerIndex < GameConstants.MaxPlayers; playerIndex++)
             {
                 if (IsPlayerInUse(playerIndex))
                 {

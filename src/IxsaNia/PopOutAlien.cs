@@ -126,8 +126,7 @@ namespace IxsaNia
         /// </summary>
         private string GetRandomMessage()
         {
-            int rndMsg = rnd.Next(messages.Length);
-            return messages[rndMsg];
+            return messages[rnd.Next(messages.Length)];
         }
 
 
@@ -155,7 +154,7 @@ namespace IxsaNia
                     break;
 
                 case eDirection.TopLeft:
-                    fontPos.X = speechPos.X + ((bubbleFramesize.X - fontExtents.X) / 2) + 10; ;
+                    fontPos.X = speechPos.X + ((bubbleFramesize.X - fontExtents.X) / 2) + 10;
                     fontPos.Y = speechPos.Y + 60;
                     break;
 
@@ -282,16 +281,15 @@ namespace IxsaNia
         private void CalcScreenSide()
         {
             Viewport viewport = theGame.GraphicsDevice.Viewport;
-            // This holds the full viewport size, not its centre. X is the right edge of the
-            // screen.
-            Vector2 screenCentre = new Vector2(viewport.Width, viewport.Height);
+            // The full viewport size, so X is the right edge of the screen.
+            Vector2 screenSize = new Vector2(viewport.Width, viewport.Height);
 
             InvadersGrid grid = gameLevelManager.InvadersGrid;
             Players players = gameLevelManager.Players;
 
             if (grid == null)
             {
-                CalcRndomScreenSide();
+                CalcRandomScreenSide();
                 return;
             }
 
@@ -309,9 +307,9 @@ namespace IxsaNia
                 return;
             }
 
-            if (grid.CurrentBottomRight.X < screenCentre.X - GetFullWidth())
+            if (grid.CurrentBottomRight.X < screenSize.X - GetFullWidth())
             {
-                if (players.GetFurthestPlayerRightXPos() < screenCentre.X - GetFullWidth())
+                if (players.GetFurthestPlayerRightXPos() < screenSize.X - GetFullWidth())
                 {
                     direction = eDirection.BottomRight;
                     return;
@@ -325,7 +323,7 @@ namespace IxsaNia
         /// <summary>
         /// Next(4) returns 0 to 3, so exactly one case always matches.
         /// </summary>
-        private void CalcRndomScreenSide()
+        private void CalcRandomScreenSide()
         {
             int side = rnd.Next(4);
 
@@ -418,20 +416,20 @@ namespace IxsaNia
         private void CalcStartAndEndpositions()
         {
             Viewport viewport = theGame.GraphicsDevice.Viewport;
-            Vector2 screenCentre = new Vector2(viewport.Width, viewport.Height);
+            Vector2 screenSize = new Vector2(viewport.Width, viewport.Height);
 
-            bottomLeftStart = new Vector2(-alienFrameSize.X * scale, screenCentre.Y + (alienFrameSize.Y * scale));
-            bottomLeftEnd = new Vector2(0, screenCentre.Y - (alienFrameSize.Y * scale));
+            bottomLeftStart = new Vector2(-alienFrameSize.X * scale, screenSize.Y + (alienFrameSize.Y * scale));
+            bottomLeftEnd = new Vector2(0, screenSize.Y - (alienFrameSize.Y * scale));
 
-            bottomRightStart = new Vector2(screenCentre.X + (alienFrameSize.X * scale), screenCentre.Y + (alienFrameSize.Y * scale));
-            bottomRightEnd = new Vector2(screenCentre.X - (alienFrameSize.X * scale), screenCentre.Y - (alienFrameSize.Y * scale));
+            bottomRightStart = new Vector2(screenSize.X + (alienFrameSize.X * scale), screenSize.Y + (alienFrameSize.Y * scale));
+            bottomRightEnd = new Vector2(screenSize.X - (alienFrameSize.X * scale), screenSize.Y - (alienFrameSize.Y * scale));
 
             topLeftStart = new Vector2(-alienFrameSize.X * scale, -(alienFrameSize.X * scale));
             topLeftEnd = new Vector2(0, 0);
             
 
-            topRightStart = new Vector2(screenCentre.X + (alienFrameSize.X * scale), -(alienFrameSize.X * scale));
-            topRightEnd = new Vector2(screenCentre.X - (alienFrameSize.X * scale), 0);
+            topRightStart = new Vector2(screenSize.X + (alienFrameSize.X * scale), -(alienFrameSize.X * scale));
+            topRightEnd = new Vector2(screenSize.X - (alienFrameSize.X * scale), 0);
         }
 
 

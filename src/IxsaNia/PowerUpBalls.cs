@@ -110,7 +110,7 @@ namespace IxsaNia
 
         public override int PoolCapacity
         {
-            get { return 200; }
+            get { return PoolConstants.powerUpBallsCapacity; }
         }
 
         #endregion
@@ -283,7 +283,7 @@ namespace IxsaNia
             // The controller is taken from the pool here and handed back in IsFinishedCallback.
             BezierCurves.CurveMoveController mc = curvePool.New(id);
 
-            mc.Init((float)(theGame as Game1).GameplayStateManager.GetPlasmaBallSpeed(), false);
+            mc.Init((theGame as Game1).GameplayStateManager.GetPlasmaBallSpeed(), false);
 
             // Values 51..99 go left and 0..50 go right, so the split is 49 to 51.
             int isLeftRight = rnd.Next(100);
@@ -789,9 +789,9 @@ namespace IxsaNia
                 // The trail colour must be set before Add, because Trails reads NextColour when
                 // the sprite is created.
                 gameLevelManager.Trails.NextColour = gameLevelManager.PowerUpBalls.GetColourForTexture(ks.Texture);
-                KickSprite tmp = gameLevelManager.Trails.Add(offset, 0.66f, "ball trail");
+                KickSprite trail = gameLevelManager.Trails.Add(offset, 0.66f, "ball trail");
                 // Trail sprites are drawn at three quarters of full size.
-                tmp.Scale = 0.75f;
+                trail.Scale = 0.75f;
             }
         }
 

@@ -70,7 +70,7 @@ namespace IxsaNia
         private Color colPowerdown = Color.White;
         /// <summary>
         /// Holds the ids of recently picked penalties so that AddPowerdown can avoid repeating
-        /// them. Its size is capped at MaxPowerdownCheck by EnqueueLastUsedPowerup.
+        /// them. Its size is capped at MaxPowerdownCheck by EnqueueLastUsedPowerdown.
         /// </summary>
         private Queue<int> lastUsedPowerdownsQueue = new Queue<int>(PowerdownQueueSize);
         /// <summary>
@@ -172,7 +172,7 @@ namespace IxsaNia
         /// </summary>
         public bool IsRocketsPowerup(int playerIndex)
         {
-            if (theGame.Options.IsSharePorwerups)
+            if (theGame.Options.IsSharePowerups)
             {
                 return currentPowerupType == PowerupTypes.Rockets;
             }
@@ -181,7 +181,7 @@ namespace IxsaNia
 
         public bool IsMultiBulletsPowerup(int playerIndex)
         {
-            if (theGame.Options.IsSharePorwerups)
+            if (theGame.Options.IsSharePowerups)
             {
                 return currentPowerupType == PowerupTypes.MultiBullets;
             }
@@ -190,7 +190,7 @@ namespace IxsaNia
 
         public bool IsGreasedLightningPowerup(int playerIndex)
         {
-            if (theGame.Options.IsSharePorwerups)
+            if (theGame.Options.IsSharePowerups)
             {
                 return currentPowerupType == PowerupTypes.GreasedLightning;
             }
@@ -347,7 +347,7 @@ namespace IxsaNia
         /// Keeps the last MaxPowerdownCheck ids. For example, with 1, 4, 2 queued, enqueuing 5
         /// drops the 1 and leaves 4, 2, 5.
         /// </summary>
-        private void EnqueueLastUsedPowerup(int n)
+        private void EnqueueLastUsedPowerdown(int n)
         {
             if (lastUsedPowerdownsQueue.Count >= MaxPowerdownCheck)
             {
@@ -395,7 +395,7 @@ namespace IxsaNia
             }
 
             // Add powerdown
-            EnqueueLastUsedPowerup(powerDownId);
+            EnqueueLastUsedPowerdown(powerDownId);
 
             switch (powerDownId)
             {
@@ -878,7 +878,7 @@ namespace IxsaNia {
 
     protected override float Duration {
       get {
-        return 10.0f;
+        return PowerupConstants.multiBulletsDuration;
       }
     }
 
@@ -909,7 +909,7 @@ namespace IxsaNia {
 
     protected override float Duration {
       get {
-        return 10.0f;
+        return PowerupConstants.greasedLightningDuration;
       }
     }
 
@@ -941,23 +941,23 @@ namespace IxsaNia {
     /// <summary>
     /// Each array holds one slot per player, indexed 0 to 3.
     /// </summary>
-    private int[] arrLevelNumFired = new int[4];
-    private int[] arrLevelNumHit = new int[4];
-    private int[] arrLevelNumSplit = new int[4];
-    private int[] arrLevelPowerups = new int[4];
-    private int[] arrLevelPowerdowns = new int[4];
-    private int[] arrLevelUfos = new int[4];
-    private int[] arrLevelScores = new int[4];
+    private int[] arrLevelNumFired = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelNumHit = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelNumSplit = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelPowerups = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelPowerdowns = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelUfos = new int[GameConstants.MaxPlayers];
+    private int[] arrLevelScores = new int[GameConstants.MaxPlayers];
     /// <summary>
     /// Game totals cover shots, hits, splits, power-ups, power-downs and saucers only. The game
     /// score is read from GameplayStateManager instead.
     /// </summary>
-    private int[] arrGameNumFired = new int[4];
-    private int[] arrGameNumHit = new int[4];
-    private int[] arrGameNumSplit = new int[4];
-    private int[] arrGamePowerups = new int[4];
-    private int[] arrGamePowerdowns = new int[4];
-    private int[] arrGameUfos = new int[4];
+    private int[] arrGameNumFired = new int[GameConstants.MaxPlayers];
+    private int[] arrGameNumHit = new int[GameConstants.MaxPlayers];
+    private int[] arrGameNumSplit = new int[GameConstants.MaxPlayers];
+    private int[] arrGamePowerups = new int[GameConstants.MaxPlayers];
+    private int[] arrGamePowerdowns = new int[GameConstants.MaxPlayers];
+    private int[] arrGameUfos = new int[GameConstants.MaxPlayers];
 
     public Stats(Game1 theGame) {
       this.theGame = theGame;
@@ -980,7 +980,7 @@ namespace IxsaNia {
 
     public void ResetLevelStats() {
       for (int i = 0;
-          i < 4;
+          i < GameConstants.MaxPlayers;
           ++i) {
         arrLevelNumFired[i] = 0;
         arrLevelNumHit[i] = 0;
@@ -997,7 +997,7 @@ namespace IxsaNia {
     public void ResetGameStats() {
       ResetLevelStats();
       for (int i = 0;
-          i < 4;
+          i < GameConstants.MaxPlayers;
           ++i) {
         arrGameNumFired[i] = 0;
         arrGameNumHit[i] = 0;
@@ -1092,7 +1092,7 @@ namespace IxsaNia {
         SetString("0");
       } else {
         SetString("{0}", (int) (((float)arrLevelNumHit[playerIndex]) /
-            (float)arrLevelNumFired[playerIndex] * 100.0f));
+            arrLevelNumFired[playerIndex] * 100.0f));
       }
       return sbBuffer;
     }
@@ -1105,7 +1105,7 @@ namespace IxsaNia {
         SetString("0");
       } else {
         SetString("{0}", (int) (((float)arrGameNumHit[playerIndex]) /
-            (float)arrGameNumFired[playerIndex] * 100.0f));
+            arrGameNumFired[playerIndex] * 100.0f));
       }
       return sbBuffer;
     }
