@@ -131,9 +131,9 @@ namespace IxsaNia
             this.drawParallax = false;
         }
 
-        public ScrollingBackground(ContentManager content, string sBackground, string sParalaxBackground, int viewportWidth, int viewportHeight, bool horizontal)
+        public ScrollingBackground(ContentManager content, string sBackground, string sParallaxBackground, int viewportWidth, int viewportHeight, bool horizontal)
         {
-            parallaxBackground = content.Load<Texture2D>(sParalaxBackground);
+            parallaxBackground = content.Load<Texture2D>(sParallaxBackground);
             parallaxWidth = parallaxBackground.Width;
             parallaxHeight = parallaxBackground.Height;
 
@@ -234,7 +234,7 @@ namespace IxsaNia
             }
         }
 
-        private void ScrollVerticle(SpriteBatch spriteBatch)
+        private void ScrollVertical(SpriteBatch spriteBatch)
         {
             // The texture is stretched to the viewport width but keeps its own height, so the wrap
             // distance is backgroundHeight.
@@ -258,7 +258,7 @@ namespace IxsaNia
             }
         }
 
-        private void ScrollParallaxVerticle(SpriteBatch spriteBatch)
+        private void ScrollParallaxVertical(SpriteBatch spriteBatch)
         {
             //background = parallax effect
             spriteBatch.Draw(parallaxBackground,
@@ -297,10 +297,10 @@ namespace IxsaNia
             }
             else
             {
-                ScrollVerticle(spriteBatch);
+                ScrollVertical(spriteBatch);
                 if (drawParallax)
                 {
-                    ScrollParallaxVerticle(spriteBatch);
+                    ScrollParallaxVertical(spriteBatch);
                 }
 
             }
