@@ -167,7 +167,7 @@ namespace IxsaNia
             }
             if (convertForShader)
             {
-                result = new Vector2(result.X / (float)backgroundWidth, result.Y / (float)backgroundHeight);
+                result = new Vector2(result.X / backgroundWidth, result.Y / backgroundHeight);
             }
             return result;
         }
@@ -178,10 +178,10 @@ namespace IxsaNia
         /// </summary>
         public void Update(GameTime gameTime)
         {
-            BackgroundOffset += (float)backgroundScrollSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds;
+            BackgroundOffset += backgroundScrollSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds;
             if (drawParallax)
             {
-                ParallaxOffset += (float)parallaxScrollSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds;
+                ParallaxOffset += parallaxScrollSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds;
             }
         }
 
