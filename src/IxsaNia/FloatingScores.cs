@@ -491,7 +491,7 @@ namespace IxsaNia {
 
     public void AddUfoBonus(Vector2 pos1, Vector2 pos2, int playerIndex) {
       // Play here
-      ((Game1)theGame).SoundManager.PlayUFOBounusSound();
+      ((Game1)theGame).SoundManager.PlayUFOBonusSound();
       int score;
       Vector2 pos3 = new Vector2(pos2.X, pos2.Y + 24);
       if (playerIndex != -1) {

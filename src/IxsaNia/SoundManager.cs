@@ -465,7 +465,7 @@ namespace IxsaNia
             PlayCue("sharpshooterbonus");
         }
 
-        public void PlayUFOBounusSound()
+        public void PlayUFOBonusSound()
         {
         }
 
