@@ -28,12 +28,12 @@ namespace IxsaNia
         /// <summary>
         /// Indicates that Rotate has finished
         /// </summary>
-        public event TextEffectEventHandler RoatateFinishedEvent;
+        public event TextEffectEventHandler RotateFinishedEvent;
 
         /// <summary>
         /// Indicates that totally finished rotating
         /// </summary>
-        public event TextEffectEventHandler RoatateTotalFinishedEvent;
+        public event TextEffectEventHandler RotateTotalFinishedEvent;
 
         /// <summary>
         /// Indicates that GrowShrink has completed
@@ -556,16 +556,16 @@ namespace IxsaNia
                     // counts as done.
                     if (MathHelper.ToDegrees(te.rotation) >= 360.0f)
                     {
-                        if (RoatateFinishedEvent != null)
-                            RoatateFinishedEvent(this, EventArgs.Empty);
+                        if (RotateFinishedEvent != null)
+                            RotateFinishedEvent(this, EventArgs.Empty);
 
                         te.rotateTimeElapsed = 0;
                         te.rotation = 0.0f;
 
                         if (te.rotateTotalTimeElapsed >= te.rotateTotalTime)
                         {
-                            if (RoatateTotalFinishedEvent != null)
-                                RoatateTotalFinishedEvent(this, EventArgs.Empty);
+                            if (RotateTotalFinishedEvent != null)
+                                RotateTotalFinishedEvent(this, EventArgs.Empty);
 
                             te.isFinishedRotating = true;
                         }
@@ -575,8 +575,8 @@ namespace IxsaNia
                 {
                     if (MathHelper.ToDegrees(te.rotation) <= 0.0f)
                     {
-                        if (RoatateFinishedEvent != null)
-                            RoatateFinishedEvent(this, EventArgs.Empty);
+                        if (RotateFinishedEvent != null)
+                            RotateFinishedEvent(this, EventArgs.Empty);
 
                         te.rotateTimeElapsed = 0;
                         // This sets the restart value in radians (about 57 degrees), but the angle
@@ -586,8 +586,8 @@ namespace IxsaNia
 
                         if (te.rotateTotalTimeElapsed >= te.rotateTotalTime)
                         {
-                            if (RoatateTotalFinishedEvent != null)
-                                RoatateTotalFinishedEvent(this, EventArgs.Empty);
+                            if (RotateTotalFinishedEvent != null)
+                                RotateTotalFinishedEvent(this, EventArgs.Empty);
 
                             // Once this is set the timers stop moving. The last frame keeps the
                             // angle from the moment the timer was reset, which is the start angle
