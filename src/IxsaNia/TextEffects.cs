@@ -693,8 +693,7 @@ namespace IxsaNia
              Viewport vp = theGame.GraphicsDevice.Viewport;
             Vector2 v1 = new Vector2(vp.Width, vp.Height);
             Vector2 v2 = v1 * te.scale;
-            Vector2 pos2 = (v1 - v2) / 2 + te.origPos * te.scale;
-            te.pos = pos2;
+            te.pos = (v1 - v2) / 2 + te.origPos * te.scale;
         }
 
         /// <summary>
@@ -742,8 +741,7 @@ namespace IxsaNia
             Viewport vp = theGame.GraphicsDevice.Viewport;
             Vector2 v1 = new Vector2(vp.Width, vp.Height);
             Vector2 v2 = v1 * te.scale;
-            Vector2 pos2 = (v1 - v2) / 2 + te.origPos * te.scale;
-            return pos2;
+            return (v1 - v2) / 2 + te.origPos * te.scale;
         }
         #endregion Private methods
 
