@@ -52,9 +52,7 @@ namespace IxsaNia
         /// </summary>
         public bool HasBulletHitUfo(Sprite bullet)
         {
-            bool retVal;
-            retVal = ufo.HasCollided(bullet);
-            return retVal;
+            return ufo.HasCollided(bullet);
         }
 
         /// <summary>
@@ -102,8 +100,7 @@ namespace IxsaNia
             // Fixed flight height: 42 px below the top of the client area.
             yPos = clientRect.Y + yOffset;
 
-            Vector2 pos = Vector2.Zero;
-            ufo = new AutomatedSprite(ufoTexture, pos,
+            ufo = new AutomatedSprite(ufoTexture, Vector2.Zero,
                 new Point(ufoWidth, ufoHeight), // dim of res ufo sprite              
                 4, new Point(0, 0), new Point(4, 6), // animates in the positions indicated by the Points static[from, to]
                 ufoSpeedVector, ufoAnimateSpeed, @"", 0); // ufoAnimateSpeed = millisecs. Speed = px/pix/millisecs
@@ -197,7 +194,6 @@ namespace IxsaNia
 
         void UpdateUfoBonusLevel(GameTime gameTime)
         {
-            double elapsedSecs = gameTime.ElapsedGameTime.TotalSeconds;
             // On the bonus level a new pass starts on the very next frame after the last one
             // ended.
             if (!isActive)
@@ -229,10 +225,9 @@ namespace IxsaNia
             // numDirectionChangesToMake is 0 to 5, so some passes never reverse.
             if (numDirectionChangesToMake > numDirectionChangesMade)
             {
-                int aux = rnd.Next(500);
                 // A 3-in-500 chance per frame, about 0.6%. It is allowed only after the UFO has
                 // moved more than 300 px since its last turn or its start.
-                if (aux < 3 && Math.Abs(lastDirectionChangeX - ufo.Position.X) > minDirectionDistance)
+                if (rnd.Next(500) < 3 && Math.Abs(lastDirectionChangeX - ufo.Position.X) > minDirectionDistance)
                 {
                     if (moveDirection == MoveDirection.LeftToRight)
                     {
@@ -272,8 +267,7 @@ namespace IxsaNia
         {
             if (numDirectionChangesToMake > numDirectionChangesMade)
             {
-                int aux = rnd.Next(500);
-                if (aux < 3 && Math.Abs(lastDirectionChangeX - ufo.Position.X) > minDirectionDistance)
+                if (rnd.Next(500) < 3 && Math.Abs(lastDirectionChangeX - ufo.Position.X) > minDirectionDistance)
                 {
                     if (moveDirection == MoveDirection.LeftToRight)
                     {
