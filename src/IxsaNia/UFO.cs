@@ -104,9 +104,9 @@ namespace IxsaNia
                 new Point(ufoWidth, ufoHeight), // dim of res ufo sprite              
                 4, new Point(0, 0), new Point(4, 6), // animates in the positions indicated by the Points static[from, to]
                 ufoSpeedVector, ufoAnimateSpeed, @"", 0); // ufoAnimateSpeed = millisecs. Speed = px/pix/millisecs
-            ufo.LayerDepth = 0.71f;
-            ufo.origin.X = 0;
-            ufo.origin.Y = 0;
+            ufo.LayerDepth = SpriteConstants.ufoLayerDepth;
+            ufo.origin.X = SpriteOrigins.ox_ufo;
+            ufo.origin.Y = SpriteOrigins.oy_ufo;
 
             // The bonus invaders level brings the UFO back sooner: 2 to 4 seconds instead of 2 to
             // 9, because Next excludes its upper bound.
