@@ -407,8 +407,8 @@ namespace IxsaNia
         {
             ufoXspeed = rnd.Next(theGame.GameplayStateManager.GetMinUfoSpeed(), theGame.GameplayStateManager.GetMaxUfoSpeed());
 
-            // ufoAnimateSpeed is 50, so each direction is picked about half the time.
-            if (rnd.Next(100) < ufoAnimateSpeed)
+            // Each direction is picked about half the time.
+            if (rnd.Next(100) < 50)
             {
                 moveDirection = MoveDirection.LeftToRight;
             }
@@ -451,7 +451,7 @@ namespace IxsaNia
             int deltaX2 = deltaX1 * 3;
 
             bool isHybrid;
-            if (rnd.Next(100) < ufoAnimateSpeed)
+            if (rnd.Next(100) < 50)
             {
                 isHybrid = true;
             }
@@ -461,7 +461,7 @@ namespace IxsaNia
             }
             ufoXspeed = rnd.Next(theGame.GameplayStateManager.GetMinUfoSpeed(), theGame.GameplayStateManager.GetMaxUfoSpeed());
 
-            if (rnd.Next(100) < ufoAnimateSpeed)
+            if (rnd.Next(100) < 50)
             {
                 moveDirection = MoveDirection.LeftToRight;
             }
