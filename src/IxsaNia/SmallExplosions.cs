@@ -16,7 +16,7 @@ namespace IxsaNia
         /// A 5×5 sheet gives 25 frames. At 32 ms each, one explosion lasts 800 ms.
         /// </summary>
         const int numFramesToAnimate = 25; // animate all the grid
-        static float currentLayerDepth = .9f;
+        static float currentLayerDepth = SpriteConstants.explosionLayerDepthMin;
         static Texture2D explosionTexture;
 
         public static float NextLayerDepth
@@ -26,9 +26,9 @@ namespace IxsaNia
                 // Cycles through about 100 depths from 0.9 to just under 0.91, so explosions drawn
                 // close together still get distinct depths.
                 currentLayerDepth += .0001f;
-                if (currentLayerDepth >= .9099f)
+                if (currentLayerDepth >= SpriteConstants.explosionLayerDepthMax)
                 {
-                    currentLayerDepth = .9f;
+                    currentLayerDepth = SpriteConstants.explosionLayerDepthMin;
                 }
                 return currentLayerDepth;
             }
@@ -69,7 +69,7 @@ namespace IxsaNia
 
         public override Point Origin
         {
-            get {  return new Point(328, 650); }
+            get {  return new Point(SpriteOrigins.ox_bulletexplosion, SpriteOrigins.oy_bulletexplosion); }
         }
 
         public override SpriteFont SpriteFont
