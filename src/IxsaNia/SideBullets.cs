@@ -23,7 +23,7 @@ namespace IxsaNia
         /// <summary>
         /// Indexed by player id, so ids must be 0 to 3.
         /// </summary>
-        private float[] fireTimers = new float[4];
+        private float[] fireTimers = new float[GameConstants.MaxPlayers];
 
         private Vector2 explosionOffsetRight = new Vector2(-20, -8);
         private Vector2 explosionOffsetLeft = new Vector2(10, -8);
@@ -48,7 +48,7 @@ namespace IxsaNia
         public SideBullets(Rectangle clientRect, Game theGame, GameLevelManager gameLevelManager)
             : base(clientRect, theGame, gameLevelManager)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
                 fireTimers[i] = 0.0f;
         }
 
@@ -139,7 +139,7 @@ namespace IxsaNia
         public override Point BulletOrigin(int playerIndex)
         {
             // A fixed point within the shared texture, used as the sprite origin.
-            return new Point(844, 26);
+            return new Point(SpriteOrigins.ox_playerrocketRotated, SpriteOrigins.oy_playerrocketRotated);
         }
 
         public override void LoadContent()
@@ -225,14 +225,14 @@ namespace IxsaNia
             // Moves the trail 4 pixels down to sit near the rocket's vertical middle, which is 11
             // pixels tall.
             pos.Y += 5 - 1;
-            gameLevelManager.Trails.AddSideRocketBulletTrail(pos, 0.51f, "p bullet trail",
+            gameLevelManager.Trails.AddSideRocketBulletTrail(pos, SpriteConstants.bulletTrailLayerDepth, "p bullet trail",
                                             bulletTrailRedTexture, 
-                                            390, 314);
+                                            SpriteOrigins.ox_bullettrailredRotated, SpriteOrigins.oy_bullettrailredRotated);
         }
 
         public override void Update(GameTime gameTime)
         {
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
                 fireTimers[i] -= (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             toRemove.Clear();
