@@ -224,51 +224,51 @@ namespace IxsaNia
                 {
                     case PowerUpBalls.eColours.darkBlue:
                         {
-                            outPoint.X = 360;
-                            outPoint.Y = 588;
+                            outPoint.X = SpriteOrigins.ox_poweruptrailblue;
+                            outPoint.Y = SpriteOrigins.oy_poweruptrailblue;
                             break;
                         }
                     case PowerUpBalls.eColours.green:
                         {
-                            outPoint.X = 812;
-                            outPoint.Y = 138;
+                            outPoint.X = SpriteOrigins.ox_poweruptrailgreen;
+                            outPoint.Y = SpriteOrigins.oy_poweruptrailgreen;
                             break;
                         }
                     case PowerUpBalls.eColours.lightBlue:
                         {
-                            outPoint.X = 356;
-                            outPoint.Y = 615;
+                            outPoint.X = SpriteOrigins.ox_poweruptraillightblue;
+                            outPoint.Y = SpriteOrigins.oy_poweruptraillightblue;
                             break;
                         }
                     case PowerUpBalls.eColours.orange:
                         {
-                            outPoint.X = 812;
-                            outPoint.Y = 165;
+                            outPoint.X = SpriteOrigins.ox_poweruptrailorange;
+                            outPoint.Y = SpriteOrigins.oy_poweruptrailorange;
                             break;
                         }
                     case PowerUpBalls.eColours.pink:
                         {
-                            outPoint.X = 812;
-                            outPoint.Y = 192;
+                            outPoint.X = SpriteOrigins.ox_poweruptrailpink;
+                            outPoint.Y = SpriteOrigins.oy_poweruptrailpink;
                             break;
                         }
                     case PowerUpBalls.eColours.purple:
                         {
-                            outPoint.X = 812;
-                            outPoint.Y = 219;
+                            outPoint.X = SpriteOrigins.ox_poweruptrailpurple;
+                            outPoint.Y = SpriteOrigins.oy_poweruptrailpurple;
                             break;
                         }
                     case PowerUpBalls.eColours.red:
                         {
-                            outPoint.X = 812;
-                            outPoint.Y = 246;
+                            outPoint.X = SpriteOrigins.ox_poweruptrailred;
+                            outPoint.Y = SpriteOrigins.oy_poweruptrailred;
                             break;
                         }
                     case PowerUpBalls.eColours.yellow:
                     default:
                         {
-                            outPoint.X = 328;
-                            outPoint.Y = 615;
+                            outPoint.X = SpriteOrigins.ox_poweruptrail;
+                            outPoint.Y = SpriteOrigins.oy_poweruptrail;
                             break;
                         }
                 }
