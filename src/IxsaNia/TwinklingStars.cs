@@ -171,7 +171,7 @@ namespace IxsaNia
             {
                 // Picks one of the four star colours with equal odds; each read can return a
                 // different texture, so callers should not expect the same value twice.
-                switch (rnd.Next(4))
+                switch (rnd.Next(numStarTypes))
                 {
                     case 0:
                         return redStarTexture;
@@ -321,7 +321,7 @@ namespace IxsaNia
                 Vector2 pos = new Vector2(rnd.Next(theGame.GraphicsDevice.Viewport.Width), rnd.Next(theGame.GraphicsDevice.Viewport.Height));
                 // Since Add makes no pooled sprite, NumActiveSprites may not grow here, so
                 // maxStars may not limit these particle stars.
-                Add(pos, 0.92f, "TwinklingStar");
+                Add(pos, SpriteConstants.starLayerDepth, "TwinklingStar");
             }
         }
 
