@@ -152,7 +152,7 @@ namespace IxsaNia
             playerFonts[2] = Game.Content.Load<SpriteFont>("fonts/FontGreen54");
             playerFonts[3] = Game.Content.Load<SpriteFont>("fonts/FontBlue54");
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < GameConstants.MaxPlayers; i++)
             {
                 playerFonts[i].Spacing = -4;
             }
@@ -744,7 +744,7 @@ namespace IxsaNia
                 // before then. Once set, the half-transparent digit sits at layer depth 0.903.
                 if (countDownVal >= 0)
                 {
-                    spriteBatch.DrawString(fontCountDown, countDownVal.ToString(), posCountDown, new Color(255, 255, 255, 128), 0, Vector2.Zero, scaleCountDownFont, SpriteEffects.None, 0.903f);
+                    spriteBatch.DrawString(fontCountDown, countDownVal.ToString(), posCountDown, new Color(255, 255, 255, 128), 0, Vector2.Zero, scaleCountDownFont, SpriteEffects.None, SpriteConstants.countDownLayerDepth);
                 }
             }
             particlesManager.Draw(gameTime, spriteBatch);
