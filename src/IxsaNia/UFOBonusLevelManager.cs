@@ -82,11 +82,6 @@ namespace IxsaNia
 
             spriteBatch = new SpriteBatch(Game.GraphicsDevice);
 
-            Viewport viewport = Game.GraphicsDevice.Viewport;
-            Rectangle titleSafeRectangle = viewport.TitleSafeArea;
-            int xClient = titleSafeRectangle.Left + invadersLeftScreenOffset;
-            int yClient = Game.GraphicsDevice.Viewport.TitleSafeArea.Top;
-
             this.clientRect = GetClientRect(Game);
 
             scoreComponent = new GameProgressComponent(clientRect, Game, this);
@@ -122,9 +117,6 @@ namespace IxsaNia
 
             playerBullets = new PlayerBullets(clientRect, Game, this);
             playerBullets.LoadContent();
-
-            //Laser Line
-            Rectangle laserLineRect = new Rectangle(clientRect.X, clientRect.Y, clientRect.Width, clientRect.Height - (clientRect.Height - playerLives.LifeLineY - 1));
 
             playerExplosion = new PlayerExplosion(clientRect, Game, this);
             playerExplosion.LoadContent();
