@@ -5,7 +5,7 @@ namespace IxsaNia
     /// <summary>
     /// Appends numbers and formatted values to a StringBuilder and returns it, for the score and
     /// stats text that is rebuilt every frame. In namespace IxsaNia so that callers there, and
-    /// callers importing it, bind to these rather than to LINQ's Concat.
+    /// callers importing it, find these without a using of their own.
     /// </summary>
     public static class StringBuilderExtensions
     {
