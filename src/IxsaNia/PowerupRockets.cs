@@ -32,7 +32,7 @@ namespace IxsaNia
         protected override float Duration
         {
             // The Duration the base class reads for this power-up.
-            get { return 10f; }
+            get { return PowerupConstants.rocketsDuration; }
 
         }
 
