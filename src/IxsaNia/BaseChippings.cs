@@ -19,9 +19,9 @@ namespace IxsaNia
         /// allocate each frame; every sprite taken here must be returned together with its
         /// controller.
         /// </summary>
-        private Pool<AutomatedSprite> chippingsPool = new Pool<AutomatedSprite>(null, 200, true);
+        private Pool<AutomatedSprite> chippingsPool = new Pool<AutomatedSprite>(null, PoolConstants.chippingsCapacity, true);
         private List<AutomatedSprite> chippingsToRemove = new List<AutomatedSprite>(20);
-        private Pool<QuadBezierCurveController> curvePool = new Pool<QuadBezierCurveController>(null, 200, true);
+        private Pool<QuadBezierCurveController> curvePool = new Pool<QuadBezierCurveController>(null, PoolConstants.curveControllerCapacity, true);
         private float speed = 800f;
         private Point dimensions = new Point(6, 6);
         private Rectangle clientRect;

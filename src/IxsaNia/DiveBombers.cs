@@ -42,7 +42,7 @@ namespace IxsaNia
         /// Divers are taken from this pool and returned in HandleBomberFinished, so at most 24
         /// divers should be active at once.
         /// </summary>
-        private ResourcePool.Pool<InvaderSprite> diveBombersPool = new ResourcePool.Pool<InvaderSprite>(null, 24, true);
+        private ResourcePool.Pool<InvaderSprite> diveBombersPool = new ResourcePool.Pool<InvaderSprite>(null, PoolConstants.diveBombersCapacity, true);
         private Dictionary<InvaderSprite, InvaderSprite> mapBomberToInvader = new Dictionary<InvaderSprite, InvaderSprite>(20);
 
         public DiveBombers(Rectangle clientRect, Game1 theGame, GameLevelManager gameLevelManager)

@@ -85,7 +85,7 @@ namespace IxsaNia
             this.theGame = theGame;
 
             // set the invader pool
-            invaderPiecesPool = new ResourcePool.Pool<DelayedSprite>(null, 100, true);
+            invaderPiecesPool = new ResourcePool.Pool<DelayedSprite>(null, PoolConstants.explodingInvadersCapacity, true);
 
             // init the speeds.  All invaders have their delays set to the same value
             // and all invaders travel in the same directions.

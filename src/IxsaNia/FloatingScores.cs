@@ -202,7 +202,7 @@ namespace IxsaNia {
     /// </summary>
     public override int PoolCapacity {
       get {
-        return 120;
+        return PoolConstants.floatingScoresCapacity;
       }
     }
 

@@ -108,7 +108,7 @@ namespace IxsaNia
         {
             get
             {
-                return 400; // enough bullets for 20 players to have 2 bullets each and enough to last a while
+                return PoolConstants.invaderBulletsCapacity; // enough bullets for 20 players to have 2 bullets each and enough to last a while
             }
         }
 

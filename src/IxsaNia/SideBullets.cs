@@ -94,7 +94,7 @@ namespace IxsaNia
 
         public override int PoolCapacity
         {
-            get { return 40; }
+            get { return PoolConstants.sideRocketsCapacity; }
         }
 
         public override int CollisionOffset

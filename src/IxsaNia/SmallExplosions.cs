@@ -47,7 +47,7 @@ namespace IxsaNia
         /// </summary>
         public override int PoolCapacity
         {
-            get { return 600; }
+            get { return PoolConstants.smallExplosionsCapacity; }
         }
 
         public override KickSprite Add(Vector2 pos, float layerDepth, string id)

@@ -69,7 +69,7 @@ namespace IxsaNia
         /// </summary>
         public override int PoolCapacity
         {
-            get { return 8000; }
+            get { return PoolConstants.trailPoolCapacity; }
         }
         public KickSprite AddInvaderTrail(InvaderSprite invader)
         {

@@ -200,7 +200,7 @@ namespace IxsaNia
         {
             // Pool size for base sprites; stars now come from particle effects, so this only
             // bounds the sprites the base class may still create.
-            get { return 2000; }
+            get { return PoolConstants.twinklingStarsCapacity; }
         }
 
         #endregion
