@@ -34,7 +34,7 @@ namespace IxsaNia
         /// Counts hits per rocket while side guns are active; every fourth hit awards a bonus and
         /// resets the count. Add clears the count of a pooled rocket when it is reused.
         /// </summary>
-        Dictionary<AutomatedSprite, int> mapInvaderBulletToNumHit = new Dictionary<AutomatedSprite, int>(20); 
+        Dictionary<AutomatedSprite, int> mapBulletToNumHit = new Dictionary<AutomatedSprite, int>(20); 
 
         /// <summary>
         /// Only ever inserts 1 for a new key; an existing count is left unchanged.
@@ -70,23 +70,23 @@ namespace IxsaNia
 
             // Counts go 1, 2, 3, then the fourth hit gives the bonus and resets to 0, so later
             // bonuses need four more hits.
-            if (mapInvaderBulletToNumHit.ContainsKey(collidedBullet))
+            if (mapBulletToNumHit.ContainsKey(collidedBullet))
             {
-                ++mapInvaderBulletToNumHit[collidedBullet];
+                ++mapBulletToNumHit[collidedBullet];
 
-                if (mapInvaderBulletToNumHit[collidedBullet] >= 4)
+                if (mapBulletToNumHit[collidedBullet] >= 4)
                 {
                     // The two offsets place the floating bonus text above and slightly right of
                     // the rocket's current position.
                     gameLevelManager.FloatingScores.AddSideRocketBonus(collidedBullet.Position + new Vector2(20, -50),
                                                                        collidedBullet.Position + new Vector2(30, -20),
                                                                        collidedBullet.NumID);
-                    mapInvaderBulletToNumHit[collidedBullet] = 0;
+                    mapBulletToNumHit[collidedBullet] = 0;
                 }
             }
             else
             {
-                mapInvaderBulletToNumHit[collidedBullet] = 1;
+                mapBulletToNumHit[collidedBullet] = 1;
             }
 
             return collidedBullet;
@@ -184,7 +184,7 @@ namespace IxsaNia
                 return false;
 
             AutomatedSprite bullet = bulletsPool.New("SideBullet");
-            mapInvaderBulletToNumHit.Remove(bullet);
+            mapBulletToNumHit.Remove(bullet);
             bullet.Init(BulletTexture(id), pos, SpriteDimensions(id), CollisionOffset,
                         new Point(0, 0), SpriteSheetDimensions, Speed(id), AnimateSpeed, "", 0);
 
