@@ -102,11 +102,8 @@ namespace GameStateManagement
         public override void Draw(GameTime gameTime)
         {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Rectangle fullscreen = new Rectangle(0, 0, viewport.Width, viewport.Height);
-            // The transition alpha is read but never applied, so the background draws at full
-            // opacity whatever its transition state.
-            byte fade = TransitionAlpha;
+            // The transition alpha is not applied, so the background draws at full opacity
+            // whatever its transition state.
 
             ScreenManager.GraphicsDevice.Clear(Color.Black);
 
