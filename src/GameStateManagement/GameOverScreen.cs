@@ -86,11 +86,6 @@ namespace GameStateManagement
                 }
                 else
                 {
-                    KeyboardState keyboardState = Keyboard.GetState();
-                    keyboardState.IsKeyDown(Keys.PageUp);
-                    KeyboardState ks = Keyboard.GetState();
-                    ks.IsKeyDown(Keys.PageDown);
-
                     scrollingBackground.Update(gameTime);
 
                     twinklingStars.Update(gameTime);
@@ -112,8 +107,6 @@ namespace GameStateManagement
             // ControllingPlayer.Value throws if this screen was added with no controlling player.
             int playerIndex = (int)ControllingPlayer.Value;
 
-            KeyboardState keyboardState = input.CurrentKeyboardStates[playerIndex];
-
             GamePadState gamePadState = input.CurrentGamePadStates[playerIndex];            
             // Treats a pad that was connected and has since dropped as a pause request.
             bool gamePadDisconnected = !gamePadState.IsConnected &&
@@ -130,8 +123,6 @@ namespace GameStateManagement
         /// </summary>
         public override void Draw(GameTime gameTime)
         {
-            int currentLevel = ((ScreenManager.Game as Game1).GameplayStateManager.Level);
-
             string gameOverText = "GAME OVER";
             // Clears only the colour target; depth and stencil are left unchanged.
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
