@@ -88,25 +88,25 @@ namespace GameStateManagement
             game.GameplayStateManager.ChooseRandomNebulaImage();
             game.GameplayStateManager.ChooseRandomBackgroundColour();
 
-            scrollingBackground = new ScrollingBackground(gameContent, @"images\starbackground1",((Game1)ScreenManager.Game).GameplayStateManager.CurrentNebulaImage, ((Game1)ScreenManager.Game).GraphicsDevice.Viewport.Width, ((Game1)ScreenManager.Game).GraphicsDevice.Viewport.Height, false);
-            scrollingBackground.ParallaxColour=((Game1)ScreenManager.Game).GameplayStateManager.CurrentNebulaColour;
-            scrollingBackground.BackgroundColour = ((Game1)ScreenManager.Game).GameplayStateManager.CurrentBackgroundColour;
+            scrollingBackground = new ScrollingBackground(gameContent, @"images\starbackground1",game.GameplayStateManager.CurrentNebulaImage, game.GraphicsDevice.Viewport.Width, game.GraphicsDevice.Viewport.Height, false);
+            scrollingBackground.ParallaxColour=game.GameplayStateManager.CurrentNebulaColour;
+            scrollingBackground.BackgroundColour = game.GameplayStateManager.CurrentBackgroundColour;
             scrollingBackground.BackgroundScrollSpeed = -20.0f;
 
             // This must run before the shaders are attached, since they are stored on the new
             // manager. It also sets CurrentLevelType, which the check below reads.
             CreateGameLevelManager();
 
-            gameLevelManager.ShaderShockwave = new ShaderShockwave(scrollingBackground, ScreenManager.Game as Game1, gameLevelManager);
+            gameLevelManager.ShaderShockwave = new ShaderShockwave(scrollingBackground, game, gameLevelManager);
             gameLevelManager.ShaderShockwave.LoadContent();
-            gameLevelManager.ShaderBrighten = new ShaderBrighten(ScreenManager.Game as Game1, gameLevelManager);
+            gameLevelManager.ShaderBrighten = new ShaderBrighten(game, gameLevelManager);
             gameLevelManager.ShaderBrighten.LoadContent();
                 
             // CurrentLevelType was just set by CreateGameLevelManager, so the invader shader is
             // only created for the invader level manager.
-            if((ScreenManager.Game as Game1).GameplayStateManager.CurrentLevelType==GameplayStateManager.EnumLevelType.LevelBonusInvaders)
+            if(game.GameplayStateManager.CurrentLevelType==GameplayStateManager.EnumLevelType.LevelBonusInvaders)
             {
-                gameLevelManager.ShaderInvader = new ShaderInvader(ScreenManager.Game as Game1, gameLevelManager);
+                gameLevelManager.ShaderInvader = new ShaderInvader(game, gameLevelManager);
                 gameLevelManager.ShaderInvader.LoadContent();
                 gameLevelManager.ShaderInvader.Start();
             }
@@ -114,7 +114,7 @@ namespace GameStateManagement
             // These are assigned before Initialize so that Initialize can see them.
             gameLevelManager.ScreenManager = ScreenManager;
             gameLevelManager.ControllingPlayer = ControllingPlayer;
-            gameLevelManager.GameplayStateManager = (ScreenManager.Game as Game1).GameplayStateManager;
+            gameLevelManager.GameplayStateManager = game.GameplayStateManager;
             gameLevelManager.Initialize();
         }
 
@@ -260,9 +260,9 @@ namespace GameStateManagement
 
             PlayerIndex iPlayer;
 
-            if (input.IsPlayerLeft(playerIndex,out iPlayer)) (ScreenManager.Game as Game1).Players.MovePlayerLeft(playerIndex);
-            else if (input.IsPlayerRight(playerIndex,out iPlayer)) (ScreenManager.Game as Game1).Players.MovePlayerRight(playerIndex);
-            else (ScreenManager.Game as Game1).Players.StopMoving(playerIndex);
+            if (input.IsPlayerLeft(playerIndex,out iPlayer)) game.Players.MovePlayerLeft(playerIndex);
+            else if (input.IsPlayerRight(playerIndex,out iPlayer)) game.Players.MovePlayerRight(playerIndex);
+            else game.Players.StopMoving(playerIndex);
         }
 
         private void HandlePlayerFire(InputState input,PlayerIndex playerIndex)
@@ -328,8 +328,8 @@ namespace GameStateManagement
                             // The position is set first, then the player is registered with
                             // Players, the state manager and the score component.
                             game.Players.SetPlayerPosition(playerIndex);
-                            (ScreenManager.Game as Game1).Players.AddPlayer((PlayerIndex)playerIndex);
-                            (ScreenManager.Game as Game1).GameplayStateManager.AddPlayer(playerIndex);
+                            game.Players.AddPlayer((PlayerIndex)playerIndex);
+                            game.GameplayStateManager.AddPlayer(playerIndex);
                             game.GameLevelManager.scoreComponent.AddPlayer(playerIndex);
                             game.SoundManager.PlayPlayerJoinedSound();
                         }
@@ -345,7 +345,7 @@ namespace GameStateManagement
                 // it. Either way the pressing slot's level time must exceed 1 second.
                 if ((!game.Players.IsSomeActivePlayers() || game.Players.IsActivePlayer((int)iPlayer)) && game.Players.GetLevelTime((int)iPlayer) > 1f)
                 {
-                    (ScreenManager.Game as Game1).SoundManager.PauseAllSounds();
+                    game.SoundManager.PauseAllSounds();
 
                     ScreenManager.AddScreen(new NewPauseScreen(), iPlayer);
                     // Returning here keeps the frame that opens the pause menu from also moving or
