@@ -494,10 +494,10 @@ namespace GameStateManagement
             {
                 // The name, level and score each add a different amount to the index, so
                 // neighbouring cells and rows always differ in colour.
-                spriteBatch.DrawString(arrFontHighScores[(index + fontOffset) % 5], currentHighScores.PlayerName[index], new Vector2(playerPosX, currPosY), Color.White);
+                spriteBatch.DrawString(arrFontHighScores[(index + fontOffset) % numHighscoreFonts], currentHighScores.PlayerName[index], new Vector2(playerPosX, currPosY), Color.White);
 
                 SetString(currentHighScores.Level[index]);
-                spriteBatch.DrawString(arrFontHighScores[(index + 1 + fontOffset) % 5], sbBuffer, new Vector2(levelPosX, currPosY), Color.White);
+                spriteBatch.DrawString(arrFontHighScores[(index + 1 + fontOffset) % numHighscoreFonts], sbBuffer, new Vector2(levelPosX, currPosY), Color.White);
                 // Measures the number of digits in the level; the widest level decides where the
                 // difficulty text starts.
                 SetString(currentHighScores.Level[index]);
@@ -509,7 +509,7 @@ namespace GameStateManagement
 
               
                 SetString(currentHighScores.Score[index]);
-                spriteBatch.DrawString(arrFontHighScores[(index + 2 + fontOffset) % 5], sbBuffer, new Vector2(scorePosX, currPosY), Color.White);
+                spriteBatch.DrawString(arrFontHighScores[(index + 2 + fontOffset) % numHighscoreFonts], sbBuffer, new Vector2(scorePosX, currPosY), Color.White);
                 currPosY += (float)paddingHighScores + (float)heightColHeadingFont;
             }
 
