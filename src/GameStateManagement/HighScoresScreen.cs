@@ -274,15 +274,15 @@ namespace GameStateManagement
 
             // Centres the icon and its message as one group. The icon is scaled by buttonScale, so
             // a 100-pixel-wide texture takes 65 pixels.
-            bButtonPos = new Vector2((viewportSize.X - (float)bButton.Width * buttonScale - bMessageSize.X) / 2 + 10,
-                                      (float)clientRect.Top + (float)clientRect.Height - (float)bButton.Height * buttonScale - 20f);
+            bButtonPos = new Vector2((viewportSize.X - bButton.Width * buttonScale - bMessageSize.X) / 2 + 10,
+                                      (float)clientRect.Top + (float)clientRect.Height - bButton.Height * buttonScale - 20f);
 
             // Sits 10 pixels lower than the icon, so the text lines up with the scaled icon.
-            bMessagePos = new Vector2(bButtonPos.X + (float)bButton.Width * buttonScale + 10f, (float)clientRect.Top + (float)clientRect.Height - (float)bButton.Height * buttonScale - 10f);
+            bMessagePos = new Vector2(bButtonPos.X + bButton.Width * buttonScale + 10f, (float)clientRect.Top + (float)clientRect.Height - bButton.Height * buttonScale - 10f);
 
             // The bumpers sit 10 pixels outside each edge of the main heading. They use the
             // heading's measured width, so the heading must already be measured.
-            leftBumperPos = new Vector2(posHeadingMain.X - (float)(leftBumper.Width * bumperScale + 10f),
+            leftBumperPos = new Vector2(posHeadingMain.X - (leftBumper.Width * bumperScale + 10f),
                                         posHeadingMain.Y + 20f);
             rightBumperPos = new Vector2(posHeadingMain.X + mainHeadingTextSize.X + 10f,
                                         posHeadingMain.Y + 20f);
@@ -296,7 +296,7 @@ namespace GameStateManagement
             mainHeadingTextSize = fontHeadingMain.MeasureString(headingMain);
             posHeadingMain = new Vector2(
                 (viewportSize.X - mainHeadingTextSize.X) / 2f,
-                (float)clientRect.Top + headingMainYOffset);
+                clientRect.Top + headingMainYOffset);
 
             // Default, so an unhandled mode still shows the main game's label.
             currentSubHeading = subHeading1;
@@ -316,7 +316,7 @@ namespace GameStateManagement
             subHeadingTextSize = fontSubHeading.MeasureString(currentSubHeading);
             posSubHeading = new Vector2(
                 (viewportSize.X - subHeadingTextSize.X) / 2f,
-                (float)clientRect.Top + subHeadingYOffset);
+                clientRect.Top + subHeadingYOffset);
         }
 
         /// <summary>
@@ -333,11 +333,11 @@ namespace GameStateManagement
 
             // The row height is the font's line height minus 10, which packs the rows tighter than
             // the font itself.
-            heightColHeadingFont = (float)(partialStringSize.Y - 10f);
+            heightColHeadingFont = partialStringSize.Y - 10f;
 
             // Adds one extra row for the column headings, so the heading line and ten score rows
             // are centred together on the screen.
-            float totalSizeHighScoresAreaY = (float)((heightColHeadingFont + paddingHighScores) * (numHighScores + 1));
+            float totalSizeHighScoresAreaY = (heightColHeadingFont + paddingHighScores) * (numHighScores + 1);
 
             posStartHighScores = new Vector2(
                 clientRect.Left + colHeadingXOffset,
@@ -479,13 +479,13 @@ namespace GameStateManagement
                                  Color.White, 0, Vector2.Zero, bumperScale, SpriteEffects.None, 0);
             spriteBatch.DrawString(fontSubHeading, currentSubHeading, posSubHeading, Color.White);
                         
-            float currPosY = (float)(posStartHighScores.Y + 10f);
+            float currPosY = posStartHighScores.Y + 10f;
             spriteBatch.DrawString(fontColHeading, arrHeadings[0], new Vector2(playerPosX, currPosY), Color.White );
             spriteBatch.DrawString(fontColHeading, arrHeadings[1], new Vector2(levelPosX, currPosY), Color.White );
             spriteBatch.DrawString(fontColHeading, arrHeadings[2], new Vector2(scorePosX, currPosY), Color.White );
             // Moves down past the column headings; the extra 10 matches the 10-pixel drop applied
             // to the headings.
-            currPosY += (float)paddingHighScores + (float)heightColHeadingFont + 10f;
+            currPosY += paddingHighScores + heightColHeadingFont + 10f;
 
             float posHighScoresY = currPosY;
             int maxDifficultyStringSize = -1;
@@ -510,7 +510,7 @@ namespace GameStateManagement
               
                 SetString(currentHighScores.Score[index]);
                 spriteBatch.DrawString(arrFontHighScores[(index + 2 + fontOffset) % numHighscoreFonts], sbBuffer, new Vector2(scorePosX, currPosY), Color.White);
-                currPosY += (float)paddingHighScores + (float)heightColHeadingFont;
+                currPosY += paddingHighScores + heightColHeadingFont;
             }
 
             ClearString();
@@ -532,7 +532,7 @@ namespace GameStateManagement
                 SetString (" - {0}", currentHighScores.Difficulty[index]);
                 spriteBatch.DrawString(fontDifficulty, sbBuffer, posDifficulty, Color.White);
 
-                currPosY += (float)paddingHighScores + (float)heightColHeadingFont;
+                currPosY += paddingHighScores + heightColHeadingFont;
             }
         }
     }
