@@ -444,7 +444,7 @@ namespace GameStateManagement
             // destination of InverseSourceAlpha (AlphaBlend), so it is treated as premultiplied
             // alpha.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
-            Texture2D renderShockwaveTexture = (ScreenManager.Game as IxsaNia.Game1).ShockwaveRenderTarget;
+            Texture2D renderShockwaveTexture = game.ShockwaveRenderTarget;
             // The text layer is placed at the client offset and scaled by ClientScale; the
             // background is drawn unscaled at the origin.
             spriteBatch.Draw(
