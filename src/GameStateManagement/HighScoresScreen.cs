@@ -488,7 +488,7 @@ namespace GameStateManagement
             currPosY += paddingHighScores + heightColHeadingFont + 10f;
 
             float posHighScoresY = currPosY;
-            int maxDifficultyStringSize = -1;
+            int maxLevelStringSize = -1;
 
             for (int index = 0; index < numHighScores; index++ )
             {
@@ -501,10 +501,10 @@ namespace GameStateManagement
                 // Measures the number of digits in the level; the widest level decides where the
                 // difficulty text starts.
                 SetString(currentHighScores.Level[index]);
-                int difficultyStringSize = sbBuffer.Length;
-                if (difficultyStringSize > maxDifficultyStringSize)
+                int levelStringSize = sbBuffer.Length;
+                if (levelStringSize > maxLevelStringSize)
                 {
-                    maxDifficultyStringSize = difficultyStringSize;
+                    maxLevelStringSize = levelStringSize;
                 }
 
               
@@ -516,7 +516,7 @@ namespace GameStateManagement
             ClearString();
             // Fills the buffer with that many zeros, so the longest level is measured in a fixed
             // digit. For example, levels 9 and 12 give "00".
-            for (int index = 0; index < maxDifficultyStringSize; index++ )
+            for (int index = 0; index < maxLevelStringSize; index++ )
             {
                 sbBuffer.Insert(index, "0");
             }
