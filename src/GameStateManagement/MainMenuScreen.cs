@@ -278,8 +278,6 @@ namespace GameStateManagement
             // Get the sizes / positions of all the strings
             Vector2 viewportSize = new Vector2(ScreenManager.Game.GraphicsDevice.Viewport.Width, ScreenManager.Game.GraphicsDevice.Viewport.Height);
 
-            int viewportHalf = (int)viewportSize.X / 2;
-
             // The Title
             titlePos.X = (viewportSize.X - titleFont.MeasureString(GetTitle()).X) / 2;
             titlePos.Y = clientRect.Top + 20;
@@ -838,19 +836,6 @@ namespace GameStateManagement
             // Render to the shockwave render target.
             game.GraphicsDevice.SetRenderTarget(game.ShockwaveRenderTarget);
             game.GraphicsDevice.Clear(new Color(0,0,0,0));
-            
-            SpriteFont font = ScreenManager.Font;
-
-            Vector2 position = new Vector2(100, 450);
-
-            // position is computed from the transition but nothing below uses it; the fade below
-            // handles the transition visually.
-            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
-
-            if (ScreenState == ScreenState.TransitionOn)
-                position.X -= transitionOffset * 256;
-            else
-                position.X += transitionOffset * 512;
 
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.DrawString(titleFont, GetTitle(), titlePos, Color.White);
