@@ -565,9 +565,7 @@ namespace GameStateManagement
             {
                 (ScreenManager.Game as Game1).SoundManager.PlayShowOptionsSound();
 
-                var cScreen = new OptionsScreen();
-              
-                ScreenManager.AddScreen(cScreen, playerIndex);
+                ScreenManager.AddScreen(new OptionsScreen(), playerIndex);
 
                 return; 
             }
@@ -1029,11 +1027,10 @@ namespace GameStateManagement
             // The shockwave texture is drawn in its own batch with One / InverseSourceAlpha
             // (AlphaBlend), which treats it as premultiplied alpha.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
-            Texture2D temp = (ScreenManager.Game as Game1).ShockwaveRenderTarget;
             // The UI layer is offset and scaled into the client area, while the background copy
             // above fills the whole backbuffer.
             spriteBatch.Draw(
-                temp,
+                game.ShockwaveRenderTarget,
                 new Vector2(game.ClientLeftOffset, game.ClientTopOffset),
                 null,
                 Color.White,
