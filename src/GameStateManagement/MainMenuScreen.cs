@@ -861,7 +861,7 @@ namespace GameStateManagement
 
             // With a gamer picture present, the name is shifted right by the picture's scaled
             // width so the two sit side by side.
-            Texture2D gamerPicture = (ScreenManager.Game as Game1).Players.gamerPictures[0];
+            Texture2D gamerPicture = game.Players.gamerPictures[0];
             if (gamerPicture != null)
             {
                 spriteBatch.Draw(gamerPicture, player1Pos + new Vector2(0, gamerPicYOffset), null, Color.White, 0f, Vector2.Zero, scaleGamerPic, SpriteEffects.None, 0f);
@@ -896,7 +896,7 @@ namespace GameStateManagement
             if (img == startButton)
                 aButtonScale = buttonScale * currentScale;
 
-            gamerPicture = (ScreenManager.Game as Game1).Players.gamerPictures[1];
+            gamerPicture = game.Players.gamerPictures[1];
             if (gamerPicture != null)
             {
                 spriteBatch.Draw(gamerPicture, player2Pos + new Vector2(0, gamerPicYOffset), null, Color.White, 0f, Vector2.Zero, scaleGamerPic, SpriteEffects.None, 0f);
@@ -931,7 +931,7 @@ namespace GameStateManagement
             if (img == startButton)
                 aButtonScale = buttonScale * currentScale;
 
-            gamerPicture = (ScreenManager.Game as Game1).Players.gamerPictures[2];
+            gamerPicture = game.Players.gamerPictures[2];
             if (gamerPicture != null)
             {
                 spriteBatch.Draw(gamerPicture, player3Pos + new Vector2(0, gamerPicYOffset), null, Color.White, 0f, Vector2.Zero, scaleGamerPic, SpriteEffects.None, 0f);
@@ -965,7 +965,7 @@ namespace GameStateManagement
             if (img == startButton)
                 aButtonScale = buttonScale * currentScale;
 
-            gamerPicture = (ScreenManager.Game as Game1).Players.gamerPictures[3];
+            gamerPicture = game.Players.gamerPictures[3];
             if (gamerPicture != null)
             {
                 spriteBatch.Draw(gamerPicture, player4Pos + new Vector2(0, gamerPicYOffset), null, Color.White, 0f, Vector2.Zero, scaleGamerPic, SpriteEffects.None, 0f);
@@ -1157,7 +1157,7 @@ namespace GameStateManagement
             // so these centred positions are recomputed every frame rather than once in
             // LoadContent.
             Vector2 size = redFont.MeasureString(strGameType);
-            size.X += redFont.MeasureString((ScreenManager.Game as Game1).GameplayStateManager.GetCurrentGameTypeString()).X;
+            size.X += redFont.MeasureString(game.GameplayStateManager.GetCurrentGameTypeString()).X;
 
             gameTypePos1 = new Vector2();
             gameTypePos1.X = (viewportSize.X - size.X) / 2;
@@ -1169,7 +1169,7 @@ namespace GameStateManagement
             gameTypePos2.X = gameTypePos1.X + size.X;
 
             size = redFont.MeasureString(strDifficulty);
-            size.X += redFont.MeasureString((ScreenManager.Game as Game1).GameplayStateManager.GetCurrentDifficultyString()).X;
+            size.X += redFont.MeasureString(game.GameplayStateManager.GetCurrentDifficultyString()).X;
 
             diffPos1 = new Vector2();
             // The difficulty line sits one red-font line height below the game type line.
