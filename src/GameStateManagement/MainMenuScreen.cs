@@ -1061,28 +1061,28 @@ namespace GameStateManagement
             {
                 MenuEntryInvaders menuEntry = menuEntries[i] as MenuEntryInvaders;
 
-                Vector2 measurePos;
+                Vector2 measureSize;
                 Vector2 position;
 
                 // Map a (name / value) type with width
                 if (menuEntry.IsNameValue)
                 {
-                    measurePos = ScreenManager.BlueFont.MeasureString(menuEntry.Name);
-                    measurePos.X += ScreenManager.BlueFont.MeasureString(menuEntry.Value).X;
+                    measureSize = ScreenManager.BlueFont.MeasureString(menuEntry.Name);
+                    measureSize.X += ScreenManager.BlueFont.MeasureString(menuEntry.Value).X;
                 }
                 else
-                    measurePos = ScreenManager.BlueFont.MeasureString(menuEntry.Text);
+                    measureSize = ScreenManager.BlueFont.MeasureString(menuEntry.Text);
 
                 // Is this menu entry is being selected?
                 bool isSelected = IsActive && (i == selectedEntry);
                 if (isSelected)
                 {
                     currentSelected = menuEntry;
-                    position = new Vector2((viewportSize.X - measurePos.X) / 2, yPos);
+                    position = new Vector2((viewportSize.X - measureSize.X) / 2, yPos);
                 }
                 else
                 {
-                    position = new Vector2((viewportSize.X - measurePos.X) / 2, yPos);
+                    position = new Vector2((viewportSize.X - measureSize.X) / 2, yPos);
                 }
 
                 // Draw text, centered on the middle of each line.
@@ -1098,7 +1098,7 @@ namespace GameStateManagement
                     spriteBatch.Draw(leftBumper, bumperPos, new Rectangle(0, 0, leftBumper.Width, leftBumper.Height), Color.White, 0, Vector2.Zero, bumperScale, SpriteEffects.None, 0.0f);
                     // The right bumper is placed from the measured text width plus 20 px,
                     // mirroring the left one at 20 px plus its scaled width to the left.
-                    bumperPos = new Vector2(measurePos.X + position.X + 20, position.Y - 20);
+                    bumperPos = new Vector2(measureSize.X + position.X + 20, position.Y - 20);
                     spriteBatch.Draw(rightBumper, bumperPos, new Rectangle(0, 0, rightBumper.Width, rightBumper.Height), Color.White, 0, Vector2.Zero, bumperScale, SpriteEffects.None, 0.0f);
                 }
 
