@@ -347,29 +347,29 @@ namespace GameStateManagement
 
                 bool isSelected = IsActive && (i == selectedEntry);
 
-                Vector2 produceMenuEntrySize;
+                Vector2 measureSize;
 
                 if (menuEntry.IsNameValue)
                 {
-                    produceMenuEntrySize = ScreenManager.BlueFont.MeasureString(menuEntry.Name);
-                    produceMenuEntrySize.X += ScreenManager.BlueFont.MeasureString(menuEntry.Value).X;
+                    measureSize = ScreenManager.BlueFont.MeasureString(menuEntry.Name);
+                    measureSize.X += ScreenManager.BlueFont.MeasureString(menuEntry.Value).X;
                 }
                 else
                 {
-                    produceMenuEntrySize = ScreenManager.BlueFont.MeasureString(menuEntry.Text);
+                    measureSize = ScreenManager.BlueFont.MeasureString(menuEntry.Text);
                 }
 
                 if (isSelected)
                 {
                     // Only the selected entry makes room for the A button, so the text and the
                     // button are centred together.
-                    position = new Vector2((viewportSize.X - produceMenuEntrySize.X - (aButton.Width * buttonScale)) / 2, height);
-                    aButtonPos.X = position.X + produceMenuEntrySize.X + 40;
+                    position = new Vector2((viewportSize.X - measureSize.X - (aButton.Width * buttonScale)) / 2, height);
+                    aButtonPos.X = position.X + measureSize.X + 40;
                     // Lifts the button so it lines up with the entry text at this height.
                     aButtonPos.Y = height - 34;
                 }
                 else
-                    position = new Vector2((viewportSize.X - produceMenuEntrySize.X) / 2, height);
+                    position = new Vector2((viewportSize.X - measureSize.X) / 2, height);
 
                 if (ScreenState == ScreenState.TransitionOn)
                 {
