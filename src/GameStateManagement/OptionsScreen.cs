@@ -120,7 +120,7 @@ namespace GameStateManagement
             ContentManager content = ScreenManager.Game.Content;
 
             // Backup for users that cancel
-            prevOptions = (ScreenManager.Game as Game1).Options.CurrentOptionsData;
+            prevOptions = game.Options.CurrentOptionsData;
 
             // Get contents
             aButton = ScreenManager.Game.Content.Load<Texture2D>("images\\xboxControllerButtonA");
@@ -134,8 +134,8 @@ namespace GameStateManagement
 
             scrollingBackground = new ScrollingBackground(content, "images\\starbackground1",
                 "images\\starparallaxbackground1",
-                (ScreenManager.Game as Game1).ViewportWidth,
-                (ScreenManager.Game as Game1).ViewportHeight, 
+                game.ViewportWidth,
+                game.ViewportHeight, 
                 false);
 
             scrollingBackground.DrawParallax = false;
@@ -479,7 +479,7 @@ namespace GameStateManagement
             // added over the background wherever its pixels have alpha, and the transparent parts
             // cleared earlier leave the background showing through.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
-            Texture2D shockWaveTexture = (ScreenManager.Game as Game1).ShockwaveRenderTarget;
+            Texture2D shockWaveTexture = game.ShockwaveRenderTarget;
             // The menu layer is offset and scaled to the client area the player has set. The
             // background is drawn unscaled at the origin.
             spriteBatch.Draw(shockWaveTexture,
