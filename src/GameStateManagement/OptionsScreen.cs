@@ -419,8 +419,6 @@ namespace GameStateManagement
                 Vector2.Zero, .75f, SpriteEffects.None, 0);
 
             // Draw the menu title in the upper left hand corner
-            Vector2 titlePosition = titleFont.MeasureString(menuTitle) / 2;
-
             Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
             float titleScale = 1f;
             Vector2 menuTitleSize = titleFont.MeasureString(menuTitle);
