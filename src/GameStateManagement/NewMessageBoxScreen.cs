@@ -112,7 +112,7 @@ namespace GameStateManagement
 
             aButton = ScreenManager.Game.Content.Load<Texture2D>(@"images\xboxControllerButtonA");
             bButton = ScreenManager.Game.Content.Load<Texture2D>(@"images\xboxControllerButtonB");
-            buttonFont = (SpriteFont)ScreenManager.Game.Content.Load<SpriteFont>(@"fonts\FontRed38");
+            buttonFont = ScreenManager.Game.Content.Load<SpriteFont>(@"fonts\FontRed38");
             buttonFont.Spacing = -8f;
 
         }
