@@ -244,11 +244,11 @@ namespace GameStateManagement
 
             // This is the same top-left corner as pos, worked out again to build the background
             // box.
-            float ddd = (viewport.Height - totalHeight) / 2;
+            float cy = (viewport.Height - totalHeight) / 2;
             float cx = (viewport.Width - totalWidth) / 2;
             // Add an extra 32 pixels to the left and right, and 16 to the top and bottom
             Rectangle background =
-                new Rectangle((int)cx - 32, (int)ddd - 16,
+                new Rectangle((int)cx - 32, (int)cy - 16,
                 (int)(totalWidth + 64), (int)totalHeight + 32);
             // The background and message text fade with the transition, but the buttons and their
             // text are drawn at full white.
