@@ -48,7 +48,7 @@ namespace GameStateManagement
 
             startButton = ScreenManager.Game.Content.Load<Texture2D>(@"images\xboxControllerStart");
             backButton = ScreenManager.Game.Content.Load<Texture2D>(@"images\xboxControllerBack");
-            buttonFont = (SpriteFont)ScreenManager.Game.Content.Load<SpriteFont>(@"fonts\FontYellow38");
+            buttonFont = ScreenManager.Game.Content.Load<SpriteFont>(@"fonts\FontYellow38");
             buttonFont.Spacing = -8f;
 
             clientRect = GameLevelManager.GetClientRect(ScreenManager.Game);
