@@ -43,9 +43,6 @@ namespace GameStateManagement
         {
             base.LoadContent();
 
-            Game game = ScreenManager.Game;
-            ContentManager content = ScreenManager.Game.Content;
-
             startButton = ScreenManager.Game.Content.Load<Texture2D>(@"images\xboxControllerStart");
             backButton = ScreenManager.Game.Content.Load<Texture2D>(@"images\xboxControllerBack");
             buttonFont = ScreenManager.Game.Content.Load<SpriteFont>(@"fonts\FontYellow38");
@@ -54,7 +51,6 @@ namespace GameStateManagement
             clientRect = GameLevelManager.GetClientRect(ScreenManager.Game);
 
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             // Center the button and message pair on screen.
             //
@@ -95,12 +91,7 @@ namespace GameStateManagement
             // Darken down any other screens that were drawn beneath the pause menu.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            Game game = ScreenManager.Game;
-
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             spriteBatch.Begin();
 
@@ -156,8 +147,6 @@ namespace GameStateManagement
 
         public override void HandleInput(InputState input)
         {
-            Game game = ScreenManager.Game;
-
             PlayerIndex playerIndex;
             // Leave is checked before resume, so if both are pressed in the same frame, the quit
             // popup opens.
