@@ -99,7 +99,7 @@ namespace GameStateManagement
             Vector2 pos;
 
             // rising transition
-            float f = (float)Math.Pow(TransitionPosition, 2);
+            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
 
             position = startButtonPos;
             pos = startMessagePos;
@@ -109,13 +109,13 @@ namespace GameStateManagement
             // off, it moves right by up to 512.
             if (ScreenState == ScreenState.TransitionOn)
             {
-                pos.X -= f * (256);
-                position.X -= f * (256);
+                pos.X -= transitionOffset * (256);
+                position.X -= transitionOffset * (256);
             }
             else
             {
-                pos.X += f * (512);
-                position.X += f * (512);
+                pos.X += transitionOffset * (512);
+                position.X += transitionOffset * (512);
             }
 
             // Draw the button and its message
@@ -128,13 +128,13 @@ namespace GameStateManagement
 
             if (ScreenState == ScreenState.TransitionOn)
             {
-                pos.X -= f * (256);
-                position.X -= f * (256);
+                pos.X -= transitionOffset * (256);
+                position.X -= transitionOffset * (256);
             }
             else
             {
-                pos.X += f * (512);
-                position.X += f * (512);
+                pos.X += transitionOffset * (512);
+                position.X += transitionOffset * (512);
             }
 
             // Draw the button and its message
