@@ -95,52 +95,52 @@ namespace GameStateManagement
 
             spriteBatch.Begin();
 
-            Vector2 position;
-            Vector2 pos;
+            Vector2 buttonPosition;
+            Vector2 messagePosition;
 
             // rising transition
             float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
 
-            position = startButtonPos;
-            pos = startMessagePos;
+            buttonPosition = startButtonPos;
+            messagePosition = startMessagePos;
 
             // While the screen comes on, the row starts to the left, moved by TransitionPosition
             // squared times 256, and slides into place as that value drops to zero. While it goes
             // off, it moves right by up to 512.
             if (ScreenState == ScreenState.TransitionOn)
             {
-                pos.X -= transitionOffset * (256);
-                position.X -= transitionOffset * (256);
+                messagePosition.X -= transitionOffset * (256);
+                buttonPosition.X -= transitionOffset * (256);
             }
             else
             {
-                pos.X += transitionOffset * (512);
-                position.X += transitionOffset * (512);
+                messagePosition.X += transitionOffset * (512);
+                buttonPosition.X += transitionOffset * (512);
             }
 
             // Draw the button and its message
-            spriteBatch.Draw(startButton, position, new Rectangle(0, 0, startButton.Width, startButton.Height), Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
+            spriteBatch.Draw(startButton, buttonPosition, new Rectangle(0, 0, startButton.Width, startButton.Height), Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
 
-            spriteBatch.DrawString(buttonFont, startMessage, pos, Color.White);
+            spriteBatch.DrawString(buttonFont, startMessage, messagePosition, Color.White);
 
-            position = backButtonPos;
-            pos = backMessagePos;
+            buttonPosition = backButtonPos;
+            messagePosition = backMessagePos;
 
             if (ScreenState == ScreenState.TransitionOn)
             {
-                pos.X -= transitionOffset * (256);
-                position.X -= transitionOffset * (256);
+                messagePosition.X -= transitionOffset * (256);
+                buttonPosition.X -= transitionOffset * (256);
             }
             else
             {
-                pos.X += transitionOffset * (512);
-                position.X += transitionOffset * (512);
+                messagePosition.X += transitionOffset * (512);
+                buttonPosition.X += transitionOffset * (512);
             }
 
             // Draw the button and its message
-            spriteBatch.Draw(backButton, position, new Rectangle(0, 0, backButton.Width, backButton.Height), Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
+            spriteBatch.Draw(backButton, buttonPosition, new Rectangle(0, 0, backButton.Width, backButton.Height), Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
 
-            spriteBatch.DrawString(buttonFont, backMessage, pos, Color.White);
+            spriteBatch.DrawString(buttonFont, backMessage, messagePosition, Color.White);
 
             spriteBatch.End();
         }
