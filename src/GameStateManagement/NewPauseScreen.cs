@@ -54,16 +54,16 @@ namespace GameStateManagement
 
             // Center the button and message pair on screen.
             //
-            Vector2 start = buttonFont.MeasureString(startMessage);
+            Vector2 textSize = buttonFont.MeasureString(startMessage);
 
             // Both rows use the height of the RESUME text, so the QUIT row starts one text height
             // below the RESUME row.
-            float totalHeight = (start.Y * 2);
+            float totalHeight = (textSize.Y * 2);
             float y = (viewport.Height - totalHeight) / 2;
 
             // The width of the button is scaled by buttonScale because it is drawn at that scale,
             // so a 100-pixel image takes up 65 pixels.
-            float totalWidth = start.X + startButton.Width * buttonScale;
+            float totalWidth = textSize.X + startButton.Width * buttonScale;
 
             startButtonPos.X = (viewport.Width - totalWidth) / 2;
             startButtonPos.Y = y;
@@ -72,11 +72,11 @@ namespace GameStateManagement
             // button image instead of its top edge.
             startMessagePos.Y = startButtonPos.Y + 10;
 
-            start = buttonFont.MeasureString(backMessage);
-            totalWidth = start.X + backButton.Width * buttonScale;
+            textSize = buttonFont.MeasureString(backMessage);
+            totalWidth = textSize.X + backButton.Width * buttonScale;
 
             backButtonPos.X = (viewport.Width - totalWidth) / 2;
-            backButtonPos.Y = y + start.Y;
+            backButtonPos.Y = y + textSize.Y;
             backMessagePos.X = backButtonPos.X + backButton.Width * buttonScale;
             backMessagePos.Y = backButtonPos.Y + 10;
         }
