@@ -89,7 +89,7 @@ namespace GameStateManagement
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             SpriteFont font = buttonFont;
-            Vector2 screenCentre = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height);
+            Vector2 viewportSize = new Vector2(ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height);
             // Every menu entry overwrites this starting value, so only the entries' own positions
             // matter.
             Vector2 pos = new Vector2(100, 150);
@@ -124,13 +124,13 @@ namespace GameStateManagement
                 {
                     // The selected entry is centred together with the scaled A button. The button
                     // sits 40 pixels right of the text and 34 pixels higher.
-                    pos = new Vector2((screenCentre.X - measureSize.X - (aButton.Width * buttonScale)) / 2, itemSpacing);
+                    pos = new Vector2((viewportSize.X - measureSize.X - (aButton.Width * buttonScale)) / 2, itemSpacing);
                     aButtonPos.X = pos.X + measureSize.X + 40;
                     aButtonPos.Y = itemSpacing - 34;
                 }
                 else
                 {
-                    pos = new Vector2((screenCentre.X - measureSize.X) / 2, itemSpacing);
+                    pos = new Vector2((viewportSize.X - measureSize.X) / 2, itemSpacing);
                 }
 
                 // Entries slide left by up to 256 pixels while transitioning on, and right by up
@@ -170,7 +170,7 @@ namespace GameStateManagement
             measureSize = font.MeasureString(menuTitle);
 
             // The title is drawn at Y 100 and rises by up to 100 pixels during a transition.
-            titlePosition = new Vector2(((screenCentre.X - measureSize.X)) / 2, itemSpacing);
+            titlePosition = new Vector2(((viewportSize.X - measureSize.X)) / 2, itemSpacing);
             titlePosition.Y = 100;
 
             titlePosition.Y -= transitionOffset * 100;
