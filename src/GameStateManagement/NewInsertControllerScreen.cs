@@ -101,7 +101,7 @@ namespace GameStateManagement
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Entries start at Y 280 and move down by each entry's height.
-            float itemSpacing = 280;
+            float yPos = 280;
 
             Vector2 measureSize;
             for (int i = 0; i < menuEntries.Count; i++)
@@ -124,13 +124,13 @@ namespace GameStateManagement
                 {
                     // The selected entry is centred together with the scaled A button. The button
                     // sits 40 pixels right of the text and 34 pixels higher.
-                    pos = new Vector2((viewportSize.X - measureSize.X - (aButton.Width * buttonScale)) / 2, itemSpacing);
+                    pos = new Vector2((viewportSize.X - measureSize.X - (aButton.Width * buttonScale)) / 2, yPos);
                     aButtonPos.X = pos.X + measureSize.X + 40;
-                    aButtonPos.Y = itemSpacing - 34;
+                    aButtonPos.Y = yPos - 34;
                 }
                 else
                 {
-                    pos = new Vector2((viewportSize.X - measureSize.X) / 2, itemSpacing);
+                    pos = new Vector2((viewportSize.X - measureSize.X) / 2, yPos);
                 }
 
                 // Entries slide left by up to 256 pixels while transitioning on, and right by up
@@ -148,7 +148,7 @@ namespace GameStateManagement
 
                 if (menuEntry.IsNameValue)
                 {
-                    menuEntry.Draw(this, itemSpacing, transitionOffset, isSelected, gameTime);
+                    menuEntry.Draw(this, yPos, transitionOffset, isSelected, gameTime);
                 }
                 else
                 {
@@ -160,7 +160,7 @@ namespace GameStateManagement
                 if (isSelected)
                     spriteBatch.Draw(aButton, aButtonPos, new Rectangle(0, 0, aButton.Width, aButton.Height), Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0.0f);
 
-                itemSpacing += menuEntry.GetHeight(this);
+                yPos += menuEntry.GetHeight(this);
             }
 
             Vector2 titlePosition;
@@ -170,7 +170,7 @@ namespace GameStateManagement
             measureSize = font.MeasureString(menuTitle);
 
             // The title is drawn at Y 100 and rises by up to 100 pixels during a transition.
-            titlePosition = new Vector2(((viewportSize.X - measureSize.X)) / 2, itemSpacing);
+            titlePosition = new Vector2(((viewportSize.X - measureSize.X)) / 2, yPos);
             titlePosition.Y = 100;
 
             titlePosition.Y -= transitionOffset * 100;
