@@ -338,7 +338,7 @@ namespace GameStateManagement
 
             // Y position of the first entry. It grows by each entry's height, and the explanation
             // text is placed below the last entry.
-            float height = 120;
+            float yPos = 120;
 
             for (int i = 0; i < menuEntries.Count; i++)
             {
@@ -363,13 +363,13 @@ namespace GameStateManagement
                 {
                     // Only the selected entry makes room for the A button, so the text and the
                     // button are centred together.
-                    position = new Vector2((viewportSize.X - measureSize.X - (aButton.Width * buttonScale)) / 2, height);
+                    position = new Vector2((viewportSize.X - measureSize.X - (aButton.Width * buttonScale)) / 2, yPos);
                     aButtonPos.X = position.X + measureSize.X + 40;
                     // Lifts the button so it lines up with the entry text at this height.
-                    aButtonPos.Y = height - 34;
+                    aButtonPos.Y = yPos - 34;
                 }
                 else
-                    position = new Vector2((viewportSize.X - measureSize.X) / 2, height);
+                    position = new Vector2((viewportSize.X - measureSize.X) / 2, yPos);
 
                 if (ScreenState == ScreenState.TransitionOn)
                 {
@@ -384,9 +384,9 @@ namespace GameStateManagement
 
                 if (menuEntry.IsNameValue)
                 {
-                    // Name/value entries receive the height and transition offset rather than a
+                    // Name/value entries receive yPos and the transition offset rather than a
                     // position, so they place themselves.
-                    menuEntry.Draw(this, height, transitionOffset2, isSelected, gameTime);
+                    menuEntry.Draw(this, yPos, transitionOffset2, isSelected, gameTime);
                 }
                 else
                 {
@@ -399,7 +399,7 @@ namespace GameStateManagement
                     Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
                 }
 
-                height += menuEntry.GetHeight(this);
+                yPos += menuEntry.GetHeight(this);
             }
 
             // Draw the explanation text.
@@ -408,7 +408,7 @@ namespace GameStateManagement
             // The measured size is scaled by the same 0.75 used in DrawString below. Both factors
             // must change together or the centring drifts.
             Vector2 textSize = expFont.MeasureString(explanation) * 0.75f;
-            Vector2 textPosition = new Vector2((viewport.Width - textSize.X) / 2, height + 20);
+            Vector2 textPosition = new Vector2((viewport.Width - textSize.X) / 2, yPos + 20);
 
             if (ScreenState == ScreenState.TransitionOn)
                 textPosition.X -= transitionOffset2 * 256;
@@ -422,7 +422,7 @@ namespace GameStateManagement
             Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
             float titleScale = 1f;
             Vector2 menuTitleSize = titleFont.MeasureString(menuTitle);
-            Vector2 menuTitlePos = new Vector2((viewportSize.X - menuTitleSize.X) / 2, height);
+            Vector2 menuTitlePos = new Vector2((viewportSize.X - menuTitleSize.X) / 2, yPos);
             // The X centring above is kept, but Y is fixed near the top, and during a transition
             // the title also slides up by as much as 100.
             menuTitlePos.Y = 20;
