@@ -67,7 +67,7 @@ namespace GameStateManagement
         string statsMainOverallHeadingMessage;
 
         Vector2 winningPlayerPos;
-        Vector2 winningPlayerMesagePos;
+        Vector2 winningPlayerMessagePos;
         string strWinningPlayer;
 
         float scorePosX;
@@ -322,9 +322,9 @@ namespace GameStateManagement
             winningPlayerPos = new Vector2(posX, posY);
             // if a draw, don't offset the message
             if (isDraw)
-                winningPlayerMesagePos = new Vector2(winningPlayerPos.X, posY);
+                winningPlayerMessagePos = new Vector2(winningPlayerPos.X, posY);
             else
-                winningPlayerMesagePos = new Vector2(winningPlayerPos.X + playerSpriteWidth + spacing, posY);
+                winningPlayerMessagePos = new Vector2(winningPlayerPos.X + playerSpriteWidth + spacing, posY);
 
             // Only the leader's sprite is moved on screen. The others stay at the off-screen start
             // position set in LoadContent.
@@ -916,9 +916,9 @@ namespace GameStateManagement
             {
                 // draw a draw :)
                 if (IsDraw())
-                    spriteBatch.DrawString(fontMainStatsHeading, strWinningPlayer, winningPlayerMesagePos, Color.White);
+                    spriteBatch.DrawString(fontMainStatsHeading, strWinningPlayer, winningPlayerMessagePos, Color.White);
                 else
-                    spriteBatch.DrawString(playerWinningFonts[arrSortedPlayerIndexes[0]], strWinningPlayer, winningPlayerMesagePos, Color.White);
+                    spriteBatch.DrawString(playerWinningFonts[arrSortedPlayerIndexes[0]], strWinningPlayer, winningPlayerMessagePos, Color.White);
             }
 
             spriteBatch.Draw(aButton, aButtonPos, new Microsoft.Xna.Framework.Rectangle(0, 0, aButton.Width, aButton.Height), Color.White, 0f,
