@@ -724,7 +724,6 @@ namespace GameStateManagement
                             if (!newScreenLoading)
                             {
                                 game1.SoundManager.StopNextLevelMusic();
-                                GameplayScreen stuff = new GameplayScreen();
                                 LoadingScreen.Load(this.ScreenManager, false, ControllingPlayer,
                                         new GameplayScreen());
                                 newScreenLoading = true;
