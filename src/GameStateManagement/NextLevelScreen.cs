@@ -847,9 +847,8 @@ namespace GameStateManagement
             // draw shockwave target - with special graphics
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
-            Texture2D t = (ScreenManager.Game as Game1).ShockwaveRenderTarget;
             spriteBatch.Draw(
-                    t,
+                    game1.ShockwaveRenderTarget,
                     new Vector2(game1.ClientLeftOffset, game1.ClientTopOffset),
                     null,
                     Color.White,
