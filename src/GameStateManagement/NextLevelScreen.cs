@@ -743,10 +743,10 @@ namespace GameStateManagement
         void PauseUntilControllerPluggedIn(int playerIndex)
         {
             (ScreenManager.Game as Game1).SoundManager.PauseAllSounds();
-            NewInsertControllerScreen n = new NewInsertControllerScreen();
-            n.PlayerIndex = playerIndex;
-            n.PlayerName = " " + (ScreenManager.Game as Game1).Players.GetPlayerNameForIndex(playerIndex);
-            ScreenManager.AddScreen(n, null);
+            NewInsertControllerScreen insertControllerScreen = new NewInsertControllerScreen();
+            insertControllerScreen.PlayerIndex = playerIndex;
+            insertControllerScreen.PlayerName = " " + (ScreenManager.Game as Game1).Players.GetPlayerNameForIndex(playerIndex);
+            ScreenManager.AddScreen(insertControllerScreen, null);
         }
 
         public override void HandleInput(InputState input)
