@@ -232,7 +232,7 @@ namespace GameStateManagement
             // make sure elapsed time is 0 (in case of a previous draw
             ScreenManager.Game.ResetElapsedTime();
 
-            (ScreenManager.Game as Game1).SoundManager.StartNextLevelMusic();
+            game1.SoundManager.StartNextLevelMusic();
         }
 
         /// <summary>
@@ -783,9 +783,9 @@ namespace GameStateManagement
             if (input.IsStartGame(null, out playerIndex))
             {
                 // if no playing players, or we are in use and not dead
-                if (!(ScreenManager.Game as Game1).Players.IsSomeActivePlayers() ||
-                                ((ScreenManager.Game as Game1).Players.IsPlayerInUse((int)playerIndex) &&
-                                !(ScreenManager.Game as Game1).Players.IsPlayerDead((int)playerIndex)))
+                if (!game1.Players.IsSomeActivePlayers() ||
+                                (game1.Players.IsPlayerInUse((int)playerIndex) &&
+                                !game1.Players.IsPlayerDead((int)playerIndex)))
                 {
                     startNextLevel = true;
                 }
