@@ -608,7 +608,6 @@ namespace GameStateManagement
 
             s = "LEVEL " + (currentLevel - 1) + " STATS";
             statsMainLevelHeadingMessage = s;
-            textSize = fontMainStatsHeading.MeasureString(s);
             posY = clientRect.Top + 10;
 
             statsMainLevelHeadingPos = new Vector2(clientRect.Left + 10, posY);
@@ -617,7 +616,6 @@ namespace GameStateManagement
                 statsMainOverallHeadingMessage = "FINAL STATS";
             else
                 statsMainOverallHeadingMessage = "OVERALL STATS";
-            textSize = fontMainStatsHeading.MeasureString(statsMainOverallHeadingMessage);
             posY = clientRect.Top + 240;
 
             statsMainOverallHeadingPos = new Vector2(clientRect.Left + 10, posY);
