@@ -274,15 +274,15 @@ namespace GameStateManagement
 
             // Centres the icon and its message as one group. The icon is scaled by buttonScale, so
             // a 100-pixel-wide texture takes 65 pixels.
-            bButtonPos = new Vector2((viewportSize.X - (float)bButton.Width * buttonScale - bMessageSize.X) / 2 + 10,
-                                      (float)clientRect.Top + (float)clientRect.Height - (float)bButton.Height * buttonScale - 20f);
+            bButtonPos = new Vector2((viewportSize.X - bButton.Width * buttonScale - bMessageSize.X) / 2 + 10,
+                                      (float)clientRect.Top + (float)clientRect.Height - bButton.Height * buttonScale - 20f);
 
             // Sits 10 pixels lower than the icon, so the text lines up with the scaled icon.
-            bMessagePos = new Vector2(bButtonPos.X + (float)bButton.Width * buttonScale + 10f, (float)clientRect.Top + (float)clientRect.Height - (float)bButton.Height * buttonScale - 10f);
+            bMessagePos = new Vector2(bButtonPos.X + bButton.Width * buttonScale + 10f, (float)clientRect.Top + (float)clientRect.Height - bButton.Height * buttonScale - 10f);
 
             // The bumpers sit 10 pixels outside each edge of the main heading. They use the
             // heading's measured width, so the heading must already be measured.
-            leftBumperPos = new Vector2(posHeadingMain.X - (float)(leftBumper.Width * bumperScale + 10f),
+            leftBumperPos = new Vector2(posHeadingMain.X - (leftBumper.Width * bumperScale + 10f),
                                         posHeadingMain.Y + 20f);
             rightBumperPos = new Vector2(posHeadingMain.X + mainHeadingTextSize.X + 10f,
                                         posHeadingMain.Y + 20f);
@@ -296,7 +296,7 @@ namespace GameStateManagement
             mainHeadingTextSize = fontHeadingMain.MeasureString(headingMain);
             posHeadingMain = new Vector2(
                 (viewportSize.X - mainHeadingTextSize.X) / 2f,
-                (float)clientRect.Top + headingMainYOffset);
+                clientRect.Top + headingMainYOffset);
 
             // Default, so an unhandled mode still shows the main game's label.
             currentSubHeading = subHeading1;
@@ -316,7 +316,7 @@ namespace GameStateManagement
             subHeadingTextSize = fontSubHeading.MeasureString(currentSubHeading);
             posSubHeading = new Vector2(
                 (viewportSize.X - subHeadingTextSize.X) / 2f,
-                (float)clientRect.Top + subHeadingYOffset);
+                clientRect.Top + subHeadingYOffset);
         }
 
         /// <summary>
@@ -333,11 +333,11 @@ namespace GameStateManagement
 
             // The row height is the font's line height minus 10, which packs the rows tighter than
             // the font itself.
-            heightColHeadingFont = (float)(partialStringSize.Y - 10f);
+            heightColHeadingFont = partialStringSize.Y - 10f;
 
             // Adds one extra row for the column headings, so the heading line and ten score rows
             // are centred together on the screen.
-            float totalSizeHighScoresAreaY = (float)((heightColHeadingFont + paddingHighScores) * (numHighScores + 1));
+            float totalSizeHighScoresAreaY = (heightColHeadingFont + paddingHighScores) * (numHighScores + 1);
 
             posStartHighScores = new Vector2(
                 clientRect.Left + colHeadingXOffset,
@@ -444,7 +444,7 @@ namespace GameStateManagement
             // destination of InverseSourceAlpha (AlphaBlend), so it is treated as premultiplied
             // alpha.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
-            Texture2D renderShockwaveTexture = (ScreenManager.Game as IxsaNia.Game1).ShockwaveRenderTarget;
+            Texture2D renderShockwaveTexture = game.ShockwaveRenderTarget;
             // The text layer is placed at the client offset and scaled by ClientScale; the
             // background is drawn unscaled at the origin.
             spriteBatch.Draw(
@@ -479,44 +479,44 @@ namespace GameStateManagement
                                  Color.White, 0, Vector2.Zero, bumperScale, SpriteEffects.None, 0);
             spriteBatch.DrawString(fontSubHeading, currentSubHeading, posSubHeading, Color.White);
                         
-            float currPosY = (float)(posStartHighScores.Y + 10f);
+            float currPosY = posStartHighScores.Y + 10f;
             spriteBatch.DrawString(fontColHeading, arrHeadings[0], new Vector2(playerPosX, currPosY), Color.White );
             spriteBatch.DrawString(fontColHeading, arrHeadings[1], new Vector2(levelPosX, currPosY), Color.White );
             spriteBatch.DrawString(fontColHeading, arrHeadings[2], new Vector2(scorePosX, currPosY), Color.White );
             // Moves down past the column headings; the extra 10 matches the 10-pixel drop applied
             // to the headings.
-            currPosY += (float)paddingHighScores + (float)heightColHeadingFont + 10f;
+            currPosY += paddingHighScores + heightColHeadingFont + 10f;
 
             float posHighScoresY = currPosY;
-            int maxDifficultyStringSize = -1;
+            int maxLevelStringSize = -1;
 
             for (int index = 0; index < numHighScores; index++ )
             {
                 // The name, level and score each add a different amount to the index, so
                 // neighbouring cells and rows always differ in colour.
-                spriteBatch.DrawString(arrFontHighScores[(index + fontOffset) % 5], currentHighScores.PlayerName[index], new Vector2(playerPosX, currPosY), Color.White);
+                spriteBatch.DrawString(arrFontHighScores[(index + fontOffset) % numHighscoreFonts], currentHighScores.PlayerName[index], new Vector2(playerPosX, currPosY), Color.White);
 
                 SetString(currentHighScores.Level[index]);
-                spriteBatch.DrawString(arrFontHighScores[(index + 1 + fontOffset) % 5], sbBuffer, new Vector2(levelPosX, currPosY), Color.White);
+                spriteBatch.DrawString(arrFontHighScores[(index + 1 + fontOffset) % numHighscoreFonts], sbBuffer, new Vector2(levelPosX, currPosY), Color.White);
                 // Measures the number of digits in the level; the widest level decides where the
                 // difficulty text starts.
                 SetString(currentHighScores.Level[index]);
-                int difficultyStringSize = sbBuffer.Length;
-                if (difficultyStringSize > maxDifficultyStringSize)
+                int levelStringSize = sbBuffer.Length;
+                if (levelStringSize > maxLevelStringSize)
                 {
-                    maxDifficultyStringSize = difficultyStringSize;
+                    maxLevelStringSize = levelStringSize;
                 }
 
               
                 SetString(currentHighScores.Score[index]);
-                spriteBatch.DrawString(arrFontHighScores[(index + 2 + fontOffset) % 5], sbBuffer, new Vector2(scorePosX, currPosY), Color.White);
-                currPosY += (float)paddingHighScores + (float)heightColHeadingFont;
+                spriteBatch.DrawString(arrFontHighScores[(index + 2 + fontOffset) % numHighscoreFonts], sbBuffer, new Vector2(scorePosX, currPosY), Color.White);
+                currPosY += paddingHighScores + heightColHeadingFont;
             }
 
             ClearString();
             // Fills the buffer with that many zeros, so the longest level is measured in a fixed
             // digit. For example, levels 9 and 12 give "00".
-            for (int index = 0; index < maxDifficultyStringSize; index++ )
+            for (int index = 0; index < maxLevelStringSize; index++ )
             {
                 sbBuffer.Insert(index, "0");
             }
@@ -532,7 +532,7 @@ namespace GameStateManagement
                 SetString (" - {0}", currentHighScores.Difficulty[index]);
                 spriteBatch.DrawString(fontDifficulty, sbBuffer, posDifficulty, Color.White);
 
-                currPosY += (float)paddingHighScores + (float)heightColHeadingFont;
+                currPosY += paddingHighScores + heightColHeadingFont;
             }
         }
     }

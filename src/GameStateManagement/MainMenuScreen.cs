@@ -278,8 +278,6 @@ namespace GameStateManagement
             // Get the sizes / positions of all the strings
             Vector2 viewportSize = new Vector2(ScreenManager.Game.GraphicsDevice.Viewport.Width, ScreenManager.Game.GraphicsDevice.Viewport.Height);
 
-            int viewportHalf = (int)viewportSize.X / 2;
-
             // The Title
             titlePos.X = (viewportSize.X - titleFont.MeasureString(GetTitle()).X) / 2;
             titlePos.Y = clientRect.Top + 20;
@@ -567,9 +565,7 @@ namespace GameStateManagement
             {
                 (ScreenManager.Game as Game1).SoundManager.PlayShowOptionsSound();
 
-                var cScreen = new OptionsScreen();
-              
-                ScreenManager.AddScreen(cScreen, playerIndex);
+                ScreenManager.AddScreen(new OptionsScreen(), playerIndex);
 
                 return; 
             }
@@ -838,19 +834,6 @@ namespace GameStateManagement
             // Render to the shockwave render target.
             game.GraphicsDevice.SetRenderTarget(game.ShockwaveRenderTarget);
             game.GraphicsDevice.Clear(new Color(0,0,0,0));
-            
-            SpriteFont font = ScreenManager.Font;
-
-            Vector2 position = new Vector2(100, 450);
-
-            // position is computed from the transition but nothing below uses it; the fade below
-            // handles the transition visually.
-            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
-
-            if (ScreenState == ScreenState.TransitionOn)
-                position.X -= transitionOffset * 256;
-            else
-                position.X += transitionOffset * 512;
 
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.DrawString(titleFont, GetTitle(), titlePos, Color.White);
@@ -878,7 +861,7 @@ namespace GameStateManagement
 
             // With a gamer picture present, the name is shifted right by the picture's scaled
             // width so the two sit side by side.
-            Texture2D gamerPicture = (ScreenManager.Game as Game1).Players.gamerPictures[0];
+            Texture2D gamerPicture = game.Players.gamerPictures[0];
             if (gamerPicture != null)
             {
                 spriteBatch.Draw(gamerPicture, player1Pos + new Vector2(0, gamerPicYOffset), null, Color.White, 0f, Vector2.Zero, scaleGamerPic, SpriteEffects.None, 0f);
@@ -913,7 +896,7 @@ namespace GameStateManagement
             if (img == startButton)
                 aButtonScale = buttonScale * currentScale;
 
-            gamerPicture = (ScreenManager.Game as Game1).Players.gamerPictures[1];
+            gamerPicture = game.Players.gamerPictures[1];
             if (gamerPicture != null)
             {
                 spriteBatch.Draw(gamerPicture, player2Pos + new Vector2(0, gamerPicYOffset), null, Color.White, 0f, Vector2.Zero, scaleGamerPic, SpriteEffects.None, 0f);
@@ -948,7 +931,7 @@ namespace GameStateManagement
             if (img == startButton)
                 aButtonScale = buttonScale * currentScale;
 
-            gamerPicture = (ScreenManager.Game as Game1).Players.gamerPictures[2];
+            gamerPicture = game.Players.gamerPictures[2];
             if (gamerPicture != null)
             {
                 spriteBatch.Draw(gamerPicture, player3Pos + new Vector2(0, gamerPicYOffset), null, Color.White, 0f, Vector2.Zero, scaleGamerPic, SpriteEffects.None, 0f);
@@ -982,7 +965,7 @@ namespace GameStateManagement
             if (img == startButton)
                 aButtonScale = buttonScale * currentScale;
 
-            gamerPicture = (ScreenManager.Game as Game1).Players.gamerPictures[3];
+            gamerPicture = game.Players.gamerPictures[3];
             if (gamerPicture != null)
             {
                 spriteBatch.Draw(gamerPicture, player4Pos + new Vector2(0, gamerPicYOffset), null, Color.White, 0f, Vector2.Zero, scaleGamerPic, SpriteEffects.None, 0f);
@@ -1044,11 +1027,10 @@ namespace GameStateManagement
             // The shockwave texture is drawn in its own batch with One / InverseSourceAlpha
             // (AlphaBlend), which treats it as premultiplied alpha.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
-            Texture2D temp = (ScreenManager.Game as Game1).ShockwaveRenderTarget;
             // The UI layer is offset and scaled into the client area, while the background copy
             // above fills the whole backbuffer.
             spriteBatch.Draw(
-                temp,
+                game.ShockwaveRenderTarget,
                 new Vector2(game.ClientLeftOffset, game.ClientTopOffset),
                 null,
                 Color.White,
@@ -1079,28 +1061,28 @@ namespace GameStateManagement
             {
                 MenuEntryInvaders menuEntry = menuEntries[i] as MenuEntryInvaders;
 
-                Vector2 measurePos;
+                Vector2 measureSize;
                 Vector2 position;
 
                 // Map a (name / value) type with width
                 if (menuEntry.IsNameValue)
                 {
-                    measurePos = ScreenManager.BlueFont.MeasureString(menuEntry.Name);
-                    measurePos.X += ScreenManager.BlueFont.MeasureString(menuEntry.Value).X;
+                    measureSize = ScreenManager.BlueFont.MeasureString(menuEntry.Name);
+                    measureSize.X += ScreenManager.BlueFont.MeasureString(menuEntry.Value).X;
                 }
                 else
-                    measurePos = ScreenManager.BlueFont.MeasureString(menuEntry.Text);
+                    measureSize = ScreenManager.BlueFont.MeasureString(menuEntry.Text);
 
                 // Is this menu entry is being selected?
                 bool isSelected = IsActive && (i == selectedEntry);
                 if (isSelected)
                 {
                     currentSelected = menuEntry;
-                    position = new Vector2((viewportSize.X - measurePos.X) / 2, yPos);
+                    position = new Vector2((viewportSize.X - measureSize.X) / 2, yPos);
                 }
                 else
                 {
-                    position = new Vector2((viewportSize.X - measurePos.X) / 2, yPos);
+                    position = new Vector2((viewportSize.X - measureSize.X) / 2, yPos);
                 }
 
                 // Draw text, centered on the middle of each line.
@@ -1116,7 +1098,7 @@ namespace GameStateManagement
                     spriteBatch.Draw(leftBumper, bumperPos, new Rectangle(0, 0, leftBumper.Width, leftBumper.Height), Color.White, 0, Vector2.Zero, bumperScale, SpriteEffects.None, 0.0f);
                     // The right bumper is placed from the measured text width plus 20 px,
                     // mirroring the left one at 20 px plus its scaled width to the left.
-                    bumperPos = new Vector2(measurePos.X + position.X + 20, position.Y - 20);
+                    bumperPos = new Vector2(measureSize.X + position.X + 20, position.Y - 20);
                     spriteBatch.Draw(rightBumper, bumperPos, new Rectangle(0, 0, rightBumper.Width, rightBumper.Height), Color.White, 0, Vector2.Zero, bumperScale, SpriteEffects.None, 0.0f);
                 }
 
@@ -1175,7 +1157,7 @@ namespace GameStateManagement
             // so these centred positions are recomputed every frame rather than once in
             // LoadContent.
             Vector2 size = redFont.MeasureString(strGameType);
-            size.X += redFont.MeasureString((ScreenManager.Game as Game1).GameplayStateManager.GetCurrentGameTypeString()).X;
+            size.X += redFont.MeasureString(game.GameplayStateManager.GetCurrentGameTypeString()).X;
 
             gameTypePos1 = new Vector2();
             gameTypePos1.X = (viewportSize.X - size.X) / 2;
@@ -1187,7 +1169,7 @@ namespace GameStateManagement
             gameTypePos2.X = gameTypePos1.X + size.X;
 
             size = redFont.MeasureString(strDifficulty);
-            size.X += redFont.MeasureString((ScreenManager.Game as Game1).GameplayStateManager.GetCurrentDifficultyString()).X;
+            size.X += redFont.MeasureString(game.GameplayStateManager.GetCurrentDifficultyString()).X;
 
             diffPos1 = new Vector2();
             // The difficulty line sits one red-font line height below the game type line.

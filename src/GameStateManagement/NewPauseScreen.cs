@@ -43,31 +43,27 @@ namespace GameStateManagement
         {
             base.LoadContent();
 
-            Game game = ScreenManager.Game;
-            ContentManager content = ScreenManager.Game.Content;
-
             startButton = ScreenManager.Game.Content.Load<Texture2D>(@"images\xboxControllerStart");
             backButton = ScreenManager.Game.Content.Load<Texture2D>(@"images\xboxControllerBack");
-            buttonFont = (SpriteFont)ScreenManager.Game.Content.Load<SpriteFont>(@"fonts\FontYellow38");
+            buttonFont = ScreenManager.Game.Content.Load<SpriteFont>(@"fonts\FontYellow38");
             buttonFont.Spacing = -8f;
 
             clientRect = GameLevelManager.GetClientRect(ScreenManager.Game);
 
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             // Center the button and message pair on screen.
             //
-            Vector2 start = buttonFont.MeasureString(startMessage);
+            Vector2 textSize = buttonFont.MeasureString(startMessage);
 
             // Both rows use the height of the RESUME text, so the QUIT row starts one text height
             // below the RESUME row.
-            float totalHeight = (start.Y * 2);
+            float totalHeight = (textSize.Y * 2);
             float y = (viewport.Height - totalHeight) / 2;
 
             // The width of the button is scaled by buttonScale because it is drawn at that scale,
             // so a 100-pixel image takes up 65 pixels.
-            float totalWidth = start.X + startButton.Width * buttonScale;
+            float totalWidth = textSize.X + startButton.Width * buttonScale;
 
             startButtonPos.X = (viewport.Width - totalWidth) / 2;
             startButtonPos.Y = y;
@@ -76,11 +72,11 @@ namespace GameStateManagement
             // button image instead of its top edge.
             startMessagePos.Y = startButtonPos.Y + 10;
 
-            start = buttonFont.MeasureString(backMessage);
-            totalWidth = start.X + backButton.Width * buttonScale;
+            textSize = buttonFont.MeasureString(backMessage);
+            totalWidth = textSize.X + backButton.Width * buttonScale;
 
             backButtonPos.X = (viewport.Width - totalWidth) / 2;
-            backButtonPos.Y = y + start.Y;
+            backButtonPos.Y = y + textSize.Y;
             backMessagePos.X = backButtonPos.X + backButton.Width * buttonScale;
             backMessagePos.Y = backButtonPos.Y + 10;
         }
@@ -95,69 +91,62 @@ namespace GameStateManagement
             // Darken down any other screens that were drawn beneath the pause menu.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            Game game = ScreenManager.Game;
-
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
 
             spriteBatch.Begin();
 
-            Vector2 position;
-            Vector2 pos;
+            Vector2 buttonPosition;
+            Vector2 messagePosition;
 
             // rising transition
-            float f = (float)Math.Pow(TransitionPosition, 2);
+            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
 
-            position = startButtonPos;
-            pos = startMessagePos;
+            buttonPosition = startButtonPos;
+            messagePosition = startMessagePos;
 
             // While the screen comes on, the row starts to the left, moved by TransitionPosition
             // squared times 256, and slides into place as that value drops to zero. While it goes
             // off, it moves right by up to 512.
             if (ScreenState == ScreenState.TransitionOn)
             {
-                pos.X -= f * (256);
-                position.X -= f * (256);
+                messagePosition.X -= transitionOffset * (256);
+                buttonPosition.X -= transitionOffset * (256);
             }
             else
             {
-                pos.X += f * (512);
-                position.X += f * (512);
+                messagePosition.X += transitionOffset * (512);
+                buttonPosition.X += transitionOffset * (512);
             }
 
             // Draw the button and its message
-            spriteBatch.Draw(startButton, position, new Rectangle(0, 0, startButton.Width, startButton.Height), Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
+            spriteBatch.Draw(startButton, buttonPosition, new Rectangle(0, 0, startButton.Width, startButton.Height), Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
 
-            spriteBatch.DrawString(buttonFont, startMessage, pos, Color.White);
+            spriteBatch.DrawString(buttonFont, startMessage, messagePosition, Color.White);
 
-            position = backButtonPos;
-            pos = backMessagePos;
+            buttonPosition = backButtonPos;
+            messagePosition = backMessagePos;
 
             if (ScreenState == ScreenState.TransitionOn)
             {
-                pos.X -= f * (256);
-                position.X -= f * (256);
+                messagePosition.X -= transitionOffset * (256);
+                buttonPosition.X -= transitionOffset * (256);
             }
             else
             {
-                pos.X += f * (512);
-                position.X += f * (512);
+                messagePosition.X += transitionOffset * (512);
+                buttonPosition.X += transitionOffset * (512);
             }
 
             // Draw the button and its message
-            spriteBatch.Draw(backButton, position, new Rectangle(0, 0, backButton.Width, backButton.Height), Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
+            spriteBatch.Draw(backButton, buttonPosition, new Rectangle(0, 0, backButton.Width, backButton.Height), Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
 
-            spriteBatch.DrawString(buttonFont, backMessage, pos, Color.White);
+            spriteBatch.DrawString(buttonFont, backMessage, messagePosition, Color.White);
 
             spriteBatch.End();
         }
 
         public override void HandleInput(InputState input)
         {
-            Game game = ScreenManager.Game;
-
             PlayerIndex playerIndex;
             // Leave is checked before resume, so if both are pressed in the same frame, the quit
             // popup opens.

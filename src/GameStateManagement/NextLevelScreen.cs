@@ -67,7 +67,7 @@ namespace GameStateManagement
         string statsMainOverallHeadingMessage;
 
         Vector2 winningPlayerPos;
-        Vector2 winningPlayerMesagePos;
+        Vector2 winningPlayerMessagePos;
         string strWinningPlayer;
 
         float scorePosX;
@@ -232,7 +232,7 @@ namespace GameStateManagement
             // make sure elapsed time is 0 (in case of a previous draw
             ScreenManager.Game.ResetElapsedTime();
 
-            (ScreenManager.Game as Game1).SoundManager.StartNextLevelMusic();
+            game1.SoundManager.StartNextLevelMusic();
         }
 
         /// <summary>
@@ -322,9 +322,9 @@ namespace GameStateManagement
             winningPlayerPos = new Vector2(posX, posY);
             // if a draw, don't offset the message
             if (isDraw)
-                winningPlayerMesagePos = new Vector2(winningPlayerPos.X, posY);
+                winningPlayerMessagePos = new Vector2(winningPlayerPos.X, posY);
             else
-                winningPlayerMesagePos = new Vector2(winningPlayerPos.X + playerSpriteWidth + spacing, posY);
+                winningPlayerMessagePos = new Vector2(winningPlayerPos.X + playerSpriteWidth + spacing, posY);
 
             // Only the leader's sprite is moved on screen. The others stay at the off-screen start
             // position set in LoadContent.
@@ -608,7 +608,6 @@ namespace GameStateManagement
 
             s = "LEVEL " + (currentLevel - 1) + " STATS";
             statsMainLevelHeadingMessage = s;
-            textSize = fontMainStatsHeading.MeasureString(s);
             posY = clientRect.Top + 10;
 
             statsMainLevelHeadingPos = new Vector2(clientRect.Left + 10, posY);
@@ -617,7 +616,6 @@ namespace GameStateManagement
                 statsMainOverallHeadingMessage = "FINAL STATS";
             else
                 statsMainOverallHeadingMessage = "OVERALL STATS";
-            textSize = fontMainStatsHeading.MeasureString(statsMainOverallHeadingMessage);
             posY = clientRect.Top + 240;
 
             statsMainOverallHeadingPos = new Vector2(clientRect.Left + 10, posY);
@@ -724,7 +722,6 @@ namespace GameStateManagement
                             if (!newScreenLoading)
                             {
                                 game1.SoundManager.StopNextLevelMusic();
-                                GameplayScreen stuff = new GameplayScreen();
                                 LoadingScreen.Load(this.ScreenManager, false, ControllingPlayer,
                                         new GameplayScreen());
                                 newScreenLoading = true;
@@ -744,10 +741,10 @@ namespace GameStateManagement
         void PauseUntilControllerPluggedIn(int playerIndex)
         {
             (ScreenManager.Game as Game1).SoundManager.PauseAllSounds();
-            NewInsertControllerScreen n = new NewInsertControllerScreen();
-            n.PlayerIndex = playerIndex;
-            n.PlayerName = " " + (ScreenManager.Game as Game1).Players.GetPlayerNameForIndex(playerIndex);
-            ScreenManager.AddScreen(n, null);
+            NewInsertControllerScreen insertControllerScreen = new NewInsertControllerScreen();
+            insertControllerScreen.PlayerIndex = playerIndex;
+            insertControllerScreen.PlayerName = " " + (ScreenManager.Game as Game1).Players.GetPlayerNameForIndex(playerIndex);
+            ScreenManager.AddScreen(insertControllerScreen, null);
         }
 
         public override void HandleInput(InputState input)
@@ -784,9 +781,9 @@ namespace GameStateManagement
             if (input.IsStartGame(null, out playerIndex))
             {
                 // if no playing players, or we are in use and not dead
-                if (!(ScreenManager.Game as Game1).Players.IsSomeActivePlayers() ||
-                                ((ScreenManager.Game as Game1).Players.IsPlayerInUse((int)playerIndex) &&
-                                !(ScreenManager.Game as Game1).Players.IsPlayerDead((int)playerIndex)))
+                if (!game1.Players.IsSomeActivePlayers() ||
+                                (game1.Players.IsPlayerInUse((int)playerIndex) &&
+                                !game1.Players.IsPlayerDead((int)playerIndex)))
                 {
                     startNextLevel = true;
                 }
@@ -848,9 +845,8 @@ namespace GameStateManagement
             // draw shockwave target - with special graphics
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
-            Texture2D t = (ScreenManager.Game as Game1).ShockwaveRenderTarget;
             spriteBatch.Draw(
-                    t,
+                    game1.ShockwaveRenderTarget,
                     new Vector2(game1.ClientLeftOffset, game1.ClientTopOffset),
                     null,
                     Color.White,
@@ -916,9 +912,9 @@ namespace GameStateManagement
             {
                 // draw a draw :)
                 if (IsDraw())
-                    spriteBatch.DrawString(fontMainStatsHeading, strWinningPlayer, winningPlayerMesagePos, Color.White);
+                    spriteBatch.DrawString(fontMainStatsHeading, strWinningPlayer, winningPlayerMessagePos, Color.White);
                 else
-                    spriteBatch.DrawString(playerWinningFonts[arrSortedPlayerIndexes[0]], strWinningPlayer, winningPlayerMesagePos, Color.White);
+                    spriteBatch.DrawString(playerWinningFonts[arrSortedPlayerIndexes[0]], strWinningPlayer, winningPlayerMessagePos, Color.White);
             }
 
             spriteBatch.Draw(aButton, aButtonPos, new Microsoft.Xna.Framework.Rectangle(0, 0, aButton.Width, aButton.Height), Color.White, 0f,

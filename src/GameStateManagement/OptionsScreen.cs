@@ -120,7 +120,7 @@ namespace GameStateManagement
             ContentManager content = ScreenManager.Game.Content;
 
             // Backup for users that cancel
-            prevOptions = (ScreenManager.Game as Game1).Options.CurrentOptionsData;
+            prevOptions = game.Options.CurrentOptionsData;
 
             // Get contents
             aButton = ScreenManager.Game.Content.Load<Texture2D>("images\\xboxControllerButtonA");
@@ -134,8 +134,8 @@ namespace GameStateManagement
 
             scrollingBackground = new ScrollingBackground(content, "images\\starbackground1",
                 "images\\starparallaxbackground1",
-                (ScreenManager.Game as Game1).ViewportWidth,
-                (ScreenManager.Game as Game1).ViewportHeight, 
+                game.ViewportWidth,
+                game.ViewportHeight, 
                 false);
 
             scrollingBackground.DrawParallax = false;
@@ -338,7 +338,7 @@ namespace GameStateManagement
 
             // Y position of the first entry. It grows by each entry's height, and the explanation
             // text is placed below the last entry.
-            float height = 120;
+            float yPos = 120;
 
             for (int i = 0; i < menuEntries.Count; i++)
             {
@@ -347,29 +347,29 @@ namespace GameStateManagement
 
                 bool isSelected = IsActive && (i == selectedEntry);
 
-                Vector2 produceMenuEntrySize;
+                Vector2 measureSize;
 
                 if (menuEntry.IsNameValue)
                 {
-                    produceMenuEntrySize = ScreenManager.BlueFont.MeasureString(menuEntry.Name);
-                    produceMenuEntrySize.X += ScreenManager.BlueFont.MeasureString(menuEntry.Value).X;
+                    measureSize = ScreenManager.BlueFont.MeasureString(menuEntry.Name);
+                    measureSize.X += ScreenManager.BlueFont.MeasureString(menuEntry.Value).X;
                 }
                 else
                 {
-                    produceMenuEntrySize = ScreenManager.BlueFont.MeasureString(menuEntry.Text);
+                    measureSize = ScreenManager.BlueFont.MeasureString(menuEntry.Text);
                 }
 
                 if (isSelected)
                 {
                     // Only the selected entry makes room for the A button, so the text and the
                     // button are centred together.
-                    position = new Vector2((viewportSize.X - produceMenuEntrySize.X - (aButton.Width * buttonScale)) / 2, height);
-                    aButtonPos.X = position.X + produceMenuEntrySize.X + 40;
+                    position = new Vector2((viewportSize.X - measureSize.X - (aButton.Width * buttonScale)) / 2, yPos);
+                    aButtonPos.X = position.X + measureSize.X + 40;
                     // Lifts the button so it lines up with the entry text at this height.
-                    aButtonPos.Y = height - 34;
+                    aButtonPos.Y = yPos - 34;
                 }
                 else
-                    position = new Vector2((viewportSize.X - produceMenuEntrySize.X) / 2, height);
+                    position = new Vector2((viewportSize.X - measureSize.X) / 2, yPos);
 
                 if (ScreenState == ScreenState.TransitionOn)
                 {
@@ -384,9 +384,9 @@ namespace GameStateManagement
 
                 if (menuEntry.IsNameValue)
                 {
-                    // Name/value entries receive the height and transition offset rather than a
+                    // Name/value entries receive yPos and the transition offset rather than a
                     // position, so they place themselves.
-                    menuEntry.Draw(this, height, transitionOffset2, isSelected, gameTime);
+                    menuEntry.Draw(this, yPos, transitionOffset2, isSelected, gameTime);
                 }
                 else
                 {
@@ -399,7 +399,7 @@ namespace GameStateManagement
                     Color.White, 0, Vector2.Zero, buttonScale, SpriteEffects.None, 0);
                 }
 
-                height += menuEntry.GetHeight(this);
+                yPos += menuEntry.GetHeight(this);
             }
 
             // Draw the explanation text.
@@ -408,7 +408,7 @@ namespace GameStateManagement
             // The measured size is scaled by the same 0.75 used in DrawString below. Both factors
             // must change together or the centring drifts.
             Vector2 textSize = expFont.MeasureString(explanation) * 0.75f;
-            Vector2 textPosition = new Vector2((viewport.Width - textSize.X) / 2, height + 20);
+            Vector2 textPosition = new Vector2((viewport.Width - textSize.X) / 2, yPos + 20);
 
             if (ScreenState == ScreenState.TransitionOn)
                 textPosition.X -= transitionOffset2 * 256;
@@ -419,12 +419,10 @@ namespace GameStateManagement
                 Vector2.Zero, .75f, SpriteEffects.None, 0);
 
             // Draw the menu title in the upper left hand corner
-            Vector2 titlePosition = titleFont.MeasureString(menuTitle) / 2;
-
             Color titleColor = new Color(255, 255, 255, (int)TransitionAlpha);
             float titleScale = 1f;
             Vector2 menuTitleSize = titleFont.MeasureString(menuTitle);
-            Vector2 menuTitlePos = new Vector2((viewportSize.X - menuTitleSize.X) / 2, height);
+            Vector2 menuTitlePos = new Vector2((viewportSize.X - menuTitleSize.X) / 2, yPos);
             // The X centring above is kept, but Y is fixed near the top, and during a transition
             // the title also slides up by as much as 100.
             menuTitlePos.Y = 20;
@@ -479,7 +477,7 @@ namespace GameStateManagement
             // added over the background wherever its pixels have alpha, and the transparent parts
             // cleared earlier leave the background showing through.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
-            Texture2D shockWaveTexture = (ScreenManager.Game as Game1).ShockwaveRenderTarget;
+            Texture2D shockWaveTexture = game.ShockwaveRenderTarget;
             // The menu layer is offset and scaled to the client area the player has set. The
             // background is drawn unscaled at the origin.
             spriteBatch.Draw(shockWaveTexture,
