@@ -105,15 +105,15 @@ namespace IxsaNia
                 // One texture is loaded and shared by all twelve fields, so the invader type only
                 // changes the origins that Add uses.
                 invaderTLTexture = theGame.Content.Load<Texture2D>(@"images\bigTexture1");
-                invaderBLTexture = invaderTLTexture; ;
-                invaderTRTexture = invaderTLTexture; ;
+                invaderBLTexture = invaderTLTexture;
+                invaderTRTexture = invaderTLTexture;
                 invaderBRTexture = invaderTLTexture;
-                invader2TLTexture = invaderTLTexture; ;
-                invader2BLTexture = invaderTLTexture; ;
-                invader2TRTexture = invaderTLTexture; ;
+                invader2TLTexture = invaderTLTexture;
+                invader2BLTexture = invaderTLTexture;
+                invader2TRTexture = invaderTLTexture;
                 invader2BRTexture = invaderTLTexture;
-                invader3TLTexture = invaderTLTexture; ;
-                invader3BLTexture = invaderTLTexture; ;
+                invader3TLTexture = invaderTLTexture;
+                invader3BLTexture = invaderTLTexture;
                 invader3TRTexture = invaderTLTexture;
                 invader3BRTexture = invaderTLTexture;
         } // end LoadContent
